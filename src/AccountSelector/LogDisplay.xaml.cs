@@ -1,0 +1,216 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+
+namespace AccountSelector
+{
+    /// <summary>
+    /// Interaction logic for LogDisplay.xaml
+    /// </summary>
+    public sealed partial class ChatPanel : UserControl
+    {
+        public StringHandler Sink;
+        public Session Session;
+        InputHistory history;
+        bool tabMarked;
+
+        #region Dependency Property/Events
+
+        public static readonly DependencyProperty TitleNickProperty = DependencyProperty.Register(
+            StringResolver.LookupString(-2025523269),
+            typeof(string), typeof(ChatPanel),
+            new PropertyMetadata(string.Empty, new PropertyChangedCallback(OnTitleNickChanged)));
+
+
+        public void ReceiveMessage(ChatMessage message)
+        {
+            ChatMessage received = message;
+            this.Dispatcher.Invoke(
+                (Action)(() =>
+                {
+                    this.StatusLabel.Content = (object)received.km;
+                    this.ChatView.AddMentionMessage(StringResolver.LookupString(-2025523300), received);
+                })
+            );
+        }
+
+        public void ReceiveStatus(ChatMessage message)
+        {
+            ChatMessage received = message;
+            this.Dispatcher.Invoke(
+                (Action)(() =>
+                {
+                    this.StatusLabel.Content = (object)received.km;
+                    this.ChatView.AddPlainMessage(received, StringResolver.LookupString(-2025523307));
+                })
+            );
+        }
+
+        public void ReceiveError(ChatMessage message)
+        {
+            ChatMessage received = message;
+            this.Dispatcher.Invoke(
+                (Action)(() =>
+                {
+                    this.StatusLabel.Content = (object)received.km;
+                    this.ChatView.PostPlainMessage(received, StringResolver.LookupString(-2025523306));
+                })
+            );
+        }
+
+        public void ReceiveAppend(ChatMessage message)
+        {
+            ChatMessage received = message;
+            this.Dispatcher.Invoke(
+                (Action)(() =>
+                {
+                    this.StatusLabel.Content = (object)received.km;
+                    this.ChatView.AddPlainMessage(received, StringResolver.LookupString(-2025523313));
+                })
+            );
+        }
+
+        public void ReceiveRemove(ChatMessage message)
+        {
+            ChatMessage received = message;
+            this.Dispatcher.Invoke(
+                (Action)(() =>
+                {
+                    this.StatusLabel.Content = (object)received.km;
+                    this.ChatView.AddPlainMessage(received, StringResolver.LookupString(-2025523312));
+                })
+            );
+        }
+      
+        public void ReceiveUpdate(ChatMessage message)
+        {
+            ChatMessage received = message;
+            this.Dispatcher.Invoke(
+                (Action)(() =>
+                {
+                    this.StatusLabel.Content = (object)received.km;
+                    this.ChatView.AddPlainMessage(received, StringResolver.LookupString(-2025523315));
+                })
+            );
+        }
+        
+        public void DisplayMessage(string text, ChatMessage message)
+        {
+            this.StatusLabel.Content = (object)message.km;
+            ChatView.AddMentionMessage(text, message);
+        }
+
+        public void AppendReply(ChatMessage message, string text)
+        {
+            ChatView.AddPlainMessage(message, text);
+        }
+
+        public void AppendNotice(ChatMessage message, string text)
+        {
+            ChatView.PostPlainMessage(message, text);
+        }
+
+        private void SendInput()
+        {
+            if (this.Sink != null)
+            {
+                this.Sink(string.Format(StringResolver.LookupString(-2025523317), 
+                    (object) this.Session.om.si,
+                    (object) this.Session.ol.kn, 
+                    (object) this.InputBox.Text));
+
+                string text;
+                if (AppRuntime.GetMessageStyle().nc.Length > 0)
+                    text = string.Format(StringResolver.LookupString(-2025539594), AppRuntime.GetMessageStyle().nc, (object)this.InputBox.Text);
+                else
+                    text = this.InputBox.Text;
+
+                this.ChatView.AddMessageWithSpan(this.Session.om.sf, text);
+                this.history.beg(this.InputBox.Text);
+                this.InputBox.Text = string.Empty;
+                if (!this.tabMarked)
+                {
+                    if (Tag != null)
+                        (Tag as TabItem).Tag = (object)true;
+                    this.tabMarked = true;
+                }
+            }
+        }
+
+        private static void OnTitleNickChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((ChatPanel)d).StatusLabel.Content = (object)(e.NewValue as string);
+        }
+
+        public string TitleNick
+        {
+            get
+            {
+                return (string) this.GetValue(ChatPanel.TitleNickProperty);
+            }
+            set
+            {
+                this.SetValue(ChatPanel.TitleNickProperty, value);
+            }
+        }
+
+        #endregion Dependency Property
+
+        public ChatPanel()
+        {
+            this.InitializeComponent();
+            this.history = new InputHistory();
+        }
+
+        // Local event handlers
+        private void InputBox_PreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Up) {
+                if (this.history.wt()) {
+                    this.InputBox.Text = this.history.beh();
+                }
+                else if (this.history.wr()) {
+                    this.InputBox.Text = this.history.wr(InputBox.Text);
+                }
+            }
+            else if (e.Key == Key.Down) {
+                if (this.history.ws()) {
+                    this.InputBox.Text = this.history.beh();
+                }
+            }
+        }
+
+        private void InputBox_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Return) {
+                this.SendInput();
+            }
+        }
+        
+        private void SendButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.SendInput();
+        }
+
+        private void PostButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (this.Sink != null) {
+                this.Sink(string.Format(StringResolver.LookupString(-2025523308), (object)this.Session.om.si,
+                    (object)this.Session.ol.kn, 
+                    (object)this.InputBox.Text));
+
+                this.ChatView.ShowChatMessage(this.Session.om.sf, this.InputBox.Text);
+                this.history.beg(this.InputBox.Text);
+                this.InputBox.Text = string.Empty;
+                if (!this.tabMarked) {
+                    if (Tag != null) {
+                        (Tag as TabItem).Tag = (object)true;
+                    }
+                    this.tabMarked = true;
+                }
+            }
+        }
+    }
+}

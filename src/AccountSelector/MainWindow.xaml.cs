@@ -1,0 +1,1358 @@
+namespace AccountSelector
+{
+    using System;
+    using System.Windows;
+    using System.Windows.Controls;
+    using System.Windows.Input;
+    using System.Windows.Media;
+    using System.Windows.Threading;
+
+
+    /// <summary>
+    /// Application Main Window
+    /// </summary>
+    public sealed partial class MainWindow2 : Window
+    {
+        public EventHandler ToggleRequested;
+        public ChatSession appState = new ChatSession();
+        private CommandRouter commandRouter;
+        private ItemViewController itemViewController;
+        private InputHistory inputHistory;
+        private NotificationWindow notificationWindow;
+        private SettingsWindow settingsWindow;
+        private ServerAccountWindow serverAccountWindow;
+        private DiagnosticsWindow diagnosticsWindow;
+        private ListWindow listWindow;
+        private RuleEditorWindow ruleEditorWindow;
+        private UserListWindow userListWindow;
+        private LogWindow logWindow;
+        private ServerListWindow serverListWindow;
+        private bool reconnectPending;
+        private Version latestVersion;
+        private bool updateAvailable;
+        private DispatcherTimer checkTimer;
+        private IntPtr windowHandle = IntPtr.Zero;
+        private string pendingChannel = string.Empty;
+        private string updateUrl = string.Empty;
+        private DateTime startTime = DateTime.Now;
+        private System.ComponentModel.BackgroundWorker worker = new System.ComponentModel.BackgroundWorker();
+        public MainWindow2()
+        {
+            this.InitializeComponent();
+            AppRuntime.SetLifecycle(this);
+            AppRuntime.LoadConfiguration();
+
+            //
+            this.Title = string.Format(StringResolver.LookupString(-2025542385), System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString());
+
+            //
+            this.notificationWindow = new NotificationWindow();
+            this.notificationWindow.entryLog = this;
+            this.inputHistory = new InputHistory();
+
+            //
+            this.chatView.Reporter = this.chatLog;
+            this.chatView.Selection = this.appState;
+            this.chatView.Details = this;
+            this.chatView.PinButton = this.pauseButton;
+            this.chatView.PromoteButton = this.serverButton;
+            this.chatView.MoveButton = this.sendButton;
+            this.chatView.RenameButton = this.updateButton;
+            this.chatView.DeleteButton = this.connectButton;
+            this.chatView.SelectionChanged = new System.EventHandler(this.OnSelectionChanged);
+            this.chatView.OpenRequested = new System.EventHandler(this.OnOpenRequested);
+            this.chatView.StatusSink = new LengthCallback(this.SendRawCommand);
+            this.ToggleRequested = this.chatView.CreateTickHandler();
+
+            //
+            this.chatLog.session = this.appState;
+            this.chatLog.statusSink = this;
+            this.ApplyFontSize();
+
+            //
+            this.commandRouter = new CommandRouter();
+            this.commandRouter.Notifier = new ItemHandler(this.QueueEntryUpdate);
+            this.commandRouter.Connection = this.appState;
+            this.commandRouter.Output = new MessageCallback(this.chatLog.PostCommand);
+
+            //
+            this.appState.Account = new ChatMessage();
+            this.appState.Account.kn = StringResolver.LookupString(-2025542165);
+            this.appState.Account.kw = AppRuntime.DefaultAwayMessage;
+            this.appState.Label = AppRuntime.CurrentChannelName;
+
+            //
+            this.itemViewController = new ItemViewController();
+            this.itemViewController.mainWindow = this;
+            this.itemViewController.appState = this.appState;
+            this.itemViewController.itemCache = this.chatView;
+            this.itemViewController.serverConnection = this.chatLog;
+            this.itemViewController.imagePreview = this.inputIcon;
+            this.itemViewController.statusText = this.inputBox;
+            this.itemViewController.BindViewEvents(this.commandRouter);
+
+            //
+            this.OnCreated();
+            this.RefreshRecentMenu();
+            this.worker.DoWork += this.OnWorkerDoWork;
+            this.UpdateChannelLabel();
+            this.UpdateServerLabel();
+            this.StartUpdateCheck();
+
+            //
+            this.checkTimer = new DispatcherTimer();
+            this.checkTimer.Tick += this.OnCheckTimerTick;
+            this.checkTimer.Interval = System.TimeSpan.FromMinutes(15d);
+        }
+        private void OnCreated()
+        {
+        }
+        public void PostStatusMessage(string a)
+        {
+            // Invoke blocks the calling thread until the message box is closed.
+            this.Dispatcher.Invoke(new Action(() => MessageBox.Show(a)));
+        }
+        public void WriteLogMessage(string a)
+        {
+            this.chatLog.AddRawText(a);
+        }
+        public void UpdateChannelLabel()
+        {
+            if (!string.IsNullOrEmpty(AppRuntime.GetNetworkState().LoginId))
+            {
+                this.channelBox.Text = string.Format(StringResolver.LookupString(-2025542547), AppRuntime.GetNetworkState().NetworkId, !string.IsNullOrWhiteSpace(AppRuntime.GetNetworkState().Mnemonic) ? StringResolver.LookupString(-2025542529) + AppRuntime.GetNetworkState().Mnemonic + StringResolver.LookupString(-2025542538) : string.Empty, AppRuntime.GetNetworkState().LoginId);
+            }
+            else
+            {
+                this.channelBox.Text = StringResolver.LookupString(-2025542170);
+            }
+        }
+        public void UpdateServerLabel()
+        {
+            if (!string.IsNullOrEmpty(AppRuntime.GetNetworkState().NetworkName) && !string.IsNullOrEmpty(AppRuntime.GetNetworkState().SelectedHost) && AppRuntime.GetNetworkState().SelectedPort > 0)
+            {
+                this.serverBox.Text = string.Format(StringResolver.LookupString(-2025542157), AppRuntime.GetNetworkState().NetworkName, AppRuntime.GetNetworkState().SelectedHost, AppRuntime.GetNetworkState().SelectedPort);
+            }
+            else
+            {
+                this.serverBox.Text = StringResolver.LookupString(-2025542184);
+            }
+        }
+        /// <summary>
+        /// 检查运行状态
+        /// </summary>
+        /// <param name="a"></param>
+        /// <param name="b"></param>
+        private void OnCheckTimerTick(object a, EventArgs b)
+        {
+            // Runs only after the process has been up more than 3 hours; the timer fires every 15
+            // minutes, so after that point a check is started on every tick, not once.
+            if ((DateTime.Now - this.startTime).TotalHours > 3)
+            {
+                this.StartUpdateCheck();
+            }
+        }
+        /// <summary>
+        /// 处理后台事件
+        /// </summary>
+        /// <param name="a">发送者</param>
+        /// <param name="b">数据</param>
+        private void OnWorkerDoWork(object a, System.ComponentModel.DoWorkEventArgs b)
+        {
+            // Runs on a pool thread; any work here that touches controls has to go through the
+            // Dispatcher, as CheckForUpdate does for ShowUpdateNotice.
+            switch ((ChatAction)b.Argument)
+            {
+                case ChatAction.IRCwxConnect:
+                    {
+                        this.commandRouter.Restart();
+                        break;
+                    }
+                case ChatAction.IRCwxDisconnect:
+                    {
+                        this.commandRouter.Disconnect();
+                        break;
+                    }
+                case ChatAction.AppCheckSTVersionUpdate:
+                    {                                    
+                        this.CheckForUpdate();
+                        break;
+                    }
+            }
+        }
+        private void OnRecentChannelClick(object a, RoutedEventArgs b)
+        {
+            string header;
+            header = header = ((MenuItem)a).Header.ToString();
+            if (this.commandRouter.IsConnected())
+            {
+                // Switching channel while connected needs confirmation; it then disconnects and
+                // the pending channel is joined when ApplyEntryState sees the disconnect.
+                if (MessageBox.Show(string.Format(StringResolver.LookupString(-2025542187), header), StringResolver.LookupString(-2025542256), MessageBoxButton.OKCancel, MessageBoxImage.Question) == MessageBoxResult.Cancel)
+                {
+                    return;
+                }
+                // Both fields must be set before Disconnect so the state callback can find them.
+                this.reconnectPending = true;
+                this.pendingChannel = header;
+                this.Disconnect();
+            }
+            else
+            {
+                this.SwitchChannel(header);
+            }
+        }
+        private void RefreshRecentMenu()
+        {
+            //
+            if (AppRuntime.GetRecentChannels().bep() == 0)
+            {
+                if (this.serverListMenuItem.Items.Count > 0)
+                {
+                    this.serverListMenuItem.Items.Clear();
+                }
+
+                var item = new MenuItem();
+                item.Header = StringResolver.LookupString(-2025541017);
+                item.IsEnabled = false;
+                this.serverListMenuItem.Items.Add(item);
+            }
+            else
+            {
+                if (this.serverListMenuItem.Items.Count > 0)
+                {
+                    this.serverListMenuItem.Items.Clear();
+                }
+
+                // Resets the recent-channel cursor before walking it, so every refresh lists from
+                // the start.
+                AppRuntime.GetRecentChannels().ya();
+                while (AppRuntime.GetRecentChannels().bes())
+                {
+                    var item = new MenuItem();
+                    item.Header = AppRuntime.GetRecentChannels().ber();
+                    item.Click += this.OnRecentChannelClick;
+                    this.serverListMenuItem.Items.Add(item);
+                }
+            }
+        }
+        public void QueueUiRefresh()
+        {
+            // An empty Invoke waits until the UI thread has processed work queued before it.
+            this.Dispatcher.Invoke(new System.Action(() => { }));
+        }
+        /// <summary>
+        /// 发送加入房间请求
+        /// </summary>
+        /// <param name="a">房间名</param>
+        public void JoinChannel(string a)
+        {
+            this.itemViewController.itemUpdater.go(a);
+        }
+        /// <summary>
+        /// 发送退出房间请求
+        /// </summary>
+        /// <param name="a">房间名</param>
+        public void LeaveChannel(string a)
+        {
+            this.itemViewController.itemUpdater.gp(a);
+        }
+        public void HandleIncoming(string a)
+        {
+            this.notificationWindow.RemoveEntriesByTag(a);
+        }
+        public void AppendChatLine(string a)
+        {
+            this.Dispatcher.Invoke(new System.Action(() => this.WriteLogMessage(a)));
+        }
+        public void AppendMessageFrom(string a, ChatMessage b, string c)
+        {
+            this.Dispatcher.Invoke(new System.Action(() => this.notificationWindow.AddEntryOnUiThread(a, b, c)));
+        }
+        public void ClearPendingState(string a)
+        {
+            if (this.logWindow != null)
+            {
+                this.logWindow.aur();
+            }
+        }
+        public void ForwardNotice(int a, string b, string c)
+        {
+            if (this.userListWindow != null)
+            {
+                this.userListWindow.EnqueueLine(c);
+            }
+            if (this.logWindow != null)
+            {
+                this.logWindow.aur(c);
+            }
+        }
+        public void ForwardStatusUpdate(string a, string b, string c)
+        {
+            if (this.logWindow != null)
+            {
+                this.logWindow.auq(a, b, c);
+            }
+        }
+        public void ShowTopicPanel(int a, string b)
+        {
+            if (this.ruleEditorWindow != null)
+            {
+                this.ruleEditorWindow.EnqueueLine(b);
+            }
+        }
+        public void UpdateUserList(string a)
+        {
+            if (this.listWindow != null)
+            {
+                this.listWindow.yl(a);
+            }
+        }
+        /// <summary>
+        /// Always returns 0; the line is dropped silently when the router is not connected.
+        /// </summary>
+        public int SendRawCommand(string a)
+        {
+            if (this.commandRouter.IsConnected())
+            {
+                this.commandRouter.SendLine(a);
+            }
+            return 0;
+        }
+        /// <summary>
+        /// Like SendRawCommand, but goes through the router's queue rather than sending straight
+        /// away.
+        /// </summary>
+        public int SendAction(string a)
+        {
+            if (this.commandRouter.IsConnected())
+            {
+                this.commandRouter.QueueLine(a);
+            }
+            return 0;
+        }
+        public void ApplyContextMenu(ItemListView.MenuLevel a)
+        {
+            ContextMenu menu = this.chatView.ShowContextMenu(a);
+            this.inputBox.ContextMenu = menu;
+        }
+        /// <summary>
+        /// 新版本更新提示
+        /// </summary>
+        private void ShowUpdateNotice()
+        {
+            if (this.updateAvailable)
+            {
+                var item = new System.Windows.Documents.Run(string.Format(StringResolver.LookupString(-2025541005), this.latestVersion.ToString()));
+                item.FontWeight = FontWeights.Bold;
+                item.Foreground = Brushes.Firebrick;
+
+                this.updateMenuItem.Header = item;
+                this.updateMenuItem.Visibility = System.Windows.Visibility.Visible;
+            }
+            else
+            {
+                if (this.updateMenuItem.Visibility == System.Windows.Visibility.Visible)
+                {
+                    this.updateMenuItem.Visibility = System.Windows.Visibility.Hidden;
+                }
+            }
+        }
+        private void CheckForUpdate()
+        {
+            // Any failure while fetching or parsing the feed, including a malformed version
+            // string, is swallowed; isSucc stays false and the previous updateAvailable and
+            // updateUrl are left as they were.
+            var isSucc = false;
+            try
+            {
+                var feed = new VersionFeed(StringResolver.LookupString(-2025541073));
+                this.latestVersion = new Version(feed.of(StringResolver.LookupString(-2025541097)).Value);
+                this.updateUrl = feed.of(StringResolver.LookupString(-2025540925)).Value;
+                isSucc = true;
+            }
+            catch
+            {
+
+            }
+
+            
+            if (isSucc)
+            {            
+                // The menu is only refreshed when availability flips, so repeated checks with the
+                // same result cause no UI work.
+                var was = this.updateAvailable;
+                if (this.latestVersion <= System.Reflection.Assembly.GetExecutingAssembly().GetName().Version)
+                {
+                    this.updateAvailable = false;
+                }
+                else
+                {
+                    this.updateAvailable = true;
+                }
+                if (was != this.updateAvailable)
+                {
+                    // Invoke blocks the worker thread until the UI thread has updated the menu
+                    // item.
+                    this.Dispatcher.Invoke(new System.Action(() => this.ShowUpdateNotice()));
+                }
+            }
+        }
+        private void StartUpdateCheck() 
+        {
+            // The single BackgroundWorker is shared by connect, disconnect and the update check;
+            // RunWorkerAsync throws InvalidOperationException if the worker is still busy, so a
+            // second request while one is running fails rather than queueing.
+            this.worker.RunWorkerAsync(ChatAction.AppCheckSTVersionUpdate);
+        }
+        /// <summary>
+        /// 从命令行解析命令与参数
+        /// </summary>
+        /// <param name="a">整行文字</param>
+        /// <returns>null或只含有两个元素的数组（第一个元素是命令，第二个元素是参数）</returns>
+        private string[] ParseCommand(string a)
+        {
+            // A lone "/" or empty text yields null, which SubmitInput treats as nothing to run but
+            // still records and clears the input.
+            if (a.Length < 2)
+            {
+                return null;
+            }
+            // Drops the leading slash and splits once on the first space run, so "/key  abc def"
+            // gives ["key", "abc def"]; the argument keeps its inner spaces.
+            var parts = a.Substring(1).Split(new char[]
+            {
+                ' '
+            }, 2, StringSplitOptions.RemoveEmptyEntries);
+            // A text of only a slash followed by spaces splits into nothing and returns null.
+            return parts.Length > 0 ? parts : null;
+        }
+        /// <summary>
+        /// 发送
+        /// </summary>
+        public void SubmitInput()
+        {
+            if (this.commandBox.Text.Length > 0)
+            {
+                if (this.commandBox.Text[0] == '/')
+                {
+                    var cs = this.ParseCommand(this.commandBox.Text);
+                    if (cs != null)
+                    {
+                        //
+                        string vs = cs[0].ToUpper();
+                        if (vs == StringResolver.LookupString(-2025540984))
+                        {
+                            this.ShowHome();
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540968))
+                        {
+                            this.Connect();
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540970))
+                        {
+                            this.Disconnect();
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540743))
+                        {
+                            this.chatLog.ClearLog();
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540747))
+                        {
+                            GC.Collect();
+                            GC.WaitForFullGCComplete();
+                            GC.Collect();
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540798))
+                        {
+                            // With an argument the key is set to it; without one the undo flag is
+                            // passed, so ApplyChannelKey sends the variant that carries no key.
+                            if (cs.Length > 1)
+                            {
+                                this.SetChannelKey(cs[1], false);
+                            }
+                            else
+                            {
+                                this.SetChannelKey(null, true);
+                            }
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540769))
+                        {
+                            this.ClearChannelKey();
+                        }
+                        else if (vs == StringResolver.LookupString(-2025542063))
+                        {
+                            if (cs.Length > 1)
+                            {
+                                this.SendRawCommand(StringResolver.LookupString(-2025542869) + cs[1]);
+                            }
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540822))
+                        {
+                            if (cs.Length > 1)
+                            {
+                                if (this.commandRouter.IsConnected())
+                                {
+                                    this.SendChannelMessage(cs[1]);
+                                }
+                                else
+                                {
+                                    this.chatLog.HandleSystemCommand(StringResolver.LookupString(-2025541540));
+                                }
+                            }
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540827))
+                        {
+                            this.ShowListWindow();
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540812))
+                        {
+                            // This branch records and clears the input before the modal prompt
+                            // opens and then returns early, so the common history step at the end
+                            // is not run twice.
+                            this.inputHistory.beg(this.commandBox.Text);
+                            this.commandBox.Text = string.Empty;
+                            var str = AppRuntime.GuestPass;
+                            str = this.PromptText(StringResolver.LookupString(-2025541619), str);
+                            // A cancelled or blank prompt leaves the stored guest pass unchanged;
+                            // it is only saved when the trimmed value differs.
+                            if (str != null)
+                            {
+                                str = str.Trim();
+                            }
+                            if (!string.IsNullOrEmpty(str) && AppRuntime.GuestPass != str)
+                            {
+                                AppRuntime.GuestPass = str;
+                                AppRuntime.SaveConfiguration();
+                            }
+                            return;
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540860))
+                        {
+                            // This command needs permission level 3 or higher on the account; the
+                            // ones below need level 2.
+                            if (this.appState.Account.ks >= 3)
+                            {
+                                if (cs.Length > 1)
+                                {
+                                    try
+                                    {
+                                        this.SendRawCommand(string.Format(StringResolver.LookupString(-2025541613), this.appState.Label, cs[1]));
+                                        // The local echo is only added after the raw send returns,
+                                        // so a throw from formatting or sending skips it.
+                                        this.chatLog.AddEmoteLine(this.appState.Account, cs[1]);
+                                    }
+                                    catch 
+                                    { 
+                                    }
+                                }
+                            }
+                            else
+                            {
+                                this.chatLog.HandleSystemCommand(StringResolver.LookupString(-2025541382));
+                            }
+                        }
+                        else if (vs == StringResolver.LookupString(-2025543202))
+                        {
+                            if (this.appState.Account.ks >= 2)
+                            {
+                                if (cs.Length > 1)
+                                {
+                                    try
+                                    {
+                                        this.SendRawCommand(string.Format(StringResolver.LookupString(-2025541449), this.appState.Label, cs[1]));
+                                    }
+                                    catch
+                                    {
+
+                                    }
+                                }
+                            }
+                            else
+                            {
+                                this.chatLog.HandleSystemCommand(StringResolver.LookupString(-2025541480));
+                            }
+                        }
+                        else if (vs == StringResolver.LookupString(-2025545704))
+                        {
+                            if (this.appState.Account.ks >= 2)
+                            {
+                                if (cs.Length > 1)
+                                {
+                                    try
+                                    {
+                                        this.SendRawCommand(string.Format(StringResolver.LookupString(-2025541336), this.appState.Label, cs[1]));
+                                    }
+                                    catch
+                                    {
+
+                                    }
+                                }
+                            }
+                            else
+                            {
+                                this.chatLog.HandleSystemCommand(StringResolver.LookupString(-2025541480));
+                            }
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540632))
+                        {
+                            if (this.appState.Account.ks >= 2)
+                            {
+                                if (cs.Length > 1)
+                                {
+                                    try
+                                    {
+                                        this.SendRawCommand(string.Format(StringResolver.LookupString(-2025541325), this.appState.Label, cs[1]));
+                                    }
+                                    catch
+                                    {
+
+                                    }
+                                }
+                            }
+                            else
+                            {
+                                this.chatLog.HandleSystemCommand(StringResolver.LookupString(-2025541480));
+                            }
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540634))
+                        {
+                            if (this.appState.Account.ks >= 2)
+                            {
+                                try
+                                {
+                                    this.SendRawCommand(string.Format(StringResolver.LookupString(-2025541347), this.appState.Label));
+                                }
+                                catch
+                                {
+
+                                }
+                            }
+                            else
+                            {
+                                this.chatLog.HandleSystemCommand(StringResolver.LookupString(-2025541480));
+                            }
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540660))
+                        {
+                            if (this.appState.Account.ks >= 2)
+                            {
+                                try
+                                {
+                                    this.SendRawCommand(string.Format(StringResolver.LookupString(-2025541137), this.appState.Label));
+                                }
+                                catch
+                                {
+
+                                }
+                            }
+                            else
+                            {
+                                this.chatLog.HandleSystemCommand(StringResolver.LookupString(-2025541480));
+                            }
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540654))
+                        {
+                            this.chatLog.HandleSystemCommand(StringResolver.LookupString(-2025541135));
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540694))
+                        {
+                            // Like the guest pass branch, history is recorded and the box cleared
+                            // before the prompt, then the method returns early.
+                            this.inputHistory.beg(this.commandBox.Text);
+                            this.commandBox.Text = string.Empty;
+                            string p2 = string.Empty;
+                            if (cs.Length > 1)
+                            {
+                                p2 = cs[1];
+                            }
+                            p2 = this.PromptText(StringResolver.LookupString(-2025539843), p2);
+                            // Both raw lines are sent only when the prompt returns a non-empty
+                            // value; the argument typed after the command only pre-fills the
+                            // prompt.
+                            if (!string.IsNullOrEmpty(p2))
+                            {
+                                try
+                                {
+                                    this.SendRawCommand(string.Format(StringResolver.LookupString(-2025539928), this.appState.Label, p2));
+                                    this.SendRawCommand(string.Format(StringResolver.LookupString(-2025539919), this.appState.Label, p2));
+                                }
+                                catch
+                                {
+
+                                }
+                            }
+                            return;
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540697))
+                        {
+                            if (cs.Length > 1)
+                            {
+                                // Replaces a placeholder in the user's raw text with the current
+                                // channel before sending it as is.
+                                this.SendRawCommand(cs[1].Replace(StringResolver.LookupString(-2025539961), this.appState.Label));
+                            }
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540687))
+                        {
+                            // The argument is required to be present but is not used in the line
+                            // that is sent.
+                            if (cs.Length > 1)
+                            {
+                                this.SendRawCommand(string.Format(StringResolver.LookupString(-2025539949), this.appState.Label));
+                            }
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540726))
+                        {
+                            this.chatView.RequestRefresh();
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540731))
+                        {
+                            this.chatLog.isLive = true;
+                        }
+                        else if (vs == StringResolver.LookupString(-2025540718))
+                        {
+                            this.chatLog.isLive = false;
+                        }
+                        else if (vs == StringResolver.LookupString(-2025541534))
+                        {
+                            var sr = new System.Text.StringBuilder();
+                            sr.AppendFormat(StringResolver.LookupString(-2025539770), AppRuntime.ReconnectAttempts, AppRuntime.GetRateLimiter().py(), AppRuntime.GetConnectionState().oj(), AppRuntime.GetConnectionState().ok());
+                            this.WriteLogMessage(sr.ToString());
+                        }
+                        else if (vs == StringResolver.LookupString(-2025541515))
+                        {
+                            this.WriteLogMessage(this.chatLog.GetSelectedLength().ToString());
+                        }
+                        else if (vs == StringResolver.LookupString(-2025541565))
+                        {
+                            AppRuntime.SaveConfiguration();
+                        }
+                        else
+                        {
+                            this.chatLog.HandleSystemCommand(string.Format(StringResolver.LookupString(-2025539791), cs[0]));
+                        }
+                    }
+                    //
+                    this.inputHistory.beg(this.commandBox.Text);
+                    this.commandBox.Text = string.Empty;
+                }
+                else
+                {
+                    // A plain message when not connected stays in the box so it can be resent, and
+                    // only a notice is shown.
+                    if (this.commandRouter.IsConnected())
+                    {
+                        // When the style prefix is non-empty the message is wrapped with it, and
+                        // the same wrapped text is both sent and echoed locally.
+                        var eq = AppRuntime.GetMessageStyle().nc.Length > 0 ? string.Format(StringResolver.LookupString(-2025539594), AppRuntime.GetMessageStyle().nc, this.commandBox.Text) : this.commandBox.Text;
+                        this.commandRouter.SendLine(string.Format(StringResolver.LookupString(-2025539619), this.appState.Label, eq));
+                        this.chatLog.AddMessageWithSpan(this.appState.Account, eq);
+                        // History keeps the text as typed, without the style prefix.
+                        this.inputHistory.beg(this.commandBox.Text);
+                        this.commandBox.Text = string.Empty;
+                    }
+                    else
+                    {
+                        this.chatLog.HandleSystemCommand(StringResolver.LookupString(-2025541540));
+                    }
+                }
+            }
+        }
+        /// <summary>
+        /// 发送按钮
+        /// </summary>
+        /// <param name="a"></param>
+        /// <param name="b"></param>
+        private void OnSubmitClick(object a, RoutedEventArgs b)
+        {
+            this.SubmitInput();
+        }
+        public void QueueStateUpdate(ConnectionState2 a)
+        {
+            this.Dispatcher.Invoke(new System.Action(() => this.UpdateStateControls(a)));
+        }
+        public void UpdateStateControls(ConnectionState2 a)
+        {
+            if (a == ConnectionState2.IrcDisconnected)
+            {
+                if (this.ruleEditorWindow != null)
+                {
+                    this.ruleEditorWindow.ShowControllerName();
+                }
+                if (this.userListWindow != null)
+                {
+                    this.userListWindow.UpdateServerLabel();
+                }
+            }
+        }
+        private void QueueEntryUpdate(ChatEntry a)
+        {
+            this.Dispatcher.Invoke(new Action(() => this.ApplyEntryState(a)));
+        }
+
+        /// <summary>
+        /// 状态的改变要更新菜单
+        /// </summary>
+        /// <param name="a"></param>
+        private void ApplyEntryState(ChatEntry a)
+        {
+            switch (a)
+            {
+                case ChatEntry.ClientIpOnOffline:
+                    {
+                        this.SetConnectingState();
+                        break;
+                    }
+                // Connect and disconnect events are handled alike: the menu returns to its idle
+                // state and any pending channel switch starts.
+                case ChatEntry.IrcConnected:
+                case ChatEntry.IrcDisconnected:
+                    {
+                        //
+                        this.disconnectMenuItem.IsEnabled = true;
+                        this.connectMenuItem.IsEnabled = true;
+                        this.reconnectMenuItem.IsEnabled = false;
+
+                        //
+                        if (this.reconnectPending)
+                        {
+                            // SwitchChannel calls Connect, which starts the worker again; the flag
+                            // is cleared afterwards, and an empty pending channel is ignored.
+                            this.SwitchChannel(this.pendingChannel);
+                            this.reconnectPending = false;
+                        }
+                        break;
+                    }
+            }
+        }
+        private void SwitchChannel(string a)
+        {
+            if (!string.IsNullOrEmpty(a))
+            {
+                // Updates the session label and the stored current channel together so both point
+                // at the same channel before connecting.
+                this.appState.Label = AppRuntime.CurrentChannelName = a;
+                this.Connect();
+            }
+        }
+        private void SetConnectingState()
+        {
+            this.disconnectMenuItem.IsEnabled = false;
+            this.connectMenuItem.IsEnabled = false;
+            this.reconnectMenuItem.IsEnabled = true;
+        }
+        private void Connect()
+        {
+            // Missing login, password or channel opens the account dialog instead of connecting;
+            // its closing handler may then call Connect again.
+            if (this.NeedsAccount())
+            {
+                this.ShowServerAccountDialog();
+                return;
+            }
+            // A missing network name, host or zero port shows an error and opens the server list.
+            if (this.IsServerMissing())
+            {
+                System.Windows.MessageBox.Show(StringResolver.LookupString(-2025539678), StringResolver.LookupString(-2025540494), MessageBoxButton.OK, MessageBoxImage.Hand);
+                this.ShowAliasWindow();
+
+                return;
+            }
+            //
+            this.worker.RunWorkerAsync(ChatAction.IRCwxConnect);
+
+            //
+            this.SetConnectingState();
+
+            //
+            AppRuntime.GetRecentChannels().xz(System.DateTime.Now, this.appState.Label);
+            AppRuntime.SaveRecentChannels();
+            this.RefreshRecentMenu();
+        }
+
+
+        private void ShowHome()
+        {
+
+        }
+        private void Disconnect()
+        {
+            this.worker.RunWorkerAsync(ChatAction.IRCwxDisconnect);
+        }
+        private void OnConnectClick(object a, RoutedEventArgs b)
+        {
+            this.Connect();
+        }
+
+        private void EditChannelPassword()
+        {
+            string pw = this.appState.Account.kw;
+            var port = new NamePromptWindow { ValidateInput = false };
+            port.SetEnteredText(pw);
+            port.Title = StringResolver.LookupString(-2025540518);
+            port.Owner = this;
+            port.ShowDialog();
+            pw = port.GetEnteredText();
+            // Whatever the dialog returns is saved as both the account value and the stored
+            // default, with no check that it changed.
+            AppRuntime.DefaultAwayMessage = this.appState.Account.kw = pw;
+            AppRuntime.SaveConfiguration();
+        }
+        /// <summary>
+        /// 弹出输入窗口
+        /// </summary>
+        /// <param name="title"></param>
+        /// <param name="pw"></param>
+        /// <returns></returns>
+        private string PromptText(string title, string pw)
+        {
+            var port = new NamePromptWindow();
+            port.SetEnteredText(pw);
+            port.Title = title;
+            port.Owner = this;
+            port.ShowDialog();
+            return port.GetEnteredText();
+        }
+        //
+        private void ShowLogWindow()
+        {
+            if (this.logWindow == null)
+            {
+                this.logWindow = new LogWindow(this);
+            }
+            this.logWindow.Owner = this;
+            this.logWindow.Show();
+        }
+        public void OnLogWindowClosed()
+        {
+            this.logWindow = null;
+        }
+        private void ShowUserListWindow()
+        {
+            if (this.userListWindow == null)
+            {
+                this.userListWindow = new UserListWindow(this);
+            }
+            this.userListWindow.Owner = this;
+            this.userListWindow.Show();
+        }
+        public void OnUserWindowClosed()
+        {
+            this.userListWindow = null;
+        }
+        private void ShowRuleEditorWindow()
+        {
+            if (this.ruleEditorWindow == null)
+            {
+                this.ruleEditorWindow = new RuleEditorWindow(this);
+            }
+            this.ruleEditorWindow.Owner = this;
+            this.ruleEditorWindow.Show();
+        }
+        public void OnChannelWindowClosed()
+        {
+            this.ruleEditorWindow = null;
+        }
+        private void ShowListWindow()
+        {
+            if (this.listWindow == null)
+            {
+                this.listWindow = new ListWindow(this);
+            }
+            // Unlike the other tool windows, this one is shown without an owner.
+            this.listWindow.Show();
+        }
+        public void OnListWindowClosed()
+        {
+            this.listWindow = null;
+        }
+        private void ShowDiagnosticsWindow()
+        {
+            if (this.diagnosticsWindow == null)
+            {
+                this.diagnosticsWindow = new DiagnosticsWindow();
+            }
+            this.diagnosticsWindow.Owner = this;
+            this.diagnosticsWindow.Show();
+        }
+        /// <summary>
+        /// Despite its name, this clears the diagnostics window reference so the next open creates
+        /// a new one.
+        /// </summary>
+        public void OnSettingsWindowClosed()
+        {
+            this.diagnosticsWindow = null;
+        }
+        private void OnDiagnosticsClick(object a, RoutedEventArgs b)
+        {
+            this.ShowDiagnosticsWindow();
+        }
+        public void ShowAliasWindow()
+        {
+            if (this.serverListWindow == null)
+            {
+                this.serverListWindow = new ServerListWindow(this);
+            }
+            this.serverListWindow.Owner = this;
+            this.serverListWindow.Show();
+        }
+        public void OnAliasWindowClosed()
+        {
+            this.serverListWindow = null;
+        }
+        private void ShowSettingsWindow()
+        {
+            if (this.settingsWindow == null)
+            {
+                this.settingsWindow = new SettingsWindow();
+            }
+            this.settingsWindow.Owner = this;
+            this.settingsWindow.Show();
+        }
+        /// <summary>
+        /// Clears the settings window reference so the next open creates a new window.
+        /// </summary>
+        public void OnAboutWindowClosed()
+        {
+            this.settingsWindow = null;
+        }
+        public void ApplyFontSize()
+        {
+            this.chatLog.ApplyViewSettings();
+            // The list font size is only applied when it differs from the current one and is above
+            // 4, so a stored value of 4 or less keeps the current size.
+            if (AppRuntime.GetMessageStyle().nd != this.chatView.EntryList.FontSize && AppRuntime.GetMessageStyle().nd > 4d)
+            {
+                this.chatView.EntryList.FontSize = AppRuntime.GetMessageStyle().nd;
+            }
+        }
+        private void OnSettingsClick(object a, RoutedEventArgs b)
+        {
+            this.ShowSettingsWindow();
+        }
+        public void OnDialogClosed(bool a)
+        {
+            this.UpdateChannelLabel();
+
+            //
+            this.appState.Label = AppRuntime.CurrentChannelName;
+            this.serverAccountWindow = null;
+
+            //
+            if (a)
+            {
+                this.Connect();
+            }
+        }
+        private bool NeedsAccount()
+        {
+            return this.IsLoginMissing() || this.IsChannelMissing();
+        }
+        private bool IsLoginMissing()
+        {
+            if (string.IsNullOrEmpty(AppRuntime.GetNetworkState().LoginId) || string.IsNullOrEmpty(AppRuntime.GetNetworkState().Password))
+            {
+                return true;
+            }
+            return false;
+        }
+        private bool IsChannelMissing()
+        {
+            if (string.IsNullOrEmpty(AppRuntime.CurrentChannelName))
+            {
+                return true;
+            }
+            return false;
+        }
+        private bool IsServerMissing()
+        {
+            var si = AppRuntime.GetNetworkState();
+            if (string.IsNullOrEmpty(si.NetworkName) || string.IsNullOrEmpty(si.SelectedHost) || si.SelectedPort == 0)
+            {
+                return true;
+            }
+            return false;
+        }
+        private void ShowServerAccountDialog()
+        {
+            if (this.serverAccountWindow == null)
+            {
+                this.serverAccountWindow = new ServerAccountWindow();
+            }
+            this.serverAccountWindow.Owner = this;
+            this.serverAccountWindow.ShowDialog();
+        }
+        private void OnCommandPreviewKeyDown(object a, KeyEventArgs b)
+        {
+            if (b.Key == Key.Up)
+            {
+                // Up first steps back through history; if that is not possible, the current text
+                // is handed to the history and whatever it returns is shown.
+                if (this.inputHistory.wt())
+                {
+                    this.commandBox.Text = this.inputHistory.beh();
+                }
+                else
+                {
+                    if (this.inputHistory.wr())
+                    {
+                        this.commandBox.Text = this.inputHistory.wr(this.commandBox.Text);
+                    }
+                }
+            }
+            else if(b.Key == Key.Down)
+            {
+                if (this.inputHistory.ws())
+                {
+                    this.commandBox.Text = this.inputHistory.beh();
+                }
+            }
+        }
+        private void OnCommandKeyDown(object a, KeyEventArgs b)
+        {
+            if (b.Key == Key.Return)
+            {
+                this.SubmitInput();
+            }
+        }
+        private void OnSelectionChanged(object a, EventArgs b)
+        {
+            this.appState.IsMuted = false;
+            this.inputGrid.Background = Brushes.Transparent;
+            if (!this.appState.Account.kv)
+            {
+                this.inputBox.Foreground = Brushes.Black;
+            }
+            else
+            {
+                this.inputBox.Foreground = Brushes.DimGray;
+            }
+            this.inputBorder.BorderThickness = new Thickness(0d);
+        }
+        public void SendDefaultMessage()
+        {
+            ChatMessage now = this.chatView.GetSelectedEntry();
+            if (now == null)
+            {
+                return;
+            }
+            this.itemViewController.itemUpdater.gm(now, this.appState.Label, string.Empty);
+        }
+        private void OnOpenRequested(object a, EventArgs b)
+        {
+            this.SendDefaultMessage();
+        }
+        /// <summary>
+        /// 获得焦点
+        /// </summary>
+        /// <param name="a"></param>
+        /// <param name="b"></param>
+        private void OnInputGotFocus(object a, RoutedEventArgs b)
+        {
+            // Focus on the status box fires the toggle handler and marks the session muted;
+            // OnSelectionChanged clears the mute again.
+            this.ToggleRequested?.Invoke(this, null);
+            this.appState.IsMuted = true;
+            this.inputBox.Foreground = Brushes.White;
+            this.inputGrid.Background = this.FindResource(StringResolver.LookupString(-2025540562)) as System.Windows.Media.SolidColorBrush;
+            this.inputBorder.BorderThickness = new Thickness(0.5);
+            this.chatView.UpdateButtonState(true, this.appState.Account);
+        }
+        private void OnInputLostFocus(object a, RoutedEventArgs b)
+        {
+            this.inputGrid.Background = Brushes.LightGray;
+            this.inputBox.Foreground = Brushes.Black;
+        }
+        private void OnInputContextMenuOpening(object a, ContextMenuEventArgs b)
+        {
+            // The menu name picks which status level the menu items are built for; an unknown name
+            // leaves the menu as it is.
+            var el = ((FrameworkElement)b.Source).ContextMenu;
+            var name = el.Name;
+            if (name == StringResolver.LookupString(-2025540554))
+            {
+                this.chatView.UpdateMenuState(true, ItemListView.MenuLevel.UserOnline, this.appState.Account, el);
+            }
+            else if (name == StringResolver.LookupString(-2025540589))
+            {
+                this.chatView.UpdateMenuState(true, ItemListView.MenuLevel.UserAway, this.appState.Account, el);
+            }
+            else if (name == StringResolver.LookupString(-2025540355))
+            {
+                this.chatView.UpdateMenuState(true, ItemListView.MenuLevel.UserBusy, this.appState.Account, el);
+            }
+            else if (name == StringResolver.LookupString(-2025540411))
+            {
+                this.chatView.UpdateMenuState(true, ItemListView.MenuLevel.UserInvisible, this.appState.Account, el);
+            }
+        }
+
+        private void OnCopyNameClick(object a, RoutedEventArgs b)
+        {
+            this.chatView.CopyEntryName();
+        }
+        private void OnPromoteClick(object a, RoutedEventArgs b)
+        {
+            this.chatView.TogglePromote();
+        }
+        private void OnFavoriteClick(object a, RoutedEventArgs b)
+        {
+            this.chatView.ToggleFavorite();
+        }
+        private void SendChannelMessage(string a)
+        {
+            // Sends without checking the connection here; SendRawCommand drops the line when not
+            // connected, but the message is still echoed locally.
+            this.SendRawCommand(string.Format(StringResolver.LookupString(-2025540436), this.appState.Label, a));
+            this.chatLog.ShowChatMessage(this.appState.Account, a);
+        }
+        private void OnReplyClick(object a, RoutedEventArgs b)
+        {
+            if (this.commandRouter.IsConnected() && this.commandBox.Text.Length > 0)
+            {
+                this.SendChannelMessage(this.commandBox.Text);
+                this.inputHistory.beg(this.commandBox.Text);
+                this.commandBox.Text = string.Empty;
+            }
+        }
+        private void SetChannelKey(string a, bool b)
+        {
+            this.ApplyChannelKey(a, b, 1);
+        }
+        private void ClearChannelKey()
+        {
+            // Clearing is only sent when the account flag shows a key is currently set.
+            if (this.appState.Account.kv)
+            {
+                this.ApplyChannelKey(null, true, 0);
+            }
+        }
+        /// <summary>
+        /// 发送房间操作
+        /// </summary>
+        /// <param name="a">房间名</param>
+        /// <param name="b">undo</param>
+        /// <param name="c">cmd</param>
+        private void ApplyChannelKey(string a, bool b, int c)
+        {
+            // The key used is the argument if given, else the stored account value; with undo set
+            // no key is used at all.
+            string d = null;
+            if (!b)
+            {
+                if (!string.IsNullOrEmpty(a))
+                {
+                    d = a;
+                }
+                else
+                {
+                    if (!string.IsNullOrEmpty(this.appState.Account.kw))
+                    {
+                        d = this.appState.Account.kw;
+                    }
+                }
+            }
+            // Nothing is sent when not connected; c is 1 to set the key and 0 to remove it, and
+            // other values send nothing.
+            if (this.commandRouter.IsConnected())
+            {
+                if (c == 1)
+                {
+                    if (!string.IsNullOrEmpty(d))
+                    {
+                        this.SendRawCommand(string.Format(StringResolver.LookupString(-2025540468), this.appState.Label, d));
+                    }
+                    else
+                    {
+                        this.SendRawCommand(string.Format(StringResolver.LookupString(-2025540463), this.appState.Label));
+                    }
+                }
+                else if (c == 0)
+                {
+                    this.SendRawCommand(string.Format(StringResolver.LookupString(-2025540255), this.appState.Label));
+                }
+            }
+        }
+
+        private void OnPartClick(object a, RoutedEventArgs b)
+        {
+            // The Key button toggles: it sets a key without a value when none is set and removes
+            // it otherwise.
+            if (!this.appState.Account.kv)
+            {
+                this.ApplyChannelKey(null, true, 1);
+            }
+            else
+            {
+                this.ApplyChannelKey(null, true, 0);
+            }
+        }
+        private void OnEditTargetClick(object a, RoutedEventArgs b)
+        {
+            this.EditChannelPassword();
+        }
+        private void OnDefaultMessageClick(object a, RoutedEventArgs b)
+        {
+            this.SendDefaultMessage();
+        }
+        private void OnWindowClosed(object a, EventArgs b)
+        {
+        }
+        private void OnWindowLoaded(object a, RoutedEventArgs b)
+        {
+            this.windowHandle = AppRuntime.GetWindowHandle(this);
+        }
+        private void OnAccountMenuClick(object a, RoutedEventArgs b)
+        {
+            this.ShowServerAccountDialog();
+        }
+
+        private void OnDisconnectClick(object a, RoutedEventArgs b)
+        {
+            this.Disconnect();
+        }
+
+        private void OnRuleEditorClick(object a, RoutedEventArgs b)
+        {
+            this.ShowRuleEditorWindow();
+        }
+
+        private void OnUserListClick(object a, RoutedEventArgs b)
+        {
+            this.ShowUserListWindow();
+        }
+        private void OnListClick(object a, RoutedEventArgs b)
+        {
+            this.ShowListWindow();
+        }
+        private void OnLogClick(object a, RoutedEventArgs b)
+        {
+            this.ShowLogWindow();
+        }
+        private void OnListMenuClick(object a, RoutedEventArgs b)
+        {
+        }
+        private void OnHelpClick(object a, RoutedEventArgs b)
+        {
+            System.Windows.MessageBox.Show(StringResolver.LookupString(-2025540226), StringResolver.LookupString(-2025540272), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+        }
+        private void OnSupportClick(object a, RoutedEventArgs b)
+        {
+            System.Windows.MessageBox.Show(StringResolver.LookupString(-2025540226), StringResolver.LookupString(-2025540272), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+        }
+        private void OnNetworkMenuClick(object a, RoutedEventArgs b)
+        {
+            this.ShowAliasWindow();
+        }
+        private void OnUpdateMenuClick(object a, RoutedEventArgs b)
+        {
+            // The link is only set after a successful feed read, so before that the click does
+            // nothing.
+            if (!string.IsNullOrEmpty(this.updateUrl))
+            {
+                AppRuntime.OpenUrl(this.updateUrl);
+            }
+        }
+    }
+}

@@ -1,0 +1,4 @@
+internal interface IConnectionSource
+{
+	ISessionState GetSession();
+}
