@@ -231,7 +231,7 @@ bool bInvert);
         if (string.IsNullOrEmpty(networkState.NetworkName))
             return;
 
-        var currentIRCServerInfo = servers.Servers.Where(serv => serv.CategoryName == networkState.NetworkName).FirstOrDefault();
+        var currentIRCServerInfo = servers.Servers.Where(serv => serv.NetworkServerName == networkState.NetworkName).FirstOrDefault();
 
         if (currentIRCServerInfo == null)
             return;
@@ -319,6 +319,14 @@ bool bInvert);
             messageStyle.TimestampOn = config.ChatOptions.DisplaySettings.TimestampOn;
             messageStyle.CPHyperlinksOff = config.ChatOptions.DisplaySettings.CPHyperlinksOff;
             messageStyle.InvitesOff = config.ChatOptions.DisplaySettings.InvitesOff;
+            messageStyle.ShowJoins = config.ChatOptions.EventNotifications.ShowJoins;
+            messageStyle.PlaySoundOnJoin = config.ChatOptions.EventNotifications.PlaySoundOnJoin;
+            messageStyle.ShowAwayAndUserStatusChanges = config.ChatOptions.EventNotifications.ShowAwayAndUserStatusChanges;
+            messageStyle.PlaySoundOnKick = config.ChatOptions.EventNotifications.PlaySoundOnKick;
+            messageStyle.ShowDepartures = config.ChatOptions.EventNotifications.ShowDepartures;
+            messageStyle.PlaySoundOnTaggedUser = config.ChatOptions.EventNotifications.PlaySoundOnTaggedUser;
+            messageStyle.PlaySoundOnInvite = config.ChatOptions.EventNotifications.PlaySoundOnInvite;
+            messageStyle.PlaySoundOnNewWhisp = config.ChatOptions.EventNotifications.PlaySoundOnNewWhisp;
             LoadRecentChannels();
         }
         // Runs even with no config file, so StyleSummary always reflects the current style.

@@ -51,7 +51,7 @@ public sealed class CredentialItem : INotifyPropertyChanged
         {
             switch (ItemType)
             {
-                case AccountListItemKind.Lid:
+                case AccountListItemKind.Account:
                     return string.Format(StringResolver.LookupString(-2025542547), ID,
                         string.IsNullOrWhiteSpace(Mnemonic) ? string.Empty : StringResolver.LookupString(-2025542529) + Mnemonic + StringResolver.LookupString(-2025542538),
                         LoginID);

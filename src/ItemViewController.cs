@@ -608,7 +608,7 @@ internal sealed partial class ItemViewController
         {
             // The text must hold at least two words, or array[1] throws.
             string[] array = text.Split(this.separators, StringSplitOptions.RemoveEmptyEntries);
-            string text2 = AppRuntime.GetNetworkState().tk;
+            string text2 = AppRuntime.GetNetworkState().ProfileBaseUrl;
             if (string.IsNullOrWhiteSpace(text2))
             {
                 this.mainWindow.PostStatusMessage(StringResolver.LookupString(-2025544233));
@@ -665,7 +665,7 @@ internal sealed partial class ItemViewController
                     this.itemCache.ApplyChange(num, update, FlagHelper.EntryChange.Away);
                     this.RequestListRefresh();
                 }
-                if (AppRuntime.GetMessageStyle().nq)
+                if (AppRuntime.GetMessageStyle().ShowAwayAndUserStatusChanges)
                 {
                     this.serverConnection.PostQuitNotice(current, text);
                 }
@@ -693,7 +693,7 @@ internal sealed partial class ItemViewController
                     this.itemCache.ApplyChange(num, update, FlagHelper.EntryChange.Away);
                     this.RequestListRefresh();
                 }
-                if (AppRuntime.GetMessageStyle().nq)
+                if (AppRuntime.GetMessageStyle().ShowAwayAndUserStatusChanges)
                 {
                     this.serverConnection.PostQuitNotice(current, text);
                 }
@@ -728,7 +728,7 @@ internal sealed partial class ItemViewController
                     this.itemCache.ApplyChange(num, update, FlagHelper.EntryChange.Away);
                     this.RequestListRefresh();
                 }
-                if (AppRuntime.GetMessageStyle().nq)
+                if (AppRuntime.GetMessageStyle().ShowAwayAndUserStatusChanges)
                 {
                     if (!current.kx || current.ks > 4)
                     {
@@ -764,7 +764,7 @@ internal sealed partial class ItemViewController
                     this.itemCache.ApplyChange(num, update, FlagHelper.EntryChange.Away);
                     this.RequestListRefresh();
                 }
-                if (AppRuntime.GetMessageStyle().nq)
+                if (AppRuntime.GetMessageStyle().ShowAwayAndUserStatusChanges)
                 {
                     if (!current.kx || current.ks > 4)
                     {

@@ -117,17 +117,17 @@ namespace AccountSelector
             if (this.Sink != null)
             {
                 this.Sink(string.Format(StringResolver.LookupString(-2025523317), 
-                    (object) this.Session.om.si,
+                    (object) this.Session.om.Label,
                     (object) this.Session.ol.kn, 
                     (object) this.InputBox.Text));
 
                 string text;
-                if (AppRuntime.GetMessageStyle().nc.Length > 0)
-                    text = string.Format(StringResolver.LookupString(-2025539594), AppRuntime.GetMessageStyle().nc, (object)this.InputBox.Text);
+                if (AppRuntime.GetMessageStyle().StyleSummary.Length > 0)
+                    text = string.Format(StringResolver.LookupString(-2025539594), AppRuntime.GetMessageStyle().StyleSummary, (object)this.InputBox.Text);
                 else
                     text = this.InputBox.Text;
 
-                this.ChatView.AddMessageWithSpan(this.Session.om.sf, text);
+                this.ChatView.AddMessageWithSpan(this.Session.om.Account, text);
                 this.history.beg(this.InputBox.Text);
                 this.InputBox.Text = string.Empty;
                 if (!this.tabMarked)
@@ -197,11 +197,11 @@ namespace AccountSelector
         private void PostButton_Click(object sender, RoutedEventArgs e)
         {
             if (this.Sink != null) {
-                this.Sink(string.Format(StringResolver.LookupString(-2025523308), (object)this.Session.om.si,
+                this.Sink(string.Format(StringResolver.LookupString(-2025523308), (object)this.Session.om.Label,
                     (object)this.Session.ol.kn, 
                     (object)this.InputBox.Text));
 
-                this.ChatView.ShowChatMessage(this.Session.om.sf, this.InputBox.Text);
+                this.ChatView.ShowChatMessage(this.Session.om.Account, this.InputBox.Text);
                 this.history.beg(this.InputBox.Text);
                 this.InputBox.Text = string.Empty;
                 if (!this.tabMarked) {

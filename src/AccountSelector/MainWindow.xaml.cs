@@ -103,6 +103,7 @@ namespace AccountSelector
             this.checkTimer = new DispatcherTimer();
             this.checkTimer.Tick += this.OnCheckTimerTick;
             this.checkTimer.Interval = System.TimeSpan.FromMinutes(15d);
+            this.checkTimer.Start();
         }
         private void OnCreated()
         {
@@ -226,11 +227,11 @@ namespace AccountSelector
 
                 // Resets the recent-channel cursor before walking it, so every refresh lists from
                 // the start.
-                AppRuntime.GetRecentChannels().ya();
-                while (AppRuntime.GetRecentChannels().bes())
+                AppRuntime.GetRecentChannels().GetFirst();
+                while (AppRuntime.GetRecentChannels().HasMoreElements())
                 {
                     var item = new MenuItem();
-                    item.Header = AppRuntime.GetRecentChannels().ber();
+                    item.Header = AppRuntime.GetRecentChannels().GetNextElement();
                     item.Click += this.OnRecentChannelClick;
                     this.serverListMenuItem.Items.Add(item);
                 }
@@ -745,7 +746,7 @@ namespace AccountSelector
                     {
                         // When the style prefix is non-empty the message is wrapped with it, and
                         // the same wrapped text is both sent and echoed locally.
-                        var eq = AppRuntime.GetMessageStyle().nc.Length > 0 ? string.Format(StringResolver.LookupString(-2025539594), AppRuntime.GetMessageStyle().nc, this.commandBox.Text) : this.commandBox.Text;
+                        var eq = AppRuntime.GetMessageStyle().StyleSummary.Length > 0 ? string.Format(StringResolver.LookupString(-2025539594), AppRuntime.GetMessageStyle().StyleSummary, this.commandBox.Text) : this.commandBox.Text;
                         this.commandRouter.SendLine(string.Format(StringResolver.LookupString(-2025539619), this.appState.Label, eq));
                         this.chatLog.AddMessageWithSpan(this.appState.Account, eq);
                         // History keeps the text as typed, without the style prefix.
@@ -866,7 +867,7 @@ namespace AccountSelector
             this.SetConnectingState();
 
             //
-            AppRuntime.GetRecentChannels().xz(System.DateTime.Now, this.appState.Label);
+            AppRuntime.GetRecentChannels().AddToRecentlyCreatedChannelsList(System.DateTime.Now, this.appState.Label);
             AppRuntime.SaveRecentChannels();
             this.RefreshRecentMenu();
         }
@@ -1022,9 +1023,9 @@ namespace AccountSelector
             this.chatLog.ApplyViewSettings();
             // The list font size is only applied when it differs from the current one and is above
             // 4, so a stored value of 4 or less keeps the current size.
-            if (AppRuntime.GetMessageStyle().nd != this.chatView.EntryList.FontSize && AppRuntime.GetMessageStyle().nd > 4d)
+            if (AppRuntime.GetMessageStyle().FontSize != this.chatView.EntryList.FontSize && AppRuntime.GetMessageStyle().FontSize > 4d)
             {
-                this.chatView.EntryList.FontSize = AppRuntime.GetMessageStyle().nd;
+                this.chatView.EntryList.FontSize = AppRuntime.GetMessageStyle().FontSize;
             }
         }
         private void OnSettingsClick(object a, RoutedEventArgs b)

@@ -14,6 +14,9 @@ using System.Windows.Media.Media3D;
 using System.Windows.Media.TextFormatting;
 using System.Windows.Shell;
 using AccountSelector;
+using SettingsStore = AppRuntime;
+using StringResources = StringResolver;
+using UserSettings = ChatSettings;
 
 
 namespace AccountSelector {
@@ -172,7 +175,7 @@ namespace AccountSelector {
                 if (fontFamilyBox.SelectedIndex >= 0) {
                     previewLabel.FontFamily = new System.Windows.Media.FontFamily((string)fontFamilyBox.SelectedValue);
                 } else {
-                    previewLabel.FontFamily = new System.Windows.Media.FontFamily(settings.FontName());
+                    previewLabel.FontFamily = new System.Windows.Media.FontFamily(settings.GetFontFamily());
                 }
             } catch {
             }
@@ -180,7 +183,7 @@ namespace AccountSelector {
                 if (colorBox.SelectedIndex >= 0) {
                     previewLabel.Foreground = (System.Windows.Media.Brush)brushConverter.ConvertFromString((string)colorBox.SelectedValue);
                 } else {
-                    previewLabel.Foreground = (System.Windows.Media.Brush)brushConverter.ConvertFromString(settings.FontColor());
+                    previewLabel.Foreground = (System.Windows.Media.Brush)brushConverter.ConvertFromString(settings.GetColor());
                 }
             } catch {
             }
@@ -211,35 +214,35 @@ namespace AccountSelector {
         }
         
         private void LoadSettings() {
-            fontFamilyBox.SelectedValue = settings.FontName();
-            colorBox.SelectedValue = settings.FontColor();
+            fontFamilyBox.SelectedValue = settings.GetFontFamily();
+            colorBox.SelectedValue = settings.GetColor();
             boldCheckBox.IsChecked = settings.Bold;
             italicCheckBox.IsChecked = settings.Italic;
             fontSizeBox.SelectedIndex = FindFontSizeIndex(settings.FontSize);
-            customSizeCheckBox.IsChecked = settings.UseCustomSize;
-            customSizeTextBox.Text = settings.CustomSize.ToString();
-            option1CheckBox.IsChecked = settings.Option1;
-            option2CheckBox.IsChecked = settings.Option2;
-            option3CheckBox.IsChecked = settings.Option3;
-            option4CheckBox.IsChecked = settings.Option4;
-            option5CheckBox.IsChecked = settings.Option5;
-            option6CheckBox.IsChecked = settings.Option6;
-            option7CheckBox.IsChecked = settings.Option7;
-            display1CheckBox.IsChecked = settings.Display1;
-            display2CheckBox.IsChecked = settings.Display2;
-            display3CheckBox.IsChecked = settings.Display3;
-            display4CheckBox.IsChecked = settings.Display4;
-            display5CheckBox.IsChecked = settings.Display5;
-            display6CheckBox.IsChecked = settings.Display6;
-            display7CheckBox.IsChecked = settings.Display7;
-            display8CheckBox.IsChecked = settings.Display8;
-            if (fontFamilyBox.SelectedIndex == -1 && !string.IsNullOrEmpty(settings.FontName())) {
-                fontItems.Add(new ComboItem(settings.FontName(), settings.FontName()));
-                fontFamilyBox.SelectedValue = settings.FontName();
+            customSizeCheckBox.IsChecked = settings.AutoTruncate;
+            customSizeTextBox.Text = settings.CPMaxMessages.ToString();
+            option1CheckBox.IsChecked = settings.AntialiasCPText;
+            option2CheckBox.IsChecked = settings.EmotsOff;
+            option3CheckBox.IsChecked = settings.CPTextFormattingOff;
+            option4CheckBox.IsChecked = settings.NewWhispsOff;
+            option5CheckBox.IsChecked = settings.TimestampOn;
+            option6CheckBox.IsChecked = settings.CPHyperlinksOff;
+            option7CheckBox.IsChecked = settings.InvitesOff;
+            display1CheckBox.IsChecked = settings.ShowJoins;
+            display2CheckBox.IsChecked = settings.PlaySoundOnJoin;
+            display3CheckBox.IsChecked = settings.ShowAwayAndUserStatusChanges;
+            display4CheckBox.IsChecked = settings.PlaySoundOnKick;
+            display5CheckBox.IsChecked = settings.ShowDepartures;
+            display6CheckBox.IsChecked = settings.PlaySoundOnTaggedUser;
+            display7CheckBox.IsChecked = settings.PlaySoundOnInvite;
+            display8CheckBox.IsChecked = settings.PlaySoundOnNewWhisp;
+            if (fontFamilyBox.SelectedIndex == -1 && !string.IsNullOrEmpty(settings.GetFontFamily())) {
+                fontItems.Add(new ComboItem(settings.GetFontFamily(), settings.GetFontFamily()));
+                fontFamilyBox.SelectedValue = settings.GetFontFamily();
             }
-            if (colorBox.SelectedIndex == -1 && !string.IsNullOrEmpty(settings.FontColor())) {
-                colorItems.Add(new ComboItem(settings.FontColor(), settings.FontColor()));
-                colorBox.SelectedValue = settings.FontColor();
+            if (colorBox.SelectedIndex == -1 && !string.IsNullOrEmpty(settings.GetColor())) {
+                colorItems.Add(new ComboItem(settings.GetColor(), settings.GetColor()));
+                colorBox.SelectedValue = settings.GetColor();
             }
             if (fontSizeBox.SelectedIndex == -1 && settings.FontSize > 1d) {
                 System.Windows.Controls.ComboBoxItem item = new System.Windows.Controls.ComboBoxItem();
@@ -252,37 +255,37 @@ namespace AccountSelector {
         
         private void SaveSettings() {
             try {
-                settings.FontName((string)fontFamilyBox.SelectedValue);
+                settings.SetFontFamily((string)fontFamilyBox.SelectedValue);
             } catch {
             }
             try {
-                settings.FontColor((string)colorBox.SelectedValue);
+                settings.SetColor((string)colorBox.SelectedValue);
             } catch {
             }
             settings.Bold = boldCheckBox.IsChecked.Value;
             settings.Italic = italicCheckBox.IsChecked.Value;
             SettingsStore.BuildStyleSummary(settings);
             settings.FontSize = (fontSizeBox.SelectedItem as System.Windows.Controls.ComboBoxItem).FontSize;
-            settings.UseCustomSize = customSizeCheckBox.IsChecked.Value;
+            settings.AutoTruncate = customSizeCheckBox.IsChecked.Value;
             try {
-                settings.CustomSize = System.Convert.ToInt32(customSizeTextBox.Text);
+                settings.CPMaxMessages = System.Convert.ToInt32(customSizeTextBox.Text);
             } catch {
             }
-            settings.Option1 = option1CheckBox.IsChecked.Value;
-            settings.Option2 = option2CheckBox.IsChecked.Value;
-            settings.Option3 = option3CheckBox.IsChecked.Value;
-            settings.Option4 = option4CheckBox.IsChecked.Value;
-            settings.Option5 = option5CheckBox.IsChecked.Value;
-            settings.Option6 = option6CheckBox.IsChecked.Value;
-            settings.Option7 = option7CheckBox.IsChecked.Value;
-            settings.Display1 = display1CheckBox.IsChecked.Value;
-            settings.Display2 = display2CheckBox.IsChecked.Value;
-            settings.Display3 = display3CheckBox.IsChecked.Value;
-            settings.Display4 = display4CheckBox.IsChecked.Value;
-            settings.Display5 = display5CheckBox.IsChecked.Value;
-            settings.Display6 = display6CheckBox.IsChecked.Value;
-            settings.Display7 = display7CheckBox.IsChecked.Value;
-            settings.Display8 = display8CheckBox.IsChecked.Value;
+            settings.AntialiasCPText = option1CheckBox.IsChecked.Value;
+            settings.EmotsOff = option2CheckBox.IsChecked.Value;
+            settings.CPTextFormattingOff = option3CheckBox.IsChecked.Value;
+            settings.NewWhispsOff = option4CheckBox.IsChecked.Value;
+            settings.TimestampOn = option5CheckBox.IsChecked.Value;
+            settings.CPHyperlinksOff = option6CheckBox.IsChecked.Value;
+            settings.InvitesOff = option7CheckBox.IsChecked.Value;
+            settings.ShowJoins = display1CheckBox.IsChecked.Value;
+            settings.PlaySoundOnJoin = display2CheckBox.IsChecked.Value;
+            settings.ShowAwayAndUserStatusChanges = display3CheckBox.IsChecked.Value;
+            settings.PlaySoundOnKick = display4CheckBox.IsChecked.Value;
+            settings.ShowDepartures = display5CheckBox.IsChecked.Value;
+            settings.PlaySoundOnTaggedUser = display6CheckBox.IsChecked.Value;
+            settings.PlaySoundOnInvite = display7CheckBox.IsChecked.Value;
+            settings.PlaySoundOnNewWhisp = display8CheckBox.IsChecked.Value;
             SettingsStore.SaveConfiguration();
             isDirty = false;
             if (ownerWindow != null) {
@@ -313,7 +316,7 @@ namespace AccountSelector {
         private void buttonOk_Click(object sender, System.Windows.RoutedEventArgs e) {
             int customSize = -1;
             if (!customSizeTextBox.IsEnabled) {
-                customSizeTextBox.Text = settings.CustomSize.ToString();
+                customSizeTextBox.Text = settings.CPMaxMessages.ToString();
             }
             if (SettingsStore.TryParseFailed(customSizeTextBox.Text, out customSize)) {
                 System.Windows.MessageBox.Show(StringResources.LookupString(-2025552868), StringResources.LookupString(-2025540127), System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand);
@@ -323,7 +326,7 @@ namespace AccountSelector {
                 System.Windows.MessageBox.Show(StringResources.LookupString(-2025552646), StringResources.LookupString(-2025540127), System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand);
                 return;
             }
-            if (customSize != settings.CustomSize) {
+            if (customSize != settings.CPMaxMessages) {
                 isDirty = true;
             }
             if (isDirty) {

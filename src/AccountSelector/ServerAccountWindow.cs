@@ -183,10 +183,9 @@ namespace AccountSelector {
         }
 
         /// <summary>
-        /// The new account's ID comes from the store, and the account is inserted at that same
-        /// index. For example, with IDs 1 and 2 the store gives 3 and the item goes to index 3,
-        /// just before the separator. This position matches SelectCurrentAccount, which selects ID
-        /// - 1.
+        /// The new account's ID comes from the store, and the account is inserted at index ID - 1.
+        /// For example, with IDs 1 and 2 the store gives 3 and the item goes to index 2, just
+        /// before the separator. This position matches SelectCurrentAccount, which selects ID - 1.
         /// </summary>
         private void AddAccount(CredentialItem account) {
             if (this.serverComboBox.SelectedIndex == -1) {
@@ -199,7 +198,7 @@ namespace AccountSelector {
             int newId = AppRuntime.GetCredentials().NextAccountId(networkName);
             account.ID = newId;
             AccountRecord record = new AccountRecord { Id = account.ID, Lid = account.LoginID, Pwd = account.Pwd, Storepass = account.bSavePwd, Mnemonic = account.Mnemonic };
-            this.accountItems.Insert(newId, account);
+            this.accountItems.Insert(newId - 1, account);
             AppRuntime.GetCredentials().AddAccount(networkName, record);
             AppRuntime.GetCredentials().Save();
         }

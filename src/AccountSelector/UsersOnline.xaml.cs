@@ -68,8 +68,8 @@ namespace AccountSelector
         
         public void UpdateServerLabel()
         {
-            if (!string.IsNullOrEmpty(this.mainWindow.appState.tc())) {
-                this.HeaderLabel.Content = StringResolver.LookupString(-2025522914) + mainWindow.appState.tc();
+            if (!string.IsNullOrEmpty(this.mainWindow.appState.GetNote())) {
+                this.HeaderLabel.Content = StringResolver.LookupString(-2025522914) + mainWindow.appState.GetNote();
             }
         }
         
@@ -83,7 +83,7 @@ namespace AccountSelector
             this.CountLabel.Content = StringResolver.LookupString(-2025522711);
             this.users.Clear();
             
-            this.mainWindow.SendRawCommand(string.Format(StringResolver.LookupString(-2025537536), (object) this.mainWindow.appState.si));
+            this.mainWindow.SendRawCommand(string.Format(StringResolver.LookupString(-2025537536), (object) this.mainWindow.appState.Label));
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)

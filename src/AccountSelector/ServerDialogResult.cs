@@ -1,0 +1,8 @@
+namespace AccountSelector
+{
+public enum ServerDialogResult
+{
+	Cancel,
+	OK
+}
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace AccountSelector
+{
+    public sealed partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Connection events the router reports through its Notifier.
+/// </summary>
+public enum ChatEntry
+{
+	ClientIpOnOffline,
+	IrcConnected,
+	IrcDisconnected
+}

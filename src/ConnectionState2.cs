@@ -1,0 +1,5 @@
+public enum ConnectionState2
+{
+	Connected,
+	IrcDisconnected
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// How a member left the channel.
+/// </summary>
+public enum ItemActionKind
+{
+	Leave,
+	Quit,
+	Kick
+}

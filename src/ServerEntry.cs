@@ -1,0 +1,6 @@
+public sealed class ServerEntry
+{
+    public string Host;
+
+    public int Port;
+}
