@@ -13,4 +13,12 @@ public sealed class AccountRecord
     public bool Storepass { get; set; }
 
     public string Mnemonic { get; set; }
+
+    /// <summary>
+    /// Newtonsoft.Json asks this before writing Pwd.
+    /// </summary>
+    public bool ShouldSerializePwd()
+    {
+        return this.Storepass;
+    }
 }

@@ -5,6 +5,11 @@ using System.Collections.Generic;
 /// </summary>
 public sealed class NetworkEntry
 {
+    /// <summary>
+    /// The store holding this entry; not written to the file.
+    /// </summary>
+    internal AccountStore Store;
+
     public string NetworkName { get; set; }
 
     public int SelectedAccountId { get; set; }
@@ -16,8 +21,12 @@ public sealed class NetworkEntry
         return this.SelectedAccountId;
     }
 
+    /// <summary>
+    /// Saves the store at once, since the selection dialog saves only the config file.
+    /// </summary>
     public void SetSelectedAccountId(int id)
     {
         this.SelectedAccountId = id;
+        this.Store.Save();
     }
 }
