@@ -1198,6 +1198,17 @@ internal sealed partial class ItemViewController
     {
         this.mainWindow.ShowTopicPanel(code, text);
     }
+    private void HandleInviteEvent(string channel, ChatMessage inviter, string text)
+    {
+        if (!AppRuntime.GetMessageStyle().InvitesOff)
+        {
+            this.mainWindow.AppendMessageFrom(channel, inviter, text);
+            if (AppRuntime.GetMessageStyle().PlaySoundOnInvite)
+            {
+                AppRuntime.PlayAlertSound();
+            }
+        }
+    }
     private void SendStatus(string line)
     {
         if (this.statusHandler != null)
@@ -1252,6 +1263,7 @@ internal sealed partial class ItemViewController
         router.OnNumbered = new CommandRouter.NumberedHandler(this.HandleEvent);
         router.OnPoint = new CommandRouter.PointHandler(this.HandleTimestamp);
         router.OnScreen = new CommandRouter.ScreenHandler(this.HandleChannelEvent);
+        router.OnInvite = new CommandRouter.InviteHandler(this.HandleInviteEvent);
         this.statusHandler = new ItemViewController.StatusHandler(router.SendLine);
         this.messageHandler = new ItemViewController.MessageHandler(router.QueueLine);
     }

@@ -1,12 +1,14 @@
-using System;
-
 namespace AccountSelector
 {
     public sealed partial class NotificationWindow
     {
         private sealed partial class DispatchState
         {
-            public void art() { throw new NotImplementedException(); }
+            public void art()
+            {
+                this.window.AddEntry(this.message, this.entry, this.content);
+                this.window.Show();
+            }
         }
     }
 }
