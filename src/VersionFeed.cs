@@ -1,4 +1,4 @@
-using System;
+using System.Linq;
 using System.Xml.Linq;
 
 /// <summary>
@@ -6,6 +6,17 @@ using System.Xml.Linq;
 /// </summary>
 public sealed class VersionFeed
 {
-    public VersionFeed(string address) { throw new NotImplementedException(); }
-    public XElement of(string name) { throw new NotImplementedException(); }
+    private XDocument document;
+
+    /// <summary>Loads at once; an address that cannot be read throws here.</summary>
+    public VersionFeed(string address)
+    {
+        this.document = XDocument.Load(address);
+    }
+
+    /// <summary>The first element of that name at any depth, or null.</summary>
+    public XElement of(string name)
+    {
+        return this.document.Descendants(name).FirstOrDefault();
+    }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using System.Windows.Controls;
 
 namespace AccountSelector
 {
@@ -8,9 +9,30 @@ namespace AccountSelector
     /// </summary>
     public sealed class LogWindow : Window
     {
-        public LogWindow(MainWindow2 owner) { throw new NotImplementedException(); }
-        public void aur() { throw new NotImplementedException(); }
-        public void aur(string line) { throw new NotImplementedException(); }
-        public void auq(string source, string key, string value) { throw new NotImplementedException(); }
+        private MainWindow2 mainWindow;
+        private ListBox lines = new ListBox();
+
+        public LogWindow(MainWindow2 owner)
+        {
+            this.mainWindow = owner;
+            this.Content = this.lines;
+            this.Closed += (sender, e) => this.mainWindow.OnLogWindowClosed();
+        }
+
+        /// <summary>Marks the end of a mode change.</summary>
+        public void aur()
+        {
+            this.Dispatcher.BeginInvoke(new Action(() => this.lines.Items.Add(new Separator())));
+        }
+
+        public void aur(string line)
+        {
+            this.Dispatcher.BeginInvoke(new Action(() => this.lines.Items.Add(line)));
+        }
+
+        public void auq(string source, string key, string value)
+        {
+            this.aur(source + " PROP " + key + " " + value);
+        }
     }
 }
