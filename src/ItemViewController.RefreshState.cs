@@ -1,9 +1,10 @@
-using System;
-
 internal sealed partial class ItemViewController
 {
     private sealed partial class RefreshState
     {
-        public void Apply() { throw new NotImplementedException(); }
+        public void Apply()
+        {
+            this.Owner.mainWindow.Title = this.Prefix + this.Owner.appState.Label;
+        }
     }
 }
