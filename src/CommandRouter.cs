@@ -1,6 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 
 /// <summary>
 /// The connection to an IRC server: sends lines, reads lines on a background thread and raises
@@ -130,28 +134,466 @@ public sealed class CommandRouter
 
     public MessageCallback Output;
 
+    private readonly object sync = new object();
+    private TcpClient client;
+    private StreamWriter writer;
+    private BufferPool queue;
+    private ConnectionState counters;
+    private Timer sender;
+
     public void Restart()
     {
-        throw new NotImplementedException();
+        NetworkState state = AppRuntime.GetNetworkState();
+        if (this.IsConnected())
+        {
+            AppRuntime.ReconnectAttempts++;
+        }
+        this.Open(state.SelectedHost, state.SelectedPort, state.LoginId, state.Password, AppRuntime.GetRateLimiter(), AppRuntime.GetConnectionState(), state.IrcMessagesPerSec);
+    }
+
+    /// <summary>
+    /// Restart's work without AppRuntime: connects, registers and starts the reader and the queue.
+    /// </summary>
+    internal void Open(string host, int port, string login, string password, BufferPool queue, ConnectionState counters, int linesPerSecond)
+    {
+        this.Close(this.client);
+        this.queue = queue;
+        this.counters = counters;
+        queue.Clear();
+        this.Output?.Invoke(host + ":" + port);
+        TcpClient client = new TcpClient();
+        try
+        {
+            client.Connect(host, port);
+        }
+        catch (SocketException e)
+        {
+            client.Close();
+            this.Output?.Invoke(e.Message);
+            return;
+        }
+        StreamReader reader = new StreamReader(client.GetStream());
+        lock (this.sync)
+        {
+            this.writer = new StreamWriter(client.GetStream());
+            this.client = client;
+            this.sender = new Timer(this.SendQueued, null, 0, 1000 / linesPerSecond);
+        }
+        this.Notifier?.Invoke(ChatEntry.ClientIpOnOffline);
+        if (!string.IsNullOrEmpty(password))
+        {
+            this.SendLine("PASS " + password);
+        }
+        this.SendLine("NICK " + login);
+        this.SendLine("USER " + login + " 0 * :" + login);
+        Thread thread = new Thread(() => this.Read(client, reader));
+        thread.IsBackground = true;
+        thread.Start();
     }
 
     public void Disconnect()
     {
-        throw new NotImplementedException();
+        if (this.IsConnected())
+        {
+            this.SendLine("QUIT");
+        }
+        this.Close(this.client);
     }
 
     public bool IsConnected()
     {
-        throw new NotImplementedException();
+        return this.client != null;
     }
 
     public void SendLine(string line)
     {
-        throw new NotImplementedException();
+        try
+        {
+            lock (this.sync)
+            {
+                this.writer.Write(line + "\r\n");
+                this.writer.Flush();
+            }
+            this.counters.AddSent();
+        }
+        catch (Exception e)
+        {
+            this.Output?.Invoke(e.Message);
+        }
     }
 
     public void QueueLine(string line)
     {
-        throw new NotImplementedException();
+        this.queue.Add(line);
+    }
+
+    private void SendQueued(object state)
+    {
+        string line = this.queue.Take();
+        if (line != null)
+        {
+            this.SendLine(line);
+        }
+    }
+
+    /// <summary>
+    /// Closes the connection when it is still the current one, so an old reader leaves a new
+    /// connection alone.
+    /// </summary>
+    private void Close(TcpClient which)
+    {
+        lock (this.sync)
+        {
+            if (which != null && which == this.client)
+            {
+                this.sender.Dispose();
+                this.client.Close();
+                this.client = null;
+            }
+        }
+    }
+
+    private void Read(TcpClient client, StreamReader reader)
+    {
+        try
+        {
+            string line;
+            while ((line = reader.ReadLine()) != null)
+            {
+                this.counters.AddReceived();
+                this.Route(line);
+            }
+        }
+        catch (Exception e)
+        {
+            // A read that fails because this side closed the socket is no error to report.
+            if (client == this.client)
+            {
+                this.Output?.Invoke(e.Message);
+            }
+        }
+        this.Close(client);
+        this.Output?.Invoke("QUIT");
+        this.Notifier?.Invoke(ChatEntry.IrcDisconnected);
+    }
+
+    /// <summary>
+    /// Splits a line into the prefix (empty when there is none), the command and the parameters,
+    /// the trailing one last.
+    /// </summary>
+    internal static List<string> SplitLine(string line)
+    {
+        List<string> parts = new List<string>();
+        if (line[0] != ':')
+        {
+            parts.Add(string.Empty);
+        }
+        int trailing = line.IndexOf(" :", StringComparison.Ordinal);
+        string head = trailing < 0 ? line : line.Substring(0, trailing);
+        parts.AddRange(head.TrimStart(':').Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+        if (trailing >= 0)
+        {
+            parts.Add(line.Substring(trailing + 2));
+        }
+        return parts;
+    }
+
+    /// <summary>
+    /// Splits the letters and parameters of a channel MODE: k and l changes go to settings, member
+    /// letters with their nicks to members, and the plain letters come back with their signs.
+    /// </summary>
+    internal static string SplitModes(List<string> args, List<FlagChange> settings, List<FlagChange> members)
+    {
+        StringBuilder plain = new StringBuilder();
+        char sign = '+';
+        char shown = ' ';
+        int next = 1;
+        foreach (char letter in args[0])
+        {
+            if (letter == '+' || letter == '-')
+            {
+                sign = letter;
+                continue;
+            }
+            FlagChange change = new FlagChange();
+            change.Operation = sign;
+            change.FlagBit = letter;
+            if (FlagHelper.FlagFromLetter(letter) != 0)
+            {
+                change.ItemName = Arg(args, next++);
+                members.Add(change);
+            }
+            else if (letter == 'k' || letter == 'l')
+            {
+                if (sign == '+' || letter == 'k')
+                {
+                    change.ItemName = Arg(args, next++);
+                }
+                settings.Add(change);
+            }
+            else if ("beI".IndexOf(letter) >= 0)
+            {
+                next++;
+            }
+            else
+            {
+                if (sign != shown)
+                {
+                    plain.Append(sign);
+                    shown = sign;
+                }
+                plain.Append(letter);
+            }
+        }
+        return plain.ToString();
+    }
+
+    /// <summary>
+    /// A member from a name of 353 or JOIN: leading prefix characters become flags.
+    /// </summary>
+    internal static ChatMessage ToMember(string name)
+    {
+        ChatMessage member = new ChatMessage();
+        int i = 0;
+        int at;
+        while (i < name.Length && (at = "+@%~.&".IndexOf(name[i])) >= 0)
+        {
+            int flag = FlagHelper.FlagFromLetter("vohqqQ"[at]);
+            if (flag == -1)
+            {
+                member.ky = true;
+            }
+            else
+            {
+                member.kr |= flag;
+            }
+            i++;
+        }
+        member.kn = name.Substring(i);
+        member.km = FlagHelper.ToDisplayName(member.kn);
+        return member;
+    }
+
+    private static string Arg(List<string> args, int index)
+    {
+        return index < args.Count ? args[index] : string.Empty;
+    }
+
+    /// <summary>
+    /// Raises the delegate that fits one incoming line.
+    /// </summary>
+    internal void Route(string line)
+    {
+        List<string> p = SplitLine(line);
+        string source = p[0];
+        string command = p[1].ToUpperInvariant();
+        p.RemoveRange(0, 2);
+        string nick = source.Split('!')[0];
+        string first = Arg(p, 0);
+        string last = p.Count > 0 ? p[p.Count - 1] : string.Empty;
+        string own = this.Connection.Account.kn;
+        int code;
+        if (command.Length == 3 && int.TryParse(command, out code))
+        {
+            this.RouteNumeric(code, source, p, last, line);
+            return;
+        }
+        switch (command)
+        {
+            case "PING":
+                this.SendLine("PONG :" + last);
+                return;
+            case "JOIN":
+                this.OnBlockData?.Invoke(ToMember(nick), first);
+                if (nick == own)
+                {
+                    // Asks for the channel modes (324), which the mode handlers build on.
+                    this.SendLine("MODE " + first);
+                }
+                return;
+            case "PART":
+                this.OnSetValue?.Invoke(nick, first);
+                return;
+            case "QUIT":
+                this.OnRemove?.Invoke(nick);
+                return;
+            case "KICK":
+                this.OnFullUpdate?.Invoke(nick, first, Arg(p, 1), Arg(p, 2));
+                return;
+            case "NICK":
+                this.OnAttribute?.Invoke(nick, first);
+                return;
+            case "TOPIC":
+                this.OnTopic?.Invoke(nick, first, last);
+                return;
+            case "PROP":
+                this.OnProperty?.Invoke(nick, first, Arg(p, 1), last);
+                return;
+            case "INVITE":
+                this.OnInvite?.Invoke(Arg(p, 1), ToMember(nick), last);
+                return;
+            case "DATA":
+            case "REQUEST":
+            case "REPLY":
+                this.OnExtended?.Invoke(nick, first, p[p.Count - 3], p[p.Count - 2], last);
+                return;
+            case "AWAY":
+                if (last.Length > 0)
+                {
+                    this.OnSource?.Invoke(nick, last);
+                }
+                else
+                {
+                    this.OnName?.Invoke(nick, string.Empty);
+                }
+                return;
+            case "PRIVMSG":
+                if (first == own)
+                {
+                    this.OnExtra?.Invoke(nick, source, first, last);
+                }
+                else if (last.StartsWith("\u0001ACTION ", StringComparison.Ordinal))
+                {
+                    this.OnTarget?.Invoke(nick, first, last.Substring(8).TrimEnd('\u0001'));
+                }
+                else
+                {
+                    this.OnResult?.Invoke(nick, first, last);
+                }
+                return;
+            case "WHISPER":
+                if (last.StartsWith("\u0001", StringComparison.Ordinal))
+                {
+                    this.OnGroup?.Invoke(nick, first, Arg(p, 1), last);
+                }
+                else
+                {
+                    this.OnExtra?.Invoke(nick, first, Arg(p, 1), last);
+                }
+                return;
+            case "NOTICE":
+                if (source.IndexOf('!') < 0)
+                {
+                    this.OnReplace?.Invoke(source, first, last);
+                }
+                else if (first == this.Connection.Label)
+                {
+                    this.OnDelete?.Invoke(nick, first, last);
+                }
+                else if (first == own)
+                {
+                    this.OnLocation?.Invoke(nick, last);
+                }
+                else
+                {
+                    this.OnInfo?.Invoke(nick, first, last);
+                }
+                return;
+            case "MODE":
+                if (first != own)
+                {
+                    List<FlagChange> settings = new List<FlagChange>();
+                    List<FlagChange> members = new List<FlagChange>();
+                    string plain = SplitModes(p.GetRange(1, p.Count - 1), settings, members);
+                    if (plain.Length > 0)
+                    {
+                        this.OnSimpleMode?.Invoke(nick, plain, line);
+                    }
+                    if (settings.Count > 0)
+                    {
+                        this.OnModeChange?.Invoke(nick, settings, line);
+                    }
+                    if (members.Count > 0)
+                    {
+                        this.OnModeChangeRequest?.Invoke(nick, members, line);
+                    }
+                    return;
+                }
+                break;
+        }
+        this.OnPayload?.Invoke(nick, source, first, line);
+    }
+
+    private void RouteNumeric(int code, string source, List<string> p, string last, string line)
+    {
+        string rest = string.Join(" ", p.ToArray(), 1, p.Count - 1);
+        switch (code)
+        {
+            case 1:
+                this.Connection.Account.kn = p[0];
+                this.Output?.Invoke(p[0]);
+                this.Notifier?.Invoke(ChatEntry.IrcConnected);
+                this.SendLine("JOIN " + this.Connection.Label);
+                break;
+            case 301:
+                this.OnRemoveItem?.Invoke(Arg(p, 1), last);
+                return;
+            case 305:
+                this.OnTaggedText?.Invoke(p[0], p[0], last);
+                return;
+            case 306:
+                this.OnState?.Invoke(p[0], p[0], last);
+                return;
+            case 322:
+                this.OnRow?.Invoke(line);
+                return;
+            case 324:
+                string limit = string.Empty;
+                string key = string.Empty;
+                int next = 3;
+                foreach (char letter in p[2])
+                {
+                    if (letter == 'l')
+                    {
+                        limit = Arg(p, next++);
+                    }
+                    else if (letter == 'k')
+                    {
+                        key = Arg(p, next++);
+                    }
+                }
+                this.OnItemUpdate?.Invoke(source, p[2].TrimStart('+'), limit, key);
+                return;
+            case 329:
+                this.OnPoint?.Invoke(source, Arg(p, 1), Arg(p, 2));
+                return;
+            case 332:
+                this.OnDetail?.Invoke(source, Arg(p, 1), last);
+                return;
+            case 353:
+                ArrayList members = new ArrayList();
+                foreach (string name in last.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    members.Add(ToMember(name));
+                }
+                this.OnEntryList?.Invoke(members);
+                return;
+            case 366:
+                this.OnRefresh?.Invoke();
+                return;
+            case 372:
+                this.OnScreen?.Invoke(last);
+                return;
+            case 803:
+            case 804:
+            case 805:
+                this.OnNumberedText?.Invoke(code, rest);
+                return;
+            case 818:
+                this.OnTag?.Invoke(source, last);
+                return;
+        }
+        if (code <= 5 || (code >= 251 && code <= 266))
+        {
+            this.OnUser?.Invoke(source, p[0], rest);
+        }
+        else if (code >= 400)
+        {
+            this.OnStatus?.Invoke(code, source, Arg(p, 1), Arg(p, 2));
+        }
+        else
+        {
+            this.OnNumbered?.Invoke(code, source, line);
+        }
     }
 }

@@ -1,10 +1,36 @@
-using System;
+using System.Threading;
 
 /// <summary>
 /// Counts the lines the connection sent and received.
 /// </summary>
 public sealed class ConnectionState
 {
-    public int oj() { throw new NotImplementedException(); }
-    public int ok() { throw new NotImplementedException(); }
+    private int sent;
+    private int received;
+
+    /// <summary>
+    /// Lines sent.
+    /// </summary>
+    public int oj()
+    {
+        return this.sent;
+    }
+
+    /// <summary>
+    /// Lines received.
+    /// </summary>
+    public int ok()
+    {
+        return this.received;
+    }
+
+    public void AddSent()
+    {
+        Interlocked.Increment(ref this.sent);
+    }
+
+    public void AddReceived()
+    {
+        Interlocked.Increment(ref this.received);
+    }
 }

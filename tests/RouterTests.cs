@@ -1,0 +1,245 @@
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using Xunit;
+
+public class RouterTests : IClassFixture<IrcServer>
+{
+    private readonly IrcServer server;
+    private readonly BlockingCollection<string> events = new BlockingCollection<string>();
+    private readonly CommandRouter router = new CommandRouter();
+
+    public RouterTests(IrcServer server)
+    {
+        this.server = server;
+        this.router.Connection = new ChatSession();
+        this.router.Connection.Account = new ChatMessage();
+        this.router.Connection.Account.kn = "me";
+        this.router.Connection.Label = "#t";
+        CommandRouter r = this.router;
+        r.Notifier = e => this.Add("Notify", e);
+        r.Output = m => this.Add("Output", m);
+        r.OnBlockData = (e, c) => this.Add("Join", e.kn, c, e.kn == r.Connection.Account.kn);
+        r.OnEntryList = l => this.Add("Names", string.Join(",", l.Cast<ChatMessage>().Select(m => m.kn + " " + m.kr + " " + m.ky)));
+        r.OnRefresh = () => this.Add("Refresh");
+        r.OnItemUpdate = (s, m, l, k) => this.Add("Modes", s, m, l, k);
+        r.OnRemove = n => this.Add("Quit", n);
+        r.OnSetValue = (n, c) => this.Add("Part", n, c);
+        r.OnFullUpdate = (k, s, t, why) => this.Add("Kick", k, s, t, why);
+        r.OnModeChange = (s, l, raw) => this.Add("Settings", s, Changes(l));
+        r.OnSimpleMode = (s, m, raw) => this.Add("Plain", s, m);
+        r.OnModeChangeRequest = (s, l, raw) => this.Add("Members", s, Changes(l));
+        r.OnName = (n, x) => this.Add("Back", n, x);
+        r.OnTaggedText = (n, t, x) => this.Add("305", n, t, x);
+        r.OnTarget = (n, t, x) => this.Add("Action", n, t, x);
+        r.OnState = (n, t, x) => this.Add("306", n, t, x);
+        r.OnTopic = (n, t, x) => this.Add("Topic", n, t, x);
+        r.OnInfo = (s, t, x) => this.Add("Info", s, t, x);
+        r.OnExtended = (n, s, t, k, v) => this.Add("Data", n, s, t, k, v);
+        r.OnAttribute = (n, x) => this.Add("Nick", n, x);
+        r.OnPayload = (n, s, t, raw) => this.Add("Payload", n, s, t, raw);
+        r.OnSource = (n, x) => this.Add("Away", n, x);
+        r.OnReplace = (s, t, x) => this.Add("ServerNotice", s, t, x);
+        r.OnDelete = (n, t, x) => this.Add("Notice", n, t, x);
+        r.OnRemoveItem = (n, x) => this.Add("301", n, x);
+        r.OnGroup = (n, s, t, x) => this.Add("Group", n, s, t, x);
+        r.OnResult = (n, t, x) => this.Add("Result", n, t, x);
+        r.OnDetail = (s, t, x) => this.Add("332", s, t, x);
+        r.OnExtra = (n, s, t, x) => this.Add("Extra", n, s, t, x);
+        r.OnRow = raw => this.Add("322", raw);
+        r.OnLocation = (n, x) => this.Add("Location", n, x);
+        r.OnTag = (s, x) => this.Add("818", s, x);
+        r.OnUser = (s, t, x) => this.Add("User", s, t, x);
+        r.OnProperty = (n, s, k, v) => this.Add("Prop", n, s, k, v);
+        r.OnStatus = (c, s, a, t) => this.Add("Status", c, s, a, t);
+        r.OnNumberedText = (c, x) => this.Add("Access", c, x);
+        r.OnNumbered = (c, s, raw) => this.Add("Numbered", c, s, raw);
+        r.OnPoint = (s, t, v) => this.Add("329", s, t, v);
+        r.OnScreen = x => this.Add("372", x);
+        r.OnInvite = (c, m, x) => this.Add("Invite", c, m.kn, m.km, x);
+    }
+
+    private void Add(params object[] parts)
+    {
+        this.events.Add(string.Join("|", parts));
+    }
+
+    private static string Changes(List<FlagChange> changes)
+    {
+        return string.Join(",", changes.Select(c => c.Operation + "" + c.FlagBit + " " + c.ItemName));
+    }
+
+    /// <summary>
+    /// Waits up to five seconds for the event, passing over others.
+    /// </summary>
+    private void Expect(string expected)
+    {
+        List<string> seen = new List<string>();
+        string e;
+        while (this.events.TryTake(out e, 5000))
+        {
+            if (e == expected)
+            {
+                return;
+            }
+            seen.Add(e);
+        }
+        Assert.Fail(expected + " not among: " + string.Join("; ", seen));
+    }
+
+    private void Open(string login, int port)
+    {
+        this.router.Open("127.0.0.1", port, login, "pw", new BufferPool(16, 2048), new ConnectionState(), 10);
+    }
+
+    [Fact]
+    public void RegistersJoinsAndRoutesWhatAnotherMemberSends()
+    {
+        using TcpClient client = new TcpClient("127.0.0.1", this.server.Port);
+        client.ReceiveTimeout = 5000;
+        StreamReader reader = new StreamReader(client.GetStream());
+        StreamWriter peer = new StreamWriter(client.GetStream());
+        peer.AutoFlush = true;
+        peer.Write("PASS pw\r\nNICK peer\r\nUSER peer 0 * :peer\r\nJOIN #t\r\n");
+        while (!reader.ReadLine().Contains(" 366 "))
+        {
+        }
+        this.router.Connection.Account.kn = "?";
+        this.Open("me", this.server.Port);
+        this.Expect("Notify|ClientIpOnOffline");
+        this.Expect("Notify|IrcConnected");
+        this.Expect("Join|me|#t|True");
+        this.Expect("Names|me 0 False,peer 16 False");
+        this.Expect("Refresh");
+        this.Expect("Modes|irc.test|||");
+        peer.Write("PRIVMSG #t :hello\r\nPRIVMSG #t :\u0001ACTION waves\u0001\r\nNOTICE #t :note\r\nTOPIC #t :new topic\r\n"
+            + "NICK peer2\r\nMODE #t +v me\r\nKICK #t me :bye\r\n");
+        this.Expect("Result|peer|#t|hello");
+        this.Expect("Action|peer|#t|waves");
+        this.Expect("Notice|peer|#t|note");
+        this.Expect("Topic|peer|#t|new topic");
+        this.Expect("Nick|peer|peer2");
+        this.Expect("Members|peer2|+v me");
+        this.Expect("Kick|peer2|#t|me|bye");
+        this.router.SendLine("JOIN #t");
+        this.Expect("Join|me|#t|True");
+        peer.Write("PART #t :later\r\n");
+        this.Expect("Part|peer2|#t");
+        this.router.Disconnect();
+        this.Expect("Notify|IrcDisconnected");
+        Assert.False(this.router.IsConnected());
+    }
+
+    [Fact]
+    public void QueuedLinesLeaveAtTheGivenRate()
+    {
+        BufferPool queue = new BufferPool(16, 2048);
+        this.router.Open("127.0.0.1", this.server.Port, "rate", "pw", queue, new ConnectionState(), 10);
+        this.Expect("Notify|IrcConnected");
+        Stopwatch watch = Stopwatch.StartNew();
+        for (int i = 0; i < 10; i++)
+        {
+            this.router.QueueLine("PING " + i);
+        }
+        Assert.True(queue.py() >= 9);
+        this.Expect("Payload|irc.test|irc.test|irc.test|:irc.test PONG irc.test :9");
+        Assert.True(watch.ElapsedMilliseconds >= 800, watch.ElapsedMilliseconds + " ms");
+        this.router.Disconnect();
+    }
+
+    [Fact]
+    public void RefusedPortIsReportedAndLeavesItDisconnected()
+    {
+        int port = IrcServer.FreePort();
+        this.Open("me", port);
+        Assert.False(this.router.IsConnected());
+        string[] lines = this.events.ToArray();
+        Assert.Equal(2, lines.Length);
+        Assert.Equal("Output|127.0.0.1:" + port, lines[0]);
+        Assert.StartsWith("Output|Connection refused", lines[1]);
+    }
+
+    [Fact]
+    public void QueueKeepsOrderAndCutsLongLines()
+    {
+        BufferPool queue = new BufferPool(1, 4);
+        queue.Add("abcdef");
+        queue.Add("xy");
+        Assert.Equal(2, queue.py());
+        Assert.Equal("abcd", queue.Take());
+        Assert.Equal("xy", queue.Take());
+        Assert.Null(queue.Take());
+    }
+
+    [Theory]
+    [InlineData(":n!u@h PRIVMSG #c :hi there :)", "n!u@h|PRIVMSG|#c|hi there :)")]
+    [InlineData("PING :x", "|PING|x")]
+    [InlineData(":srv 366 me #c", "srv|366|me|#c")]
+    [InlineData(":n!u@h AWAY :", "n!u@h|AWAY|")]
+    public void LinesSplitIntoPrefixCommandAndParameters(string line, string parts)
+    {
+        Assert.Equal(parts, string.Join("|", CommandRouter.SplitLine(line)));
+    }
+
+    [Fact]
+    public void ModeSplitsIntoPlainLettersSettingsAndMembers()
+    {
+        List<FlagChange> settings = new List<FlagChange>();
+        List<FlagChange> members = new List<FlagChange>();
+        List<string> args = new List<string> { "+mvbl-k+h-tlo", "me", "*!*@x", "10", "key", "you", "him" };
+        Assert.Equal("+m-t", CommandRouter.SplitModes(args, settings, members));
+        Assert.Equal("+l 10,-k key,-l ", Changes(settings));
+        Assert.Equal("+v me,+h you,-o him", Changes(members));
+    }
+
+    [Theory]
+    [InlineData("@%me", "me", 24, false)]
+    [InlineData("+~you", "you", 32, true)]
+    [InlineData(".&x", "x", 96, false)]
+    [InlineData(">guest", ">guest", 0, false)]
+    public void NamePrefixesBecomeFlags(string name, string nick, int flags, bool voice)
+    {
+        ChatMessage member = CommandRouter.ToMember(name);
+        Assert.Equal(nick, member.kn);
+        Assert.Equal(FlagHelper.ToDisplayName(nick), member.km);
+        Assert.Equal(flags, member.kr);
+        Assert.Equal(voice, member.ky);
+    }
+
+    [Theory]
+    [InlineData(":p!u@h PRIVMSG me :hi", "Extra|p|p!u@h|me|hi")]
+    [InlineData(":p!u@h WHISPER #t me :\u0001TIME\u0001", "Group|p|#t|me|\u0001TIME\u0001")]
+    [InlineData(":p!u@h WHISPER #t me :psst", "Extra|p|#t|me|psst")]
+    [InlineData(":irc.test NOTICE me :mind", "ServerNotice|irc.test|me|mind")]
+    [InlineData(":p!u@h NOTICE me :to me", "Location|p|to me")]
+    [InlineData(":p!u@h NOTICE board :open 7", "Info|p|board|open 7")]
+    [InlineData(":p!u@h AWAY :gone", "Away|p|gone")]
+    [InlineData(":p!u@h AWAY", "Back|p|")]
+    [InlineData(":p!u@h QUIT :bye", "Quit|p")]
+    [InlineData(":me!u@h MODE me :+i", "Payload|me|me!u@h|me|:me!u@h MODE me :+i")]
+    [InlineData(":p!u@h PROP #t TOPIC :new", "Prop|p|#t|TOPIC|new")]
+    [InlineData(":p!u@h DATA #t me KIND :value", "Data|p|#t|me|KIND|value")]
+    [InlineData(":p!u@h INVITE me :#x", "Invite|#x|p|p|#x")]
+    [InlineData(":irc.test 002 me :Your host", "User|irc.test|me|Your host")]
+    [InlineData(":irc.test 301 me p :out", "301|p|out")]
+    [InlineData(":irc.test 305 me :back", "305|me|me|back")]
+    [InlineData(":irc.test 306 me :away", "306|me|me|away")]
+    [InlineData(":irc.test 322 me #t 3 :talk", "322|:irc.test 322 me #t 3 :talk")]
+    [InlineData(":irc.test 324 me #t +ntlk 10 key", "Modes|irc.test|ntlk|10|key")]
+    [InlineData(":irc.test 329 me #t 86400", "329|irc.test|#t|86400")]
+    [InlineData(":irc.test 332 me #t :topic", "332|irc.test|#t|topic")]
+    [InlineData(":irc.test 333 me #t p 1", "Numbered|333|irc.test|:irc.test 333 me #t p 1")]
+    [InlineData(":irc.test 372 me :- motd", "372|- motd")]
+    [InlineData(":irc.test 441 me p #t :not there", "Status|441|irc.test|p|#t")]
+    [InlineData(":irc.test 804 me #t p :added", "Access|804|#t p added")]
+    [InlineData(":irc.test 818 me #t OWNERKEY :value", "818|irc.test|value")]
+    public void EachLineReachesItsHandler(string line, string expected)
+    {
+        this.router.Route(line);
+        Assert.Equal(new[] { expected }, this.events.ToArray());
+    }
+}
