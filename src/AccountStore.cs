@@ -49,7 +49,7 @@ public sealed class AccountStore
     }
 
     /// <summary>
-    /// The lowest id from 1 that the network does not use, so ids stay 1..n.
+    /// The lowest id from 1 that the network does not use.
     /// </summary>
     public int NextAccountId(string network)
     {

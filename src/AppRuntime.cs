@@ -664,7 +664,7 @@ bool bInvert);
 
     public static void OpenUrl(string url)
     {
-        System.Diagnostics.Process.Start(url);
+        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url) { UseShellExecute = true });
     }
 
     /// <summary>

@@ -5,6 +5,7 @@ using System.IO;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 
 /// <summary>
 /// The connection to an IRC server: sends lines, reads lines on a background thread and raises
@@ -97,19 +98,19 @@ public sealed class CommandRouter
     public DeleteHandler OnDelete;
     /// <summary>301.</summary>
     public RemoveItemHandler OnRemoveItem;
-    /// <summary>WHISPER carrying a CTCP request.</summary>
+    /// <summary>WHISPER carrying a CTCP request, and a CTCP request by PRIVMSG to the own nick.</summary>
     public GroupHandler OnGroup;
     /// <summary>PRIVMSG to the channel, CTCP included.</summary>
     public ResultHandler OnResult;
     /// <summary>332.</summary>
     public DetailHandler OnDetail;
-    /// <summary>WHISPER, and PRIVMSG to the own nick.</summary>
+    /// <summary>WHISPER, and PRIVMSG to the own nick without CTCP.</summary>
     public ExtraHandler OnExtra;
     /// <summary>322.</summary>
     public RowHandler OnRow;
     /// <summary>NOTICE from a member to the own nick.</summary>
     public LocationHandler OnLocation;
-    /// <summary>818: a property value the server reports.</summary>
+    /// <summary>818: the value of the property that the PROP handler stores as Nickname.</summary>
     public TagHandler OnTag;
     /// <summary>Welcome and info numerics (001-005, 251-266).</summary>
     public UserHandler OnUser;
@@ -119,7 +120,7 @@ public sealed class CommandRouter
     public StatusHandler OnStatus;
     /// <summary>803-805: access list replies.</summary>
     public NumberedTextHandler OnNumberedText;
-    /// <summary>Any other numeric, with the raw line.</summary>
+    /// <summary>Every numeric, with the raw line, after the delegate that handles it.</summary>
     public NumberedHandler OnNumbered;
     /// <summary>329.</summary>
     public PointHandler OnPoint;
@@ -170,6 +171,7 @@ public sealed class CommandRouter
         {
             client.Close();
             this.Output?.Invoke(e.Message);
+            this.Notifier?.Invoke(ChatEntry.IrcDisconnected);
             return;
         }
         StreamReader reader = new StreamReader(client.GetStream());
@@ -177,7 +179,7 @@ public sealed class CommandRouter
         {
             this.writer = new StreamWriter(client.GetStream());
             this.client = client;
-            this.sender = new Timer(this.SendQueued, null, 0, 1000 / linesPerSecond);
+            this.sender = new Timer(this.SendQueued, null, 0, Math.Max(1, 1000 / Math.Max(1, linesPerSecond)));
         }
         this.Notifier?.Invoke(ChatEntry.ClientIpOnOffline);
         if (!string.IsNullOrEmpty(password))
@@ -191,13 +193,18 @@ public sealed class CommandRouter
         thread.Start();
     }
 
+    /// <summary>
+    /// Sends QUIT; the reader reports the end when the server closes the connection, which is
+    /// closed here if the server has not within five seconds.
+    /// </summary>
     public void Disconnect()
     {
-        if (this.IsConnected())
+        TcpClient current = this.client;
+        if (current != null)
         {
             this.SendLine("QUIT");
+            Task.Delay(5000).ContinueWith(t => current.Close());
         }
-        this.Close(this.client);
     }
 
     public bool IsConnected()
@@ -238,9 +245,9 @@ public sealed class CommandRouter
 
     /// <summary>
     /// Closes the connection when it is still the current one, so an old reader leaves a new
-    /// connection alone.
+    /// connection alone; tells whether it was.
     /// </summary>
-    private void Close(TcpClient which)
+    private bool Close(TcpClient which)
     {
         lock (this.sync)
         {
@@ -249,7 +256,9 @@ public sealed class CommandRouter
                 this.sender.Dispose();
                 this.client.Close();
                 this.client = null;
+                return true;
             }
+            return false;
         }
     }
 
@@ -266,15 +275,19 @@ public sealed class CommandRouter
         }
         catch (Exception e)
         {
-            // A read that fails because this side closed the socket is no error to report.
+            // A read that fails because a new connection replaced this one is no error to report.
             if (client == this.client)
             {
                 this.Output?.Invoke(e.Message);
             }
         }
-        this.Close(client);
-        this.Output?.Invoke("QUIT");
-        this.Notifier?.Invoke(ChatEntry.IrcDisconnected);
+        // Only the end of the current connection is reported; the own nick leaves the member list.
+        if (this.Close(client))
+        {
+            this.Output?.Invoke("QUIT");
+            this.OnRemove?.Invoke(this.Connection.Account.kn);
+            this.Notifier?.Invoke(ChatEntry.IrcDisconnected);
+        }
     }
 
     /// <summary>
@@ -380,9 +393,21 @@ public sealed class CommandRouter
     }
 
     /// <summary>
-    /// Raises the delegate that fits one incoming line.
+    /// Raises the delegate that fits one incoming line; a line that fails is reported in Output.
     /// </summary>
     internal void Route(string line)
+    {
+        try
+        {
+            this.Dispatch(line);
+        }
+        catch (Exception e)
+        {
+            this.Output?.Invoke(e.Message);
+        }
+    }
+
+    private void Dispatch(string line)
     {
         List<string> p = SplitLine(line);
         string source = p[0];
@@ -396,6 +421,7 @@ public sealed class CommandRouter
         if (command.Length == 3 && int.TryParse(command, out code))
         {
             this.RouteNumeric(code, source, p, last, line);
+            this.OnNumbered?.Invoke(code, source, line);
             return;
         }
         switch (command)
@@ -448,7 +474,11 @@ public sealed class CommandRouter
                 }
                 return;
             case "PRIVMSG":
-                if (first == own)
+                if (first == own && last.StartsWith("\u0001", StringComparison.Ordinal))
+                {
+                    this.OnGroup?.Invoke(nick, this.Connection.Label, first, last);
+                }
+                else if (first == own)
                 {
                     this.OnExtra?.Invoke(nick, source, first, last);
                 }
@@ -522,7 +552,6 @@ public sealed class CommandRouter
             case 1:
                 this.Connection.Account.kn = p[0];
                 this.Output?.Invoke(p[0]);
-                this.Notifier?.Invoke(ChatEntry.IrcConnected);
                 this.SendLine("JOIN " + this.Connection.Label);
                 break;
             case 301:
@@ -580,7 +609,11 @@ public sealed class CommandRouter
                 this.OnNumberedText?.Invoke(code, rest);
                 return;
             case 818:
-                this.OnTag?.Invoke(source, last);
+                // Only the property that the PROP handler stores as Nickname.
+                if (Arg(p, 2).ToUpper() == StringResolver.LookupString(-2025545704))
+                {
+                    this.OnTag?.Invoke(source, last);
+                }
                 return;
         }
         if (code <= 5 || (code >= 251 && code <= 266))
@@ -590,10 +623,6 @@ public sealed class CommandRouter
         else if (code >= 400)
         {
             this.OnStatus?.Invoke(code, source, Arg(p, 1), Arg(p, 2));
-        }
-        else
-        {
-            this.OnNumbered?.Invoke(code, source, line);
         }
     }
 }

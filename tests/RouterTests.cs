@@ -11,6 +11,7 @@ public class RouterTests : IClassFixture<IrcServer>
 {
     private readonly IrcServer server;
     private readonly BlockingCollection<string> events = new BlockingCollection<string>();
+    private readonly ConcurrentQueue<string> all = new ConcurrentQueue<string>();
     private readonly CommandRouter router = new CommandRouter();
 
     public RouterTests(IrcServer server)
@@ -66,6 +67,7 @@ public class RouterTests : IClassFixture<IrcServer>
     private void Add(params object[] parts)
     {
         this.events.Add(string.Join("|", parts));
+        this.all.Enqueue(string.Join("|", parts));
     }
 
     private static string Changes(List<FlagChange> changes)
@@ -111,7 +113,6 @@ public class RouterTests : IClassFixture<IrcServer>
         this.router.Connection.Account.kn = "?";
         this.Open("me", this.server.Port);
         this.Expect("Notify|ClientIpOnOffline");
-        this.Expect("Notify|IrcConnected");
         this.Expect("Join|me|#t|True");
         this.Expect("Names|me 0 False,peer 16 False");
         this.Expect("Refresh");
@@ -130,8 +131,10 @@ public class RouterTests : IClassFixture<IrcServer>
         peer.Write("PART #t :later\r\n");
         this.Expect("Part|peer2|#t");
         this.router.Disconnect();
+        this.Expect("Quit|me");
         this.Expect("Notify|IrcDisconnected");
         Assert.False(this.router.IsConnected());
+        Assert.DoesNotContain("Notify|IrcConnected", this.all);
     }
 
     [Fact]
@@ -139,7 +142,7 @@ public class RouterTests : IClassFixture<IrcServer>
     {
         BufferPool queue = new BufferPool(16, 2048);
         this.router.Open("127.0.0.1", this.server.Port, "rate", "pw", queue, new ConnectionState(), 10);
-        this.Expect("Notify|IrcConnected");
+        this.Expect("Join|rate|#t|True");
         Stopwatch watch = Stopwatch.StartNew();
         for (int i = 0; i < 10; i++)
         {
@@ -158,9 +161,29 @@ public class RouterTests : IClassFixture<IrcServer>
         this.Open("me", port);
         Assert.False(this.router.IsConnected());
         string[] lines = this.events.ToArray();
-        Assert.Equal(2, lines.Length);
+        Assert.Equal(3, lines.Length);
         Assert.Equal("Output|127.0.0.1:" + port, lines[0]);
         Assert.StartsWith("Output|Connection refused", lines[1]);
+        Assert.Equal("Notify|IrcDisconnected", lines[2]);
+    }
+
+    [Fact]
+    public void ReplacedConnectionStaysQuietAndAFailingLineIsPassedOver()
+    {
+        this.Open("old", this.server.Port);
+        this.Expect("Join|old|#t|True");
+        this.router.Open("127.0.0.1", this.server.Port, "new", "pw", new BufferPool(16, 2048), new ConnectionState(), 0);
+        this.Expect("Join|new|#t|True");
+        this.router.QueueLine("PING zero");
+        this.Expect("Payload|irc.test|irc.test|irc.test|:irc.test PONG irc.test :zero");
+        this.router.Route(":p!u@h MODE #t");
+        this.router.Route(":p!u@h PRIVMSG #t :next");
+        this.Expect("Result|p|#t|next");
+        Assert.Contains(this.all, e => e.StartsWith("Output|Index was out of range"));
+        Assert.True(this.router.IsConnected());
+        Assert.DoesNotContain("Notify|IrcDisconnected", this.all);
+        this.router.Disconnect();
+        this.Expect("Notify|IrcDisconnected");
     }
 
     [Fact]
@@ -212,6 +235,7 @@ public class RouterTests : IClassFixture<IrcServer>
 
     [Theory]
     [InlineData(":p!u@h PRIVMSG me :hi", "Extra|p|p!u@h|me|hi")]
+    [InlineData(":p!u@h PRIVMSG me :\u0001VERSION\u0001", "Group|p|#t|me|\u0001VERSION\u0001")]
     [InlineData(":p!u@h WHISPER #t me :\u0001TIME\u0001", "Group|p|#t|me|\u0001TIME\u0001")]
     [InlineData(":p!u@h WHISPER #t me :psst", "Extra|p|#t|me|psst")]
     [InlineData(":irc.test NOTICE me :mind", "ServerNotice|irc.test|me|mind")]
@@ -232,14 +256,30 @@ public class RouterTests : IClassFixture<IrcServer>
     [InlineData(":irc.test 324 me #t +ntlk 10 key", "Modes|irc.test|ntlk|10|key")]
     [InlineData(":irc.test 329 me #t 86400", "329|irc.test|#t|86400")]
     [InlineData(":irc.test 332 me #t :topic", "332|irc.test|#t|topic")]
-    [InlineData(":irc.test 333 me #t p 1", "Numbered|333|irc.test|:irc.test 333 me #t p 1")]
     [InlineData(":irc.test 372 me :- motd", "372|- motd")]
     [InlineData(":irc.test 441 me p #t :not there", "Status|441|irc.test|p|#t")]
     [InlineData(":irc.test 804 me #t p :added", "Access|804|#t p added")]
-    [InlineData(":irc.test 818 me #t OWNERKEY :value", "818|irc.test|value")]
     public void EachLineReachesItsHandler(string line, string expected)
     {
+        this.router.OnNumbered = null;
         this.router.Route(line);
         Assert.Equal(new[] { expected }, this.events.ToArray());
+    }
+
+    [Fact]
+    public void EveryNumericAlsoReachesOnNumberedAnd818OnlyForTheNicknameKey()
+    {
+        string key = StringResolver.LookupString(-2025545704);
+        this.router.Route(":irc.test 322 me #t 3 :talk");
+        this.router.Route(":irc.test 818 me #t OWNERKEY :value");
+        this.router.Route(":irc.test 818 me #t " + key + " :nick");
+        Assert.Equal(new[]
+        {
+            "322|:irc.test 322 me #t 3 :talk",
+            "Numbered|322|irc.test|:irc.test 322 me #t 3 :talk",
+            "Numbered|818|irc.test|:irc.test 818 me #t OWNERKEY :value",
+            "818|irc.test|nick",
+            "Numbered|818|irc.test|:irc.test 818 me #t " + key + " :nick"
+        }, this.events.ToArray());
     }
 }

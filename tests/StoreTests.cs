@@ -53,7 +53,10 @@ public class StoreTests : IDisposable
     {
         File.WriteAllText(this.PathOf("empty.json"), string.Empty);
         Assert.NotNull(ConfigStorage.Load<ConfigModel>(this.PathOf("missing.json"), true).User);
-        Assert.NotNull(ConfigStorage.Load<ConfigModel>(this.PathOf("empty.json"), true));
+        ConfigModel fresh = ConfigStorage.Load<ConfigModel>(this.PathOf("empty.json"), true);
+        // The settings window lists 12 and takes a limit of 25 and up.
+        Assert.Equal(12, fresh.ChatOptions.DisplaySettings.FontSize);
+        Assert.True(fresh.ChatOptions.DisplaySettings.CPMaxMessages >= 25);
         Assert.Null(ConfigStorage.Load<RecentChannelsModel>(this.PathOf("missing.json"), false));
         Assert.Null(ConfigStorage.Load<RecentChannelsModel>(this.PathOf("empty.json"), false));
     }

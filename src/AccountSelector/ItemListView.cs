@@ -92,6 +92,9 @@ namespace AccountSelector
             this.Dispatcher.Invoke(new Action(this.Redraw));
         }
 
+        /// <summary>
+        /// The items act on the selected member, or on the own account when none is selected.
+        /// </summary>
         public ContextMenu ShowContextMenu(MenuLevel level)
         {
             ContextMenu menu = new ContextMenu();
@@ -100,7 +103,7 @@ namespace AccountSelector
                 if (action.Needed <= level)
                 {
                     MenuItem item = new MenuItem { Header = action.Label, Tag = action.Needed };
-                    item.Click += (s, e) => this.SendFor(this.GetSelectedEntry(), action.Line);
+                    item.Click += (s, e) => this.SendFor(this.GetSelectedEntry() ?? this.Selection.Account, action.Line);
                     menu.Items.Add(item);
                 }
             }
@@ -154,6 +157,7 @@ namespace AccountSelector
             {
                 entry.ku = !entry.ku;
             }
+            this.Redraw();
         }
 
         public void AddEntry(ChatMessage entry)
@@ -301,6 +305,7 @@ namespace AccountSelector
                 StackPanel row = new StackPanel { Orientation = Orientation.Horizontal };
                 row.Children.Add(new Image { Source = Pictures.Convert(entry.l1lilliIililI, typeof(ImageSource), null, CultureInfo.InvariantCulture) as ImageSource });
                 row.Children.Add(new TextBlock { Text = entry.l11iIIlIi1iI1 });
+                row.Children.Add(new TextBlock { Text = FlagHelper.GetItemMarker(entry) });
                 ListBoxItem item = new ListBoxItem { Content = row, Tag = entry };
                 this.EntryList.Items.Add(item);
                 if (entry == selected)
@@ -344,6 +349,7 @@ namespace AccountSelector
                 {
                     entry.kx = !entry.kx;
                 }
+                this.Redraw();
             };
             this.UpdateButtonState(false, null);
         }

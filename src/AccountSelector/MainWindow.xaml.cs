@@ -90,6 +90,7 @@ namespace AccountSelector
             this.itemViewController.imagePreview = this.inputIcon;
             this.itemViewController.statusText = this.inputBox;
             this.itemViewController.BindViewEvents(this.commandRouter);
+            this.ApplyContextMenu(ItemListView.MenuLevel.Default);
 
             //
             this.OnCreated();

@@ -185,7 +185,7 @@ namespace AccountSelector {
         /// <summary>
         /// The new account's ID comes from the store, and the account is inserted at index ID - 1.
         /// For example, with IDs 1 and 2 the store gives 3 and the item goes to index 2, just
-        /// before the separator. This position matches SelectCurrentAccount, which selects ID - 1.
+        /// before the separator. Every lower ID is in use, so the list stays in ID order.
         /// </summary>
         private void AddAccount(CredentialItem account) {
             if (this.serverComboBox.SelectedIndex == -1) {
@@ -453,12 +453,12 @@ namespace AccountSelector {
         }
 
         /// <summary>
-        /// Selection assumes ID n sits at index n - 1. For example, the account with ID 2 is
-        /// selected at index 1. Without a selected account, the selection is cleared.
+        /// Selects the selected account's own item. Without a selected account, the selection is
+        /// cleared.
         /// </summary>
         private void SelectCurrentAccount() {
             if (this.selectedAccount != null) {
-                this.accountComboBox.SelectedIndex = this.selectedAccount.ID - 1;
+                this.accountComboBox.SelectedItem = this.selectedAccount;
             } else {
                 this.accountComboBox.SelectedIndex = -1;
             }

@@ -72,8 +72,8 @@ namespace AccountSelector
         }
 
         /// <summary>
-        /// Refuses an empty name, a rate or a port that is not a number, by focusing or selecting
-        /// it; else stores the fields in Settings (new in add mode) and closes.
+        /// Refuses an empty name, a rate under 1 or a port that is not a number, by focusing or
+        /// selecting it; else stores the fields in Settings (new in add mode) and closes.
         /// </summary>
         private void Accept()
         {
@@ -83,7 +83,7 @@ namespace AccountSelector
                 this.nameBox.Focus();
                 return;
             }
-            if (!int.TryParse(this.rateBox.Text, out rate))
+            if (!int.TryParse(this.rateBox.Text, out rate) || rate < 1)
             {
                 this.rateBox.Focus();
                 return;

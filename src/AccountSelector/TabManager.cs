@@ -93,6 +93,7 @@ namespace AccountSelector
 
         public void go(string channel)
         {
+            this.Host.SendAction("PART " + this.Host.appState.Label);
             this.Host.SendAction("JOIN " + channel);
             this.Host.HandleIncoming(channel);
         }

@@ -24,6 +24,7 @@ namespace AccountSelector
             this.pendingLines = new Queue<string>();
 
             this.mainWindow = context;
+            this.Closed += (sender, e) => this.mainWindow.OnUserWindowClosed();
             this.flushTimer = new DispatcherTimer();
             this.flushTimer.Interval = TimeSpan.FromSeconds(0.5);
             this.flushTimer.Tick += new EventHandler(FlushTimer_Tick);

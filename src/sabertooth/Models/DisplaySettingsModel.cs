@@ -3,16 +3,16 @@ using System;
 namespace sabertooth.Models
 {
 /// <summary>
-/// All values start at their type defaults: zero font size and message limit, every flag false.
+/// A fresh profile starts at font size 12 and a limit of 500 messages, every flag false.
 /// </summary>
 [Serializable]
 public sealed class DisplaySettingsModel
 {
-	public double FontSize { get; set; }
+	public double FontSize { get; set; } = 12;
 
 	public bool AutoTruncate { get; set; }
 
-	public int CPMaxMessages { get; set; }
+	public int CPMaxMessages { get; set; } = 500;
 
 	public bool AntialiasCPText { get; set; }
 
