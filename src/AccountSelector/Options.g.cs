@@ -337,7 +337,7 @@ namespace AccountSelector {
         
         private void locationButton_Click(object sender, System.Windows.RoutedEventArgs e) {
             try {
-                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(SettingsStore.DataFolder) { UseShellExecute = true });
+                SettingsStore.OpenUrl(SettingsStore.DataFolder);
             } catch (System.Exception ex) {
                 System.Windows.MessageBox.Show(ex.Message);
             }
