@@ -188,7 +188,9 @@ bool bInvert);
         ServerLoadContext context = new ServerLoadContext();
         context.Target = servers;
         context.ShouldPersist = false;
-        string json = new System.IO.StreamReader(Application.GetResourceStream(new Uri(BundledServersUri)).Stream).ReadToEnd();
+        string json;
+        using (System.IO.StreamReader reader = new System.IO.StreamReader(Application.GetResourceStream(new Uri(BundledServersUri)).Stream))
+            json = reader.ReadToEnd();
         context.Loaded = JsonConvert.DeserializeObject<IRCmServersModel>(json);
         Action<string> importNetwork = new Action<string>(context.ImportNetwork);
         importNetwork(StringResolver.LookupString(-2025523836));
@@ -575,9 +577,8 @@ bool bInvert);
             (lvCurrentStringLength2 > lvCurrentStringLength1))
             return data1;
 
-        // Case-sensitive mode here means ignoring case: the flag is passed as Compare's ignoreCase
-        // argument, while false uses the exact match of Replace.
-        if (!WantCaseSensitiveSearch)
+        // Case-sensitive mode uses the exact match of Replace; otherwise Compare ignores case.
+        if (WantCaseSensitiveSearch)
             return data1.Replace(data2, data3);
 
         StringBuilder lvSB = new StringBuilder(lvCurrentStringLength1);
@@ -586,7 +587,7 @@ bool bInvert);
         while (lvCurrentIndex + lvCurrentStringLength2 <= lvCurrentStringLength1)
         {
             // Matches are consumed whole, so "aaa" with "aa" replaced by "b" gives "ba".
-            if (string.Compare(data1, lvCurrentIndex, data2, 0, lvCurrentStringLength2, WantCaseSensitiveSearch) == 0)
+            if (string.Compare(data1, lvCurrentIndex, data2, 0, lvCurrentStringLength2, !WantCaseSensitiveSearch) == 0)
             {
                 lvSB.Append(data3);
                 lvCurrentIndex += lvCurrentStringLength2;
@@ -609,8 +610,8 @@ bool bInvert);
             (lvCurrentStringLength2 > lvCurrentStringLength1))
             return;
 
-        // Same inverted flag as ReplaceText: false uses the exact, in-place Replace.
-        if (!WantCaseSensitiveSearch)
+        // As in ReplaceText: case-sensitive mode uses the exact, in-place Replace.
+        if (WantCaseSensitiveSearch)
         {
             data1.Replace(data2, data3); // Framework does the work
             return;
@@ -625,7 +626,7 @@ bool bInvert);
 
         while (lvCurrentIndex + lvCurrentStringLength2 <= lvCurrentStringLength1)
         {
-            if (string.Compare(lvTempData1, lvCurrentIndex, data2, 0, lvCurrentStringLength2, WantCaseSensitiveSearch) == 0)
+            if (string.Compare(lvTempData1, lvCurrentIndex, data2, 0, lvCurrentStringLength2, !WantCaseSensitiveSearch) == 0)
             {
                 if (!lvReplacementMade)
                     lvReplacementMade = true;

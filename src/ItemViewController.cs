@@ -606,7 +606,6 @@ internal sealed partial class ItemViewController
     {
         if (target == StringResolver.LookupString(-2025544227))
         {
-            // The text must hold at least two words, or array[1] throws.
             string[] array = text.Split(this.separators, StringSplitOptions.RemoveEmptyEntries);
             string text2 = AppRuntime.GetNetworkState().ProfileBaseUrl;
             if (string.IsNullOrWhiteSpace(text2))
@@ -618,6 +617,11 @@ internal sealed partial class ItemViewController
             if (text2[text2.Length - 1] != '/')
             {
                 text2 += StringResolver.LookupString(-2025543070);
+            }
+            // A text of fewer than two words names no page.
+            if (array.Length < 2)
+            {
+                return;
             }
             AppRuntime.OpenUrl(text2 + StringResolver.LookupString(-2025543046) + array[1]);
         }
@@ -923,8 +927,8 @@ internal sealed partial class ItemViewController
                 {
                     if (this.appState.Tags[0][num] == modes[i])
                     {
-                        // Stores the position of the first match, so the positions stay in
-                        // ascending order as long as each removed letter appears once.
+                        // Stores the position of the first match; the positions are sorted
+                        // before the rebuild below.
                         list.Add(num);
                         c = modes[i];
                         char c2 = c;
@@ -952,6 +956,7 @@ internal sealed partial class ItemViewController
         // removed gives "nt", then any added letters are appended.
         if (list.Count > 0)
         {
+            list.Sort();
             i = 0;
             num = 0;
             while (i < list.Count && num < this.appState.Tags[0].Length)

@@ -96,6 +96,7 @@ namespace AccountSelector
             this.OnCreated();
             this.RefreshRecentMenu();
             this.worker.DoWork += this.OnWorkerDoWork;
+            this.worker.RunWorkerCompleted += this.OnWorkerCompleted;
             this.UpdateChannelLabel();
             this.UpdateServerLabel();
             this.StartUpdateCheck();
@@ -180,6 +181,14 @@ namespace AccountSelector
                         this.CheckForUpdate();
                         break;
                     }
+            }
+        }
+        private void OnWorkerCompleted(object a, System.ComponentModel.RunWorkerCompletedEventArgs b)
+        {
+            // A disconnect reported while the worker was busy left the pending switch to here.
+            if (this.reconnectPending && !this.commandRouter.IsConnected())
+            {
+                this.ApplyEntryState(ChatEntry.IrcDisconnected);
             }
         }
         private void OnRecentChannelClick(object a, RoutedEventArgs b)
@@ -816,11 +825,11 @@ namespace AccountSelector
                         this.connectMenuItem.IsEnabled = true;
                         this.reconnectMenuItem.IsEnabled = false;
 
-                        //
-                        if (this.reconnectPending)
+                        // SwitchChannel calls Connect, which starts the worker again, so while
+                        // the worker is still busy OnWorkerCompleted makes the switch; the flag
+                        // is cleared afterwards, and an empty pending channel is ignored.
+                        if (this.reconnectPending && !this.worker.IsBusy)
                         {
-                            // SwitchChannel calls Connect, which starts the worker again; the flag
-                            // is cleared afterwards, and an empty pending channel is ignored.
                             this.SwitchChannel(this.pendingChannel);
                             this.reconnectPending = false;
                         }

@@ -142,17 +142,20 @@ namespace AccountSelector {
             AccountStore store = AppRuntime.GetCredentials();
             if (store != null && !string.IsNullOrWhiteSpace(networkName)) {
                 this.accountItems = ServerAccountWindow.BuildAccountList(networkName, store, out this.selectedAccount);
+                CredentialItem currentItem = this.selectedAccount;
                 // FindActiveAccount must run before the two extra entries are appended, so it
                 // scans only real accounts.
                 this.activeAccount = this.FindActiveAccount();
                 this.accountItems.Add(new CredentialItem { LoginID = StringResolver.LookupString(-2025523390), ItemType = AccountListItemKind.Separator });
                 this.accountItems.Add(new CredentialItem { LoginID = StringResolver.LookupString(-2025536188), ItemType = AccountListItemKind.AddNewAccountLabel });
                 this.accountComboBox.ItemsSource = this.accountItems;
-                // Selecting index 0 also raises OnAccountSelectionChanged. SelectCurrentAccount
-                // below then sets the final selection.
+                // The new source and index 0 raise OnAccountSelectionChanged, which replaces
+                // selectedAccount; the current account found above is put back over that fallback
+                // before SelectCurrentAccount below sets the final selection.
                 if (this.accountComboBox.Items.Count > 0) {
                     this.accountComboBox.SelectedIndex = 0;
                 }
+                this.selectedAccount = currentItem ?? this.selectedAccount;
             } else {
                 this.accountComboBox.ItemsSource = null;
                 this.accountComboBox.Items.Clear();
@@ -311,6 +314,7 @@ namespace AccountSelector {
         /// </summary>
         private void OnWindowClosed(object sender, System.EventArgs e) {
             MainWindow2 owner = this.Owner as MainWindow2;
+            this.refreshTimer.Stop();
             this.SaveSelection();
             if (owner != null) {
                 owner.OnDialogClosed(this.dialogAccepted);
@@ -650,7 +654,7 @@ namespace AccountSelector {
                 // empties the account list.
                 this.serverComboBox.SelectedIndex = -1;
                 int remainingIndex = FindServerIndex(servers, networkName);
-                if (remainingIndex > 0) {
+                if (remainingIndex >= 0) {
                     AppRuntime.GetServersModel().Servers.RemoveAt(remainingIndex);
                 }
                 AppRuntime.GetServersModel().SaveToFile(null);

@@ -28,14 +28,14 @@ namespace AccountSelector
                 }
                 TabItem tab = this.GetTab(entry);
                 ((ChatPanel)tab.Content).DisplayMessage(text, entry);
-                // RefreshTab marks the tab with the alert sound, CloseTab marks it silently.
+                // RefreshTab marks the tab with the alert sound, SetTabUnread without it.
                 if (settings.PlaySoundOnNewWhisp)
                 {
                     this.window.RefreshTab(tab);
                 }
                 else
                 {
-                    this.window.CloseTab(tab);
+                    this.window.SetTabUnread(tab, false);
                 }
                 this.window.Show();
             }));

@@ -76,7 +76,7 @@ namespace AccountSelector
                 (() =>
                 {
                     MainWindow owner = this;
-                    owner.SetTabUnread(tabI, false);
+                    owner.CloseTab(tabI);
                 }
                 )
             );
@@ -84,7 +84,7 @@ namespace AccountSelector
 
         public void CloseTab(TabItem item)
         {
-            this.SetTabUnread(item, false);
+            this.CloseTabHandler(item);
         }
 
         public void RefreshTab(TabItem item)

@@ -39,7 +39,7 @@ namespace AccountSelector
                 string id = items[1];
 
                 if (id == StringResolver.LookupString(-2025541819)) {
-                    this.users.Add(items[4], items[5].Substring(1));
+                    this.users[items[4]] = items[5].Substring(1);
                     return;
                 }
                 else if (id != StringResolver.LookupString(-2025541793)) {
