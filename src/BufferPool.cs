@@ -20,7 +20,7 @@ public sealed class BufferPool
     /// <summary>
     /// The number of lines waiting.
     /// </summary>
-    public int py()
+    public int Count()
     {
         lock (this.lines)
         {

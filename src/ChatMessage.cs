@@ -1,38 +1,38 @@
 /// <summary>
-/// One channel member. kn is the nick as the server gives it (a leading '>' marks a guest); the
+/// One channel member. Nick is the nick as the server gives it (a leading '>' marks a guest); the
 /// other values are derived from it and from the flags by FlagHelper.
 /// </summary>
 public sealed class ChatMessage
 {
     public string GID;
 
-    public string kn;
+    public string Nick;
 
     /// <summary>Shown name, from FlagHelper.ToDisplayName.</summary>
-    public string km;
+    public string DisplayName;
 
     /// <summary>Flag bits: 8 h, 16 o, 32 q, 64 Q, 128 top.</summary>
-    public int kr;
+    public int Flags;
 
     /// <summary>Level of the highest flag, from FlagHelper.GetItemFlagLevel.</summary>
-    public int ks;
+    public int Level;
 
     /// <summary>Picture kind, 0 to 6.</summary>
-    public int kt;
+    public int PictureKind;
 
-    public bool ku;
+    public bool IsFavorite;
 
-    public bool kv;
+    public bool IsAway;
 
-    public string kw;
+    public string AwayMessage;
 
-    public bool kx;
+    public bool IsIgnored;
 
-    public bool ky;
+    public bool HasVoice;
 
     /// <summary>State picture URI, from FlagHelper.GetItemStateText.</summary>
-    public string l1lilliIililI;
+    public string StatePicture;
 
     /// <summary>Shown name with the suffix of the highest flag, from FlagHelper.BuildItemName.</summary>
-    public string l11iIIlIi1iI1;
+    public string NameWithLevel;
 }

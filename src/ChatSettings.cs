@@ -52,7 +52,7 @@ public sealed class ChatSettings
     public bool PlaySoundOnNewWhisp;
 
     /// <summary>Turns server notices off.</summary>
-    public bool nm;
+    public bool ServerNoticesOff;
 
     public string GetFontFamily()
     {

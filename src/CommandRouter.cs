@@ -285,7 +285,7 @@ public sealed class CommandRouter
         if (this.Close(client))
         {
             this.Output?.Invoke("QUIT");
-            this.OnRemove?.Invoke(this.Connection.Account.kn);
+            this.OnRemove?.Invoke(this.Connection.Account.Nick);
             this.Notifier?.Invoke(ChatEntry.IrcDisconnected);
         }
     }
@@ -374,16 +374,16 @@ public sealed class CommandRouter
             int flag = FlagHelper.FlagFromLetter("vohqqQ"[at]);
             if (flag == -1)
             {
-                member.ky = true;
+                member.HasVoice = true;
             }
             else
             {
-                member.kr |= flag;
+                member.Flags |= flag;
             }
             i++;
         }
-        member.kn = name.Substring(i);
-        member.km = FlagHelper.ToDisplayName(member.kn);
+        member.Nick = name.Substring(i);
+        member.DisplayName = FlagHelper.ToDisplayName(member.Nick);
         return member;
     }
 
@@ -416,7 +416,7 @@ public sealed class CommandRouter
         string nick = source.Split('!')[0];
         string first = Arg(p, 0);
         string last = p.Count > 0 ? p[p.Count - 1] : string.Empty;
-        string own = this.Connection.Account.kn;
+        string own = this.Connection.Account.Nick;
         int code;
         if (command.Length == 3 && int.TryParse(command, out code))
         {
@@ -550,7 +550,7 @@ public sealed class CommandRouter
         switch (code)
         {
             case 1:
-                this.Connection.Account.kn = p[0];
+                this.Connection.Account.Nick = p[0];
                 this.Output?.Invoke(p[0]);
                 this.SendLine("JOIN " + this.Connection.Label);
                 break;

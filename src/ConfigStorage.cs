@@ -25,7 +25,7 @@ public static class ConfigStorage
         File.WriteAllText(path, JsonConvert.SerializeObject(value, Formatting.Indented));
     }
 
-    public static bool nz(string text)
+    public static bool IsUsableLoginId(string text)
     {
         return !string.IsNullOrWhiteSpace(text);
     }

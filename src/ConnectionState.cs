@@ -11,7 +11,7 @@ public sealed class ConnectionState
     /// <summary>
     /// Lines sent.
     /// </summary>
-    public int oj()
+    public int GetSent()
     {
         return this.sent;
     }
@@ -19,7 +19,7 @@ public sealed class ConnectionState
     /// <summary>
     /// Lines received.
     /// </summary>
-    public int ok()
+    public int GetReceived()
     {
         return this.received;
     }

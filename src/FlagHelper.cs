@@ -26,29 +26,29 @@ public static partial class FlagHelper
         return intResult;
     }
     /// <summary>
-    /// Returns the highest flag set in kr: 128 gives 5, 64 gives 4, 32 gives 3, 16 gives 2, 8 gives
-    /// 1, and anything else gives 0. Example: kr 24 gives 2.
+    /// Returns the highest flag set in Flags: 128 gives 5, 64 gives 4, 32 gives 3, 16 gives 2, 8 gives
+    /// 1, and anything else gives 0. Example: Flags 24 gives 2.
     /// </summary>
     public static int GetItemFlagLevel(ChatMessage entry)
 	{
 		int result;
-		if ((entry.kr & 128) == 128)
+		if ((entry.Flags & 128) == 128)
 		{
 			result = 5;
 		}
-		else if ((entry.kr & 64) == 64)
+		else if ((entry.Flags & 64) == 64)
 		{
 			result = 4;
 		}
-		else if ((entry.kr & 32) == 32)
+		else if ((entry.Flags & 32) == 32)
 		{
 			result = 3;
 		}
-		else if ((entry.kr & 16) == 16)
+		else if ((entry.Flags & 16) == 16)
 		{
 			result = 2;
 		}
-		else if ((entry.kr & 8) == 8)
+		else if ((entry.Flags & 8) == 8)
 		{
 			result = 1;
 		}
@@ -77,24 +77,24 @@ public static partial class FlagHelper
 	{
 		// Repeats the prefix swap from ToDisplayName, then appends a suffix for the highest flag
 		// only.
-		string text = (entry.kn[0] == '>') ? (StringResolver.LookupString(-2025522495) + entry.kn.Substring(1)) : entry.kn;
-		if ((entry.kr & 128) == 128)
+		string text = (entry.Nick[0] == '>') ? (StringResolver.LookupString(-2025522495) + entry.Nick.Substring(1)) : entry.Nick;
+		if ((entry.Flags & 128) == 128)
 		{
 			text += StringResolver.LookupString(-2025522468);
 		}
-		else if ((entry.kr & 64) == 64)
+		else if ((entry.Flags & 64) == 64)
 		{
 			text += StringResolver.LookupString(-2025522515);
 		}
-		else if ((entry.kr & 32) == 32)
+		else if ((entry.Flags & 32) == 32)
 		{
 			text += StringResolver.LookupString(-2025522511);
 		}
-		else if ((entry.kr & 16) == 16)
+		else if ((entry.Flags & 16) == 16)
 		{
 			text += StringResolver.LookupString(-2025522546);
 		}
-		else if ((entry.kr & 8) == 8)
+		else if ((entry.Flags & 8) == 8)
 		{
 			text += StringResolver.LookupString(-2025522532);
 		}
@@ -104,11 +104,11 @@ public static partial class FlagHelper
     {
         string strResult;
 
-        if (entry.ku)
+        if (entry.IsFavorite)
         {
             strResult = StringResolver.LookupString(-2025526367);
         }
-        else if (entry.kx)
+        else if (entry.IsIgnored)
         {
             strResult = StringResolver.LookupString(-2025526276);
         }
@@ -121,12 +121,11 @@ public static partial class FlagHelper
     public static string GetItemStateText(ChatMessage entry, ChatSession session)
 	{
 		// An away member with any level shows the away image before its level image.
-		if (entry.kv && entry.ks >= 1)
+		if (entry.IsAway && entry.Level >= 1)
 		{
 			return StringResolver.LookupString(-2025522324);
 		}
-		int ks = entry.ks;
-		switch (ks)
+		switch (entry.Level)
 		{
 		case 1:
 			return StringResolver.LookupString(-2025522185);
@@ -143,17 +142,16 @@ public static partial class FlagHelper
 			// ahead of the away check.
 			if (session.IsLocked || session.IsHidden)
 			{
-				if (!entry.ky)
+				if (!entry.HasVoice)
 				{
 					return StringResolver.LookupString(-2025522248);
 				}
 			}
-			if (entry.kv)
+			if (entry.IsAway)
 			{
 				return StringResolver.LookupString(-2025522324);
 			}
-			ks = entry.kt;
-			switch (ks)
+			switch (entry.PictureKind)
 			{
 			case 0:
 				return StringResolver.LookupString(-2025523094);
@@ -170,7 +168,7 @@ public static partial class FlagHelper
 			case 6:
 				return StringResolver.LookupString(-2025522901);
 			}
-			// kt values outside 0 to 6 fall back to the same image as 0.
+			// PictureKind values outside 0 to 6 fall back to the same image as 0.
 			return StringResolver.LookupString(-2025523094);
 		}
 	}

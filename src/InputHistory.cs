@@ -16,7 +16,7 @@ public sealed class InputHistory
     /// <summary>
     /// Records a sent line and goes back to the line being typed.
     /// </summary>
-    public void beg(string text)
+    public void Add(string text)
     {
         this.lines.Add(text);
         this.position = this.lines.Count;
@@ -25,7 +25,7 @@ public sealed class InputHistory
     /// <summary>
     /// The line at the position, or the kept unsent text past the newest.
     /// </summary>
-    public string beh()
+    public string Current()
     {
         return (this.position < this.lines.Count) ? this.lines[this.position] : this.draft;
     }
@@ -33,7 +33,7 @@ public sealed class InputHistory
     /// <summary>
     /// True when Up can start walking: at the line being typed with lines recorded.
     /// </summary>
-    public bool wr()
+    public bool CanStartWalk()
     {
         return this.position == this.lines.Count && this.lines.Count > 0;
     }
@@ -41,7 +41,7 @@ public sealed class InputHistory
     /// <summary>
     /// Keeps the unsent text and gives the newest line.
     /// </summary>
-    public string wr(string text)
+    public string StartWalk(string text)
     {
         this.draft = text;
         this.position--;
@@ -51,7 +51,7 @@ public sealed class InputHistory
     /// <summary>
     /// Steps one line newer while walking; false at the line being typed.
     /// </summary>
-    public bool ws()
+    public bool StepForward()
     {
         if (this.position >= this.lines.Count)
         {
@@ -64,7 +64,7 @@ public sealed class InputHistory
     /// <summary>
     /// Steps one line older while walking; false at the oldest or when not walking.
     /// </summary>
-    public bool wt()
+    public bool StepBack()
     {
         if (this.position <= 0 || this.position >= this.lines.Count)
         {

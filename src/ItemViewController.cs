@@ -55,15 +55,15 @@ internal sealed partial class ItemViewController
     private void RefreshAccount()
     {
         // The level must be recomputed first, because the state text and the label both read it.
-        this.appState.Account.ks = FlagHelper.GetItemFlagLevel(this.appState.Account);
-        this.appState.Account.l1lilliIililI = FlagHelper.GetItemStateText(this.appState.Account, this.appState);
-        this.appState.Account.km = FlagHelper.ToDisplayName(this.appState.Account.kn);
-        this.appState.Account.l11iIIlIi1iI1 = FlagHelper.BuildItemName(this.appState.Account);
+        this.appState.Account.Level = FlagHelper.GetItemFlagLevel(this.appState.Account);
+        this.appState.Account.StatePicture = FlagHelper.GetItemStateText(this.appState.Account, this.appState);
+        this.appState.Account.DisplayName = FlagHelper.ToDisplayName(this.appState.Account.Nick);
+        this.appState.Account.NameWithLevel = FlagHelper.BuildItemName(this.appState.Account);
         this.mainWindow.Dispatcher.Invoke(new Action(this.ApplyAccountDisplay));
     }
     private void CloseEntry(ChatMessage entry, ItemActionKind kind)
     {
-        this.itemUpdater.RemoveEntry(entry.kn, entry);
+        this.itemUpdater.RemoveEntry(entry.Nick, entry);
     }
     private void ShowPlainMessage(ChatMessage entry, string text)
     {
@@ -114,13 +114,13 @@ internal sealed partial class ItemViewController
         this.mainWindow.Dispatcher.Invoke(new Action(this.ShowCount));
     }
     /// <summary>
-    /// Maps the own level (ks) to a context menu: 1 half operator, 2 operator, 3 and 4 admin, 5
+    /// Maps the own level (Level) to a context menu: 1 half operator, 2 operator, 3 and 4 admin, 5
     /// owner, anything else the default menu.
     /// </summary>
     private void RequestMenuUpdate()
     {
         Action a = null;
-        switch (this.appState.Account.ks)
+        switch (this.appState.Account.Level)
         {
             case 1:
                 a = new Action(this.ShowHalfOperatorMenu);
@@ -150,7 +150,7 @@ internal sealed partial class ItemViewController
     /// </summary>
     private int ApplyMemberFlag(FlagChange change)
     {
-        // 'v' maps to -1, which marks voice; other letters map to a bit in kr, and unknown letters
+        // 'v' maps to -1, which marks voice; other letters map to a bit in Flags, and unknown letters
         // map to 0.
         int flag = FlagHelper.FlagFromLetter(change.FlagBit);
         int index;
@@ -162,38 +162,38 @@ internal sealed partial class ItemViewController
             ChatMessage current = this.itemCache.GetEntryAt(index);
             if (change.Operation == '+')
             {
-                if (flag == -1 && !current.ky)
+                if (flag == -1 && !current.HasVoice)
                 {
-                    update.ky = true;
+                    update.HasVoice = true;
                     this.itemCache.ApplyChange(index, update, FlagHelper.EntryChange.Voice);
                     return index;
                 }
-                // A flag of 0 from an unknown letter passes the first test, since 0 & kr equals 0,
+                // A flag of 0 from an unknown letter passes the first test, since 0 & Flags equals 0,
                 // but the flag != -1 test alone never stops it, so ApplyChange receives an
-                // unchanged kr.
-                if ((flag & current.kr) != flag && flag != -1)
+                // unchanged Flags.
+                if ((flag & current.Flags) != flag && flag != -1)
                 {
-                    update.kr = current.kr;
-                    update.kr |= flag;
+                    update.Flags = current.Flags;
+                    update.Flags |= flag;
                     this.itemCache.ApplyChange(index, update, FlagHelper.EntryChange.Flags);
                     return index;
                 }
             }
             else
             {
-                if (flag == -1 && current.ky)
+                if (flag == -1 && current.HasVoice)
                 {
-                    update.ky = false;
+                    update.HasVoice = false;
                     this.itemCache.ApplyChange(index, update, FlagHelper.EntryChange.Voice);
                     return index;
                 }
                 // Removal only runs when every bit of the flag is set, so the XOR clears those
                 // bits and never sets any.
-                if ((flag & current.kr) == flag && flag != -1)
+                if ((flag & current.Flags) == flag && flag != -1)
                 {
-                    update.kr = current.kr;
-                    // Example: kr 24 with o (16) removed gives 24 ^ 16 = 8.
-                    update.kr ^= flag;
+                    update.Flags = current.Flags;
+                    // Example: Flags 24 with o (16) removed gives 24 ^ 16 = 8.
+                    update.Flags ^= flag;
                     this.itemCache.ApplyChange(index, update, FlagHelper.EntryChange.Flags);
                     return index;
                 }
@@ -263,7 +263,7 @@ internal sealed partial class ItemViewController
     {
         ChatMessage entry = null;
         // The own account is not kept in itemCache, so it is checked by name first.
-        if (name == this.appState.Account.kn)
+        if (name == this.appState.Account.Nick)
         {
             entry = this.appState.Account;
         }
@@ -341,8 +341,8 @@ internal sealed partial class ItemViewController
     /// </summary>
     private void HandleChannelEvent(string source, string target, string text)
     {
-        // nm in the message style turns server notices off entirely.
-        if (!AppRuntime.GetMessageStyle().nm)
+        // ServerNoticesOff in the message style turns server notices off entirely.
+        if (!AppRuntime.GetMessageStyle().ServerNoticesOff)
         {
             if (this.IsFlooding())
             {
@@ -409,14 +409,14 @@ internal sealed partial class ItemViewController
         }
     }
     /// <summary>
-    /// Members with kx set only open an entry when their level is at least 5.
+    /// Members with IsIgnored set only open an entry when their level is at least 5.
     /// </summary>
     private void HandleUserEvent(string name, string source, string target, string text)
     {
         ChatMessage entry = this.itemCache.FindByName(name);
         if (entry != null)
         {
-            if (!entry.kx || entry.ks >= 5)
+            if (!entry.IsIgnored || entry.Level >= 5)
             {
                 this.itemUpdater.OpenEntry(entry, source, target, text);
             }
@@ -431,8 +431,8 @@ internal sealed partial class ItemViewController
         ChatMessage entry = this.itemCache.FindByName(name);
         if (entry != null)
         {
-            // Members with kx set are ignored below level 4.
-            if (!entry.kx || entry.ks >= 4)
+            // Members with IsIgnored set are ignored below level 4.
+            if (!entry.IsIgnored || entry.Level >= 4)
             {
                 if (text.IndexOf('\u0001') == 0)
                 {
@@ -448,7 +448,7 @@ internal sealed partial class ItemViewController
                         if (command == StringResolver.LookupString(-2025544561))
                         {
                             // The reply goes out through the queued sender, messageHandler.
-                            this.SendMessage(string.Format(StringResolver.LookupString(-2025544547), target, entry.kn, AppRuntime.DefaultProfileName));
+                            this.SendMessage(string.Format(StringResolver.LookupString(-2025544547), target, entry.Nick, AppRuntime.DefaultProfileName));
                         }
                         return;
                     }
@@ -457,7 +457,7 @@ internal sealed partial class ItemViewController
                         string command2 = text.Substring(1, num - 1).ToUpper();
                         if (command2 == StringResolver.LookupString(-2025544322))
                         {
-                            this.SendMessage(string.Format(StringResolver.LookupString(-2025544373), target, entry.kn, AppRuntime.GetCurrentTimestamp()));
+                            this.SendMessage(string.Format(StringResolver.LookupString(-2025544373), target, entry.Nick, AppRuntime.GetCurrentTimestamp()));
                             return;
                         }
                     }
@@ -479,7 +479,7 @@ internal sealed partial class ItemViewController
         ChatMessage entry = this.itemCache.FindByName(name);
         if (entry != null)
         {
-            if (!entry.kx || entry.ks >= 4)
+            if (!entry.IsIgnored || entry.Level >= 4)
             {
                 this.serverConnection.PostModeLine(entry, modes);
             }
@@ -492,7 +492,7 @@ internal sealed partial class ItemViewController
             return;
         }
         ChatMessage entry = this.itemCache.FindByName(name);
-        if (entry != null && (!entry.kx || entry.ks >= 4))
+        if (entry != null && (!entry.IsIgnored || entry.Level >= 4))
         {
             if (text[0] != '\u0002')
             {
@@ -530,7 +530,7 @@ internal sealed partial class ItemViewController
     /// </summary>
     private void HandleUserEvent(string name, string newName)
     {
-        if (name != this.appState.Account.kn)
+        if (name != this.appState.Account.Nick)
         {
             int num = this.itemCache.IndexOfName(name);
             if (num > -1)
@@ -539,7 +539,7 @@ internal sealed partial class ItemViewController
                 // receive the previous state.
                 ChatMessage previous = this.itemCache.GetEntryAt(num);
                 ChatMessage update = new ChatMessage();
-                update.kn = newName;
+                update.Nick = newName;
                 this.itemCache.ApplyChange(num, update, FlagHelper.EntryChange.Name);
                 this.RequestListRefresh();
                 this.itemUpdater.RefreshEntry(name, newName, previous);
@@ -548,7 +548,7 @@ internal sealed partial class ItemViewController
         }
         else
         {
-            this.appState.Account.kn = newName;
+            this.appState.Account.Nick = newName;
             this.RefreshAccount();
             this.serverConnection.PostParticipantMessage(name, this.appState.Account);
         }
@@ -628,14 +628,14 @@ internal sealed partial class ItemViewController
     }
     private void HandleInfoEvent(string name, string message)
     {
-        if (name != this.appState.Account.kn)
+        if (name != this.appState.Account.Nick)
         {
             ChatMessage entry = this.itemCache.FindByName(name);
             if (entry != null)
             {
-                entry.kw = message;
-                // The away message is blanked for members with kx set and level at most 4.
-                if (!entry.kx || entry.ks > 4)
+                entry.AwayMessage = message;
+                // The away message is blanked for members with IsIgnored set and level at most 4.
+                if (!entry.IsIgnored || entry.Level > 4)
                 {
                     this.serverConnection.PostKickLine(entry, message, false);
                     return;
@@ -646,26 +646,26 @@ internal sealed partial class ItemViewController
         }
         else
         {
-            this.appState.Account.kw = message;
+            this.appState.Account.AwayMessage = message;
             this.serverConnection.PostPartLine(this.appState.Account, message, false);
         }
     }
     /// <summary>
-    /// A member coming back: clears the away flag if it is set and, when nq is on, posts a line
+    /// A member coming back: clears the away flag if it is set and, when ShowAwayAndUserStatusChanges is on, posts a line
     /// about it.
     /// </summary>
     private void HandleListEvent(string name, string text)
     {
-        if (name != this.appState.Account.kn)
+        if (name != this.appState.Account.Nick)
         {
             int num = this.itemCache.IndexOfName(name);
             if (num > -1)
             {
                 ChatMessage current = this.itemCache.GetEntryAt(num);
                 ChatMessage update = new ChatMessage();
-                if (current.kv)
+                if (current.IsAway)
                 {
-                    update.kv = false;
+                    update.IsAway = false;
                     this.itemCache.ApplyChange(num, update, FlagHelper.EntryChange.Away);
                     this.RequestListRefresh();
                 }
@@ -677,23 +677,23 @@ internal sealed partial class ItemViewController
         }
         else
         {
-            this.appState.Account.kv = false;
+            this.appState.Account.IsAway = false;
             this.RefreshAccount();
             this.serverConnection.PostJoinNotice(this.appState.Account, text);
         }
     }
     private void HandleBackEvent(string name, string target, string text)
     {
-        if (name != this.appState.Account.kn)
+        if (name != this.appState.Account.Nick)
         {
             int num = this.itemCache.IndexOfName(name);
             if (num > -1)
             {
                 ChatMessage current = this.itemCache.GetEntryAt(num);
                 ChatMessage update = new ChatMessage();
-                if (current.kv)
+                if (current.IsAway)
                 {
-                    update.kv = false;
+                    update.IsAway = false;
                     this.itemCache.ApplyChange(num, update, FlagHelper.EntryChange.Away);
                     this.RequestListRefresh();
                 }
@@ -705,7 +705,7 @@ internal sealed partial class ItemViewController
         }
         else
         {
-            this.appState.Account.kv = false;
+            this.appState.Account.IsAway = false;
             this.RefreshAccount();
             this.serverConnection.PostJoinNotice(this.appState.Account, text);
         }
@@ -716,25 +716,25 @@ internal sealed partial class ItemViewController
     /// </summary>
     private void HandleTextEvent(string name, string message)
     {
-        if (name != this.appState.Account.kn)
+        if (name != this.appState.Account.Nick)
         {
             int num = this.itemCache.IndexOfName(name);
             if (num > -1)
             {
                 ChatMessage current = this.itemCache.GetEntryAt(num);
                 ChatMessage update = new ChatMessage();
-                // kw is written straight onto the cached entry; only the away flag goes through
+                // AwayMessage is written straight onto the cached entry; only the away flag goes through
                 // ApplyChange.
-                current.kw = message;
-                if (!current.kv)
+                current.AwayMessage = message;
+                if (!current.IsAway)
                 {
-                    update.kv = true;
+                    update.IsAway = true;
                     this.itemCache.ApplyChange(num, update, FlagHelper.EntryChange.Away);
                     this.RequestListRefresh();
                 }
                 if (AppRuntime.GetMessageStyle().ShowAwayAndUserStatusChanges)
                 {
-                    if (!current.kx || current.ks > 4)
+                    if (!current.IsIgnored || current.Level > 4)
                     {
                         this.serverConnection.PostKickLine(current, message, true);
                         return;
@@ -746,31 +746,31 @@ internal sealed partial class ItemViewController
         }
         else
         {
-            this.appState.Account.kv = true;
-            this.appState.Account.kw = message;
+            this.appState.Account.IsAway = true;
+            this.appState.Account.AwayMessage = message;
             this.RefreshAccount();
             this.serverConnection.PostPartLine(this.appState.Account, message, true);
         }
     }
     private void HandleAwayEvent(string name, string target, string message)
     {
-        if (name != this.appState.Account.kn)
+        if (name != this.appState.Account.Nick)
         {
             int num = this.itemCache.IndexOfName(name);
             if (num > -1)
             {
                 ChatMessage current = this.itemCache.GetEntryAt(num);
                 ChatMessage update = new ChatMessage();
-                current.kw = message;
-                if (!current.kv)
+                current.AwayMessage = message;
+                if (!current.IsAway)
                 {
-                    update.kv = true;
+                    update.IsAway = true;
                     this.itemCache.ApplyChange(num, update, FlagHelper.EntryChange.Away);
                     this.RequestListRefresh();
                 }
                 if (AppRuntime.GetMessageStyle().ShowAwayAndUserStatusChanges)
                 {
-                    if (!current.kx || current.ks > 4)
+                    if (!current.IsIgnored || current.Level > 4)
                     {
                         this.serverConnection.PostKickLine(current, message, true);
                         return;
@@ -782,8 +782,8 @@ internal sealed partial class ItemViewController
         }
         else
         {
-            this.appState.Account.kv = true;
-            this.appState.Account.kw = message;
+            this.appState.Account.IsAway = true;
+            this.appState.Account.AwayMessage = message;
             this.RefreshAccount();
             this.serverConnection.PostPartLine(this.appState.Account, message, true);
         }
@@ -800,7 +800,7 @@ internal sealed partial class ItemViewController
         StringBuilder stringBuilder = new StringBuilder(16);
         for (int num2 = 0; num2 < changes.Count; num2++)
         {
-            if (changes[num2].ItemName != this.appState.Account.kn)
+            if (changes[num2].ItemName != this.appState.Account.Nick)
             {
                 if (this.ApplyMemberFlag(changes[num2]) >= 0)
                 {
@@ -813,35 +813,35 @@ internal sealed partial class ItemViewController
                 num = FlagHelper.FlagFromLetter(changes[num2].FlagBit);
                 if (changes[num2].Operation == '+')
                 {
-                    if (num == -1 && !this.appState.Account.ky)
+                    if (num == -1 && !this.appState.Account.HasVoice)
                     {
-                        this.appState.Account.ky = true;
+                        this.appState.Account.HasVoice = true;
                         flag = true;
                         stringBuilder.Append(changes[num2].Operation);
                         stringBuilder.Append(changes[num2].FlagBit);
                     }
-                    else if ((num & this.appState.Account.kr) != num && num != -1)
+                    else if ((num & this.appState.Account.Flags) != num && num != -1)
                     {
-                        this.appState.Account.kr |= num;
+                        this.appState.Account.Flags |= num;
                         // The level is recomputed at once so later changes in the same batch see
                         // it.
-                        this.appState.Account.ks = FlagHelper.GetItemFlagLevel(this.appState.Account);
+                        this.appState.Account.Level = FlagHelper.GetItemFlagLevel(this.appState.Account);
                         flag = true;
                         stringBuilder.Append(changes[num2].Operation);
                         stringBuilder.Append(changes[num2].FlagBit);
                     }
                 }
-                else if (num == -1 && this.appState.Account.ky)
+                else if (num == -1 && this.appState.Account.HasVoice)
                 {
-                    this.appState.Account.ky = false;
+                    this.appState.Account.HasVoice = false;
                     flag = true;
                     stringBuilder.Append(changes[num2].Operation);
                     stringBuilder.Append(changes[num2].FlagBit);
                 }
-                else if ((num & this.appState.Account.kr) == num && num != -1)
+                else if ((num & this.appState.Account.Flags) == num && num != -1)
                 {
-                    this.appState.Account.kr ^= num;
-                    this.appState.Account.ks = FlagHelper.GetItemFlagLevel(this.appState.Account);
+                    this.appState.Account.Flags ^= num;
+                    this.appState.Account.Level = FlagHelper.GetItemFlagLevel(this.appState.Account);
                     flag = true;
                     stringBuilder.Append(changes[num2].Operation);
                     stringBuilder.Append(changes[num2].FlagBit);
@@ -1058,7 +1058,7 @@ internal sealed partial class ItemViewController
     }
     private void HandleInfoEvent(string kicker, string source, string target, string reason)
     {
-        if (target != this.appState.Account.kn)
+        if (target != this.appState.Account.Nick)
         {
             this.RemoveMember(target, kicker, reason, ItemActionKind.Kick);
             return;
@@ -1067,7 +1067,7 @@ internal sealed partial class ItemViewController
     }
     private void HandleSessionEvent(string name, string target)
     {
-        if (name != this.appState.Account.kn)
+        if (name != this.appState.Account.Nick)
         {
             this.RemoveMember(name, string.Empty, string.Empty, ItemActionKind.Leave);
             return;
@@ -1076,7 +1076,7 @@ internal sealed partial class ItemViewController
     }
     private void HandleUserEvent(string name)
     {
-        if (name != this.appState.Account.kn)
+        if (name != this.appState.Account.Nick)
         {
             this.RemoveMember(name, string.Empty, string.Empty, ItemActionKind.Quit);
             return;
@@ -1157,7 +1157,7 @@ internal sealed partial class ItemViewController
         for (int i = 0; i < entries.Count; i++)
         {
             entry = (ChatMessage)entries[i];
-            if (entry.kn.CompareTo(this.appState.Account.kn) == 0)
+            if (entry.Nick.CompareTo(this.appState.Account.Nick) == 0)
             {
                 this.SetOwnAccount(entry);
             }
@@ -1187,7 +1187,7 @@ internal sealed partial class ItemViewController
     }
     private void HandleUserEvent(ChatMessage entry, string label)
     {
-        if (entry.kn.CompareTo(this.appState.Account.kn) != 0)
+        if (entry.Nick.CompareTo(this.appState.Account.Nick) != 0)
         {
             this.itemCache.AddEntry(entry);
             this.RequestListRefresh();
@@ -1274,9 +1274,9 @@ internal sealed partial class ItemViewController
     }
     private void ApplyAccountDisplay()
     {
-        this.imagePreview.Source = new BitmapImage(new Uri(this.appState.Account.l1lilliIililI));
-        this.statusText.Text = this.appState.Account.l11iIIlIi1iI1;
-        if (this.appState.Account.kv)
+        this.imagePreview.Source = new BitmapImage(new Uri(this.appState.Account.StatePicture));
+        this.statusText.Text = this.appState.Account.NameWithLevel;
+        if (this.appState.Account.IsAway)
         {
             this.statusText.Foreground = Brushes.DimGray;
             return;

@@ -49,7 +49,7 @@ public sealed class RecentChannelList
         return this.entries[this.cursor - 1].Timestamp;
     }
 
-    public int bep()
+    public int Count()
     {
         return this.entries.Count;
     }

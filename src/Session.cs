@@ -3,7 +3,7 @@
 /// </summary>
 public sealed class Session
 {
-    public ChatSession om;
+    public ChatSession ChannelSession;
 
-    public ChatMessage ol;
+    public ChatMessage Member;
 }

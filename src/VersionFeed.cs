@@ -15,7 +15,7 @@ public sealed class VersionFeed
     }
 
     /// <summary>The first element of that name at any depth, or null.</summary>
-    public XElement of(string name)
+    public XElement FindElement(string name)
     {
         return this.document.Descendants(name).FirstOrDefault();
     }

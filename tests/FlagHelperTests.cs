@@ -5,9 +5,9 @@ public class FlagHelperTests
     private static ChatMessage Member(string nick, int flags)
     {
         ChatMessage entry = new ChatMessage();
-        entry.kn = nick;
-        entry.kr = flags;
-        entry.ks = FlagHelper.GetItemFlagLevel(entry);
+        entry.Nick = nick;
+        entry.Flags = flags;
+        entry.Level = FlagHelper.GetItemFlagLevel(entry);
         return entry;
     }
 
@@ -42,19 +42,19 @@ public class FlagHelperTests
         ChatSession hidden = new ChatSession { IsHidden = true };
 
         ChatMessage awayOperator = Member("op", 16);
-        awayOperator.kv = true;
+        awayOperator.IsAway = true;
         Assert.Equal(StringResolver.LookupString(-2025522324), FlagHelper.GetItemStateText(awayOperator, open));
         Assert.Equal(StringResolver.LookupString(-2025522428), FlagHelper.GetItemStateText(Member("op", 16), open));
 
         ChatMessage plain = Member("plain", 0);
         Assert.Equal(StringResolver.LookupString(-2025522248), FlagHelper.GetItemStateText(plain, locked));
         Assert.Equal(StringResolver.LookupString(-2025522248), FlagHelper.GetItemStateText(plain, hidden));
-        plain.ky = true;
+        plain.HasVoice = true;
         Assert.Equal(StringResolver.LookupString(-2025523094), FlagHelper.GetItemStateText(plain, locked));
 
-        plain.kt = 6;
+        plain.PictureKind = 6;
         Assert.Equal(StringResolver.LookupString(-2025522901), FlagHelper.GetItemStateText(plain, open));
-        plain.kt = 7;
+        plain.PictureKind = 7;
         Assert.Equal(StringResolver.LookupString(-2025523094), FlagHelper.GetItemStateText(plain, open));
     }
 }

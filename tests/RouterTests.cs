@@ -19,13 +19,13 @@ public class RouterTests : IClassFixture<IrcServer>
         this.server = server;
         this.router.Connection = new ChatSession();
         this.router.Connection.Account = new ChatMessage();
-        this.router.Connection.Account.kn = "me";
+        this.router.Connection.Account.Nick = "me";
         this.router.Connection.Label = "#t";
         CommandRouter r = this.router;
         r.Notifier = e => this.Add("Notify", e);
         r.Output = m => this.Add("Output", m);
-        r.OnBlockData = (e, c) => this.Add("Join", e.kn, c, e.kn == r.Connection.Account.kn);
-        r.OnEntryList = l => this.Add("Names", string.Join(",", l.Cast<ChatMessage>().Select(m => m.kn + " " + m.kr + " " + m.ky)));
+        r.OnBlockData = (e, c) => this.Add("Join", e.Nick, c, e.Nick == r.Connection.Account.Nick);
+        r.OnEntryList = l => this.Add("Names", string.Join(",", l.Cast<ChatMessage>().Select(m => m.Nick + " " + m.Flags + " " + m.HasVoice)));
         r.OnRefresh = () => this.Add("Refresh");
         r.OnItemUpdate = (s, m, l, k) => this.Add("Modes", s, m, l, k);
         r.OnRemove = n => this.Add("Quit", n);
@@ -61,7 +61,7 @@ public class RouterTests : IClassFixture<IrcServer>
         r.OnNumbered = (c, s, raw) => this.Add("Numbered", c, s, raw);
         r.OnPoint = (s, t, v) => this.Add("329", s, t, v);
         r.OnScreen = x => this.Add("372", x);
-        r.OnInvite = (c, m, x) => this.Add("Invite", c, m.kn, m.km, x);
+        r.OnInvite = (c, m, x) => this.Add("Invite", c, m.Nick, m.DisplayName, x);
     }
 
     private void Add(params object[] parts)
@@ -110,7 +110,7 @@ public class RouterTests : IClassFixture<IrcServer>
         while (!reader.ReadLine().Contains(" 366 "))
         {
         }
-        this.router.Connection.Account.kn = "?";
+        this.router.Connection.Account.Nick = "?";
         this.Open("me", this.server.Port);
         this.Expect("Notify|ClientIpOnOffline");
         this.Expect("Join|me|#t|True");
@@ -148,7 +148,7 @@ public class RouterTests : IClassFixture<IrcServer>
         {
             this.router.QueueLine("PING " + i);
         }
-        Assert.True(queue.py() >= 9);
+        Assert.True(queue.Count() >= 9);
         this.Expect("Payload|irc.test|irc.test|irc.test|:irc.test PONG irc.test :9");
         Assert.True(watch.ElapsedMilliseconds >= 800, watch.ElapsedMilliseconds + " ms");
         this.router.Disconnect();
@@ -192,7 +192,7 @@ public class RouterTests : IClassFixture<IrcServer>
         BufferPool queue = new BufferPool(1, 4);
         queue.Add("abcdef");
         queue.Add("xy");
-        Assert.Equal(2, queue.py());
+        Assert.Equal(2, queue.Count());
         Assert.Equal("abcd", queue.Take());
         Assert.Equal("xy", queue.Take());
         Assert.Null(queue.Take());
@@ -227,10 +227,10 @@ public class RouterTests : IClassFixture<IrcServer>
     public void NamePrefixesBecomeFlags(string name, string nick, int flags, bool voice)
     {
         ChatMessage member = CommandRouter.ToMember(name);
-        Assert.Equal(nick, member.kn);
-        Assert.Equal(FlagHelper.ToDisplayName(nick), member.km);
-        Assert.Equal(flags, member.kr);
-        Assert.Equal(voice, member.ky);
+        Assert.Equal(nick, member.Nick);
+        Assert.Equal(FlagHelper.ToDisplayName(nick), member.DisplayName);
+        Assert.Equal(flags, member.Flags);
+        Assert.Equal(voice, member.HasVoice);
     }
 
     [Theory]

@@ -133,7 +133,7 @@ public class StoreTests : IDisposable
         recent.AddToRecentlyCreatedChannelsList(start, "#a");
         recent.AddToRecentlyCreatedChannelsList(start.AddHours(1), "#b");
         recent.AddToRecentlyCreatedChannelsList(start.AddHours(2), "#a");
-        Assert.Equal(2, recent.bep());
+        Assert.Equal(2, recent.Count());
 
         // Saved and loaded the way SaveRecentChannels and LoadRecentChannels do it.
         RecentChannelsModel model = new RecentChannelsModel();
@@ -146,7 +146,7 @@ public class StoreTests : IDisposable
         }
         ConfigStorage.Save(this.PathOf("recent.json"), model);
         recent.ClearHash();
-        Assert.Equal(0, recent.bep());
+        Assert.Equal(0, recent.Count());
         foreach (RecentChannel channel in ConfigStorage.Load<RecentChannelsModel>(this.PathOf("recent.json"), false).RecentChannels)
         {
             recent.AddToRecentlyCreatedChannelsList(channel.Timestamp, channel.ChannelName);
@@ -163,16 +163,16 @@ public class StoreTests : IDisposable
     // The Up and Down handlers of MainWindow2 and ChatPanel.
     private static string Up(InputHistory history, string text)
     {
-        if (history.wt())
+        if (history.StepBack())
         {
-            return history.beh();
+            return history.Current();
         }
-        return history.wr() ? history.wr(text) : text;
+        return history.CanStartWalk() ? history.StartWalk(text) : text;
     }
 
     private static string Down(InputHistory history, string text)
     {
-        return history.ws() ? history.beh() : text;
+        return history.StepForward() ? history.Current() : text;
     }
 
     [Fact]
@@ -182,8 +182,8 @@ public class StoreTests : IDisposable
         Assert.Equal("x", Up(history, "x"));
         Assert.Equal("x", Down(history, "x"));
 
-        history.beg("one");
-        history.beg("two");
+        history.Add("one");
+        history.Add("two");
         Assert.Equal("two", Up(history, "draft"));
         Assert.Equal("one", Up(history, "two"));
         Assert.Equal("one", Up(history, "one"));
@@ -192,7 +192,7 @@ public class StoreTests : IDisposable
         Assert.Equal("draft", Down(history, "draft"));
 
         Assert.Equal("two", Up(history, "draft"));
-        history.beg("three");
+        history.Add("three");
         Assert.Equal("three", Up(history, string.Empty));
     }
 }

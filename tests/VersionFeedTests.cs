@@ -11,9 +11,9 @@ public class VersionFeedTests
         try
         {
             VersionFeed feed = new VersionFeed(path);
-            Assert.Equal("2.1.0", feed.of("version").Value);
-            Assert.Equal("http://example.test/get", feed.of("url").Value);
-            Assert.Null(feed.of("notes"));
+            Assert.Equal("2.1.0", feed.FindElement("version").Value);
+            Assert.Equal("http://example.test/get", feed.FindElement("url").Value);
+            Assert.Null(feed.FindElement("notes"));
         }
         finally
         {

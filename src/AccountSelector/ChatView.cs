@@ -72,7 +72,7 @@ namespace AccountSelector
         /// Bold and colour codes become styled spans, the other codes are dropped, and web addresses
         /// become links; runs on the dispatcher's thread.
         /// </summary>
-        public Inline aha(string text, RenderOptions options)
+        public Inline ToInline(string text, RenderOptions options)
         {
             Span line = new Span();
             Span piece = new Span();
@@ -125,56 +125,56 @@ namespace AccountSelector
         }
         public void AddMessageWithSpan(ChatMessage entry, string text)
         {
-            this.Add(entry.km, text, Brushes.Navy);
+            this.Add(entry.DisplayName, text, Brushes.Navy);
         }
         public void ShowChatMessage(ChatMessage entry, string text)
         {
-            this.Add(entry.km, text, Brushes.Navy);
+            this.Add(entry.DisplayName, text, Brushes.Navy);
         }
         public void AddEmoteLine(ChatMessage entry, string text)
         {
-            this.Add("* " + entry.km, text, Brushes.Purple);
+            this.Add("* " + entry.DisplayName, text, Brushes.Purple);
         }
         public void AddMentionMessage(string text, ChatMessage entry)
         {
-            this.Add(entry.km, text, Brushes.Black);
+            this.Add(entry.DisplayName, text, Brushes.Black);
         }
         public void AddPlainMessage(ChatMessage entry, string text)
         {
-            this.Add(entry.km, text, Brushes.Black);
+            this.Add(entry.DisplayName, text, Brushes.Black);
         }
         public void PostPlainMessage(ChatMessage entry, string text)
         {
-            this.Add(entry.km, text, Brushes.Black);
+            this.Add(entry.DisplayName, text, Brushes.Black);
             this.Alert(text);
         }
         public void PostParticipantTypedLine(ChatMessage entry, string actor, string reason, ItemActionKind kind)
         {
             if (kind == ItemActionKind.Kick)
             {
-                this.Kick(actor, entry.km, reason);
+                this.Kick(actor, entry.DisplayName, reason);
             }
             else if (AppRuntime.GetMessageStyle().ShowDepartures)
             {
-                this.Add(entry.km, (kind == ItemActionKind.Quit ? "QUIT " : "PART ") + reason, Brushes.Green);
+                this.Add(entry.DisplayName, (kind == ItemActionKind.Quit ? "QUIT " : "PART ") + reason, Brushes.Green);
             }
         }
         /// <summary>The own account kicked, the only kind posted here.</summary>
         public void PostTypedNotice(string actor, string reason, ItemActionKind kind)
         {
-            this.Kick(actor, this.session.Account.km, reason);
+            this.Kick(actor, this.session.Account.DisplayName, reason);
         }
         public void PostDescriptionLine(ChatMessage entry, string value, bool changed)
         {
-            this.Add(changed ? entry.km : null, "PROP " + value, Brushes.Green);
+            this.Add(changed ? entry.DisplayName : null, "PROP " + value, Brushes.Green);
         }
         public void PostChannelLine(ChatMessage entry, string value, bool changed)
         {
-            this.Add(changed ? entry.km : null, "TOPIC " + value, Brushes.Green);
+            this.Add(changed ? entry.DisplayName : null, "TOPIC " + value, Brushes.Green);
         }
         public void PostAwayLine(ChatMessage entry, string value)
         {
-            this.Add(entry.km, "PROP " + value, Brushes.Green);
+            this.Add(entry.DisplayName, "PROP " + value, Brushes.Green);
         }
         public void PostInfoLine(string source, string text)
         {
@@ -188,18 +188,18 @@ namespace AccountSelector
         /// <summary>A CTCP in a channel message; the text keeps the space after the CTCP word.</summary>
         public void PostChatMessage(ChatMessage entry, string text)
         {
-            this.Add("* " + entry.km, text.TrimStart(), Brushes.Purple);
+            this.Add("* " + entry.DisplayName, text.TrimStart(), Brushes.Purple);
             this.Alert(text);
         }
         /// <summary>A member's TOPIC.</summary>
         public void PostModeLine(ChatMessage entry, string text)
         {
-            this.Add(entry.km, "TOPIC " + text, Brushes.Green);
+            this.Add(entry.DisplayName, "TOPIC " + text, Brushes.Green);
         }
         /// <summary>A member's notice to the channel; PostBanLine gets the text after a bold tag.</summary>
         public void PostNickChangeLine(ChatMessage entry, string text)
         {
-            this.Add(entry.km, "NOTICE " + text, Brushes.Maroon);
+            this.Add(entry.DisplayName, "NOTICE " + text, Brushes.Maroon);
             this.Alert(text);
         }
         public void PostBanLine(ChatMessage entry, string text)
@@ -209,12 +209,12 @@ namespace AccountSelector
         /// <summary>A notice to the own nick; entry is null when the sender is not a listed member.</summary>
         public void PostActionLine(ChatMessage entry, string text)
         {
-            this.Add(entry == null ? null : entry.km, "NOTICE " + text, Brushes.Maroon);
+            this.Add(entry == null ? null : entry.DisplayName, "NOTICE " + text, Brushes.Maroon);
             this.Alert(text);
         }
         public void PostEmoteLine(ChatMessage entry, string text)
         {
-            this.Add("* " + entry.km, text, Brushes.Purple);
+            this.Add("* " + entry.DisplayName, text, Brushes.Purple);
             this.Alert(text);
         }
         public void PostTipLine(string text)
@@ -224,7 +224,7 @@ namespace AccountSelector
         /// <summary>name is the old nick; the entry already carries the new one.</summary>
         public void PostMentionMessage(string name, ChatMessage entry)
         {
-            this.Add(FlagHelper.ToDisplayName(name), "NICK " + entry.km, Brushes.Green);
+            this.Add(FlagHelper.ToDisplayName(name), "NICK " + entry.DisplayName, Brushes.Green);
         }
         public void PostParticipantMessage(string name, ChatMessage entry)
         {
@@ -233,7 +233,7 @@ namespace AccountSelector
         /// <summary>A member's away message, when going away (away) or in the away reply.</summary>
         public void PostKickLine(ChatMessage entry, string message, bool away)
         {
-            this.Add(entry.km, "AWAY :" + message, Brushes.Gray);
+            this.Add(entry.DisplayName, "AWAY :" + message, Brushes.Gray);
         }
         public void PostPartLine(ChatMessage entry, string message, bool away)
         {
@@ -242,7 +242,7 @@ namespace AccountSelector
         /// <summary>A member back: the server's text, or a bare AWAY when there is none.</summary>
         public void PostQuitNotice(ChatMessage entry, string text)
         {
-            this.Add(entry.km, string.IsNullOrEmpty(text) ? "AWAY" : text, Brushes.Gray);
+            this.Add(entry.DisplayName, string.IsNullOrEmpty(text) ? "AWAY" : text, Brushes.Gray);
         }
         public void PostJoinNotice(ChatMessage entry, string text)
         {
@@ -260,14 +260,14 @@ namespace AccountSelector
         /// <summary>The own join, which completes the login.</summary>
         public void PostWelcomeBanner()
         {
-            this.Add(this.session.Account.km, "JOIN " + this.session.Label, Brushes.Green);
+            this.Add(this.session.Account.DisplayName, "JOIN " + this.session.Label, Brushes.Green);
         }
         /// <summary>Another member's join.</summary>
         public void PostPingLine(ChatMessage entry)
         {
             if (AppRuntime.GetMessageStyle().ShowJoins)
             {
-                this.Add(entry.km, "JOIN", Brushes.Green);
+                this.Add(entry.DisplayName, "JOIN", Brushes.Green);
             }
             if (AppRuntime.GetMessageStyle().PlaySoundOnJoin)
             {
@@ -288,7 +288,7 @@ namespace AccountSelector
         /// </summary>
         private void Alert(string text)
         {
-            if (this.session != null && AppRuntime.GetMessageStyle().PlaySoundOnTaggedUser && text.IndexOf(this.session.Account.kn, StringComparison.OrdinalIgnoreCase) >= 0)
+            if (this.session != null && AppRuntime.GetMessageStyle().PlaySoundOnTaggedUser && text.IndexOf(this.session.Account.Nick, StringComparison.OrdinalIgnoreCase) >= 0)
             {
                 AppRuntime.PlayAlertSound();
                 this.Dispatcher.Invoke(new Action(() => AppRuntime.FlashIfInactive(AppRuntime.GetWindowHandle(this.statusSink), this.statusSink)));
@@ -310,7 +310,7 @@ namespace AccountSelector
                 {
                     line.Inlines.Add(new Bold(new Run(who + " ")));
                 }
-                line.Inlines.Add(this.aha(text, new RenderOptions { TextFormattingOff = style.CPTextFormattingOff, HyperlinksOff = style.CPHyperlinksOff }));
+                line.Inlines.Add(this.ToInline(text, new RenderOptions { TextFormattingOff = style.CPTextFormattingOff, HyperlinksOff = style.CPHyperlinksOff }));
                 BlockCollection blocks = this.log.Document.Blocks;
                 blocks.Add(line);
                 while (style.AutoTruncate && blocks.Count > style.CPMaxMessages)

@@ -44,7 +44,7 @@ namespace AccountSelector
         };
 
         /// <summary>
-        /// Menu level of each own level (ks 0 to 5), as ItemViewController.RequestMenuUpdate maps it.
+        /// Menu level of each own level (Level 0 to 5), as ItemViewController.RequestMenuUpdate maps it.
         /// </summary>
         private static readonly MenuLevel[] Levels = { MenuLevel.Default, MenuLevel.HalfOperator, MenuLevel.Operator, MenuLevel.Admin, MenuLevel.Admin, MenuLevel.Owner };
 
@@ -120,7 +120,7 @@ namespace AccountSelector
             this.RenameButton.IsEnabled = member;
             this.MoveButton.IsEnabled = member;
             this.PinButton.IsEnabled = member;
-            this.PromoteButton.IsEnabled = member && this.Selection.Account.ks >= 2 && this.Selection.Account.ks >= entry.ks;
+            this.PromoteButton.IsEnabled = member && this.Selection.Account.Level >= 2 && this.Selection.Account.Level >= entry.Level;
         }
 
         /// <summary>
@@ -132,13 +132,13 @@ namespace AccountSelector
             foreach (MenuItem item in menu.Items)
             {
                 MenuLevel needed = (MenuLevel)item.Tag;
-                item.IsEnabled = enabled && needed <= level && needed <= Levels[entry.ks];
+                item.IsEnabled = enabled && needed <= level && needed <= Levels[entry.Level];
             }
         }
 
         public void CopyEntryName()
         {
-            Clipboard.SetText(this.GetSelectedEntry().km);
+            Clipboard.SetText(this.GetSelectedEntry().DisplayName);
         }
 
         /// <summary>
@@ -147,7 +147,7 @@ namespace AccountSelector
         public void TogglePromote()
         {
             ChatMessage entry = this.GetSelectedEntry();
-            this.SendFor(entry, (entry.kr & 16) == 16 ? "MODE {0} -o {1}" : "MODE {0} +o {1}");
+            this.SendFor(entry, (entry.Flags & 16) == 16 ? "MODE {0} -o {1}" : "MODE {0} +o {1}");
         }
 
         public void ToggleFavorite()
@@ -155,7 +155,7 @@ namespace AccountSelector
             ChatMessage entry = this.GetSelectedEntry();
             lock (this.entries)
             {
-                entry.ku = !entry.ku;
+                entry.IsFavorite = !entry.IsFavorite;
             }
             this.Redraw();
         }
@@ -206,7 +206,7 @@ namespace AccountSelector
         {
             lock (this.entries)
             {
-                return this.entries.FindIndex(e => e.kn == name);
+                return this.entries.FindIndex(e => e.Nick == name);
             }
         }
 
@@ -238,16 +238,16 @@ namespace AccountSelector
                 switch (kind)
                 {
                     case FlagHelper.EntryChange.Voice:
-                        entry.ky = update.ky;
+                        entry.HasVoice = update.HasVoice;
                         break;
                     case FlagHelper.EntryChange.Flags:
-                        entry.kr = update.kr;
+                        entry.Flags = update.Flags;
                         break;
                     case FlagHelper.EntryChange.Name:
-                        entry.kn = update.kn;
+                        entry.Nick = update.Nick;
                         break;
                     case FlagHelper.EntryChange.Away:
-                        entry.kv = update.kv;
+                        entry.IsAway = update.IsAway;
                         break;
                 }
                 this.Derive(entry);
@@ -275,16 +275,16 @@ namespace AccountSelector
         /// </summary>
         private static int Compare(ChatMessage a, ChatMessage b)
         {
-            int result = b.ks.CompareTo(a.ks);
-            return result != 0 ? result : string.Compare(a.kn, b.kn, StringComparison.OrdinalIgnoreCase);
+            int result = b.Level.CompareTo(a.Level);
+            return result != 0 ? result : string.Compare(a.Nick, b.Nick, StringComparison.OrdinalIgnoreCase);
         }
 
         private void Derive(ChatMessage entry)
         {
-            entry.ks = FlagHelper.GetItemFlagLevel(entry);
-            entry.l1lilliIililI = FlagHelper.GetItemStateText(entry, this.Selection);
-            entry.km = FlagHelper.ToDisplayName(entry.kn);
-            entry.l11iIIlIi1iI1 = FlagHelper.BuildItemName(entry);
+            entry.Level = FlagHelper.GetItemFlagLevel(entry);
+            entry.StatePicture = FlagHelper.GetItemStateText(entry, this.Selection);
+            entry.DisplayName = FlagHelper.ToDisplayName(entry.Nick);
+            entry.NameWithLevel = FlagHelper.BuildItemName(entry);
         }
 
         private void Redraw()
@@ -303,8 +303,8 @@ namespace AccountSelector
             foreach (ChatMessage entry in shown)
             {
                 StackPanel row = new StackPanel { Orientation = Orientation.Horizontal };
-                row.Children.Add(new Image { Source = Pictures.Convert(entry.l1lilliIililI, typeof(ImageSource), null, CultureInfo.InvariantCulture) as ImageSource });
-                row.Children.Add(new TextBlock { Text = entry.l11iIIlIi1iI1 });
+                row.Children.Add(new Image { Source = Pictures.Convert(entry.StatePicture, typeof(ImageSource), null, CultureInfo.InvariantCulture) as ImageSource });
+                row.Children.Add(new TextBlock { Text = entry.NameWithLevel });
                 row.Children.Add(new TextBlock { Text = FlagHelper.GetItemMarker(entry) });
                 ListBoxItem item = new ListBoxItem { Content = row, Tag = entry };
                 this.EntryList.Items.Add(item);
@@ -321,7 +321,7 @@ namespace AccountSelector
             {
                 return;
             }
-            string line = string.Format(format, this.Selection.Label, entry.kn);
+            string line = string.Format(format, this.Selection.Label, entry.Nick);
             this.StatusSink(line);
             this.Reporter.PostCommand(line);
         }
@@ -338,7 +338,7 @@ namespace AccountSelector
 
         /// <summary>
         /// The buttons are handed in after construction, so they are set up once the view loads.
-        /// The pin button toggles the ignore marker kx, which hides the member's lines.
+        /// The pin button toggles the ignore marker IsIgnored, which hides the member's lines.
         /// </summary>
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
@@ -347,7 +347,7 @@ namespace AccountSelector
                 ChatMessage entry = this.GetSelectedEntry();
                 lock (this.entries)
                 {
-                    entry.kx = !entry.kx;
+                    entry.IsIgnored = !entry.IsIgnored;
                 }
                 this.Redraw();
             };

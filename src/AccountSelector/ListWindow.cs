@@ -31,7 +31,7 @@ namespace AccountSelector
         /// Takes one raw 322 reply (":server 322 nick #channel users :topic") and lists its
         /// channel, users and topic.
         /// </summary>
-        public void yl(string line)
+        public void AddChannel(string line)
         {
             string[] items = line.Split(new[] { ' ' }, 6);
             if (items.Length > 5)

@@ -30,7 +30,7 @@ namespace AccountSelector
             this.Dispatcher.Invoke(
                 (Action)(() =>
                 {
-                    this.StatusLabel.Content = (object)received.km;
+                    this.StatusLabel.Content = received.DisplayName;
                     this.ChatView.AddMentionMessage(StringResolver.LookupString(-2025523300), received);
                 })
             );
@@ -42,7 +42,7 @@ namespace AccountSelector
             this.Dispatcher.Invoke(
                 (Action)(() =>
                 {
-                    this.StatusLabel.Content = (object)received.km;
+                    this.StatusLabel.Content = received.DisplayName;
                     this.ChatView.AddPlainMessage(received, StringResolver.LookupString(-2025523307));
                 })
             );
@@ -54,7 +54,7 @@ namespace AccountSelector
             this.Dispatcher.Invoke(
                 (Action)(() =>
                 {
-                    this.StatusLabel.Content = (object)received.km;
+                    this.StatusLabel.Content = received.DisplayName;
                     this.ChatView.PostPlainMessage(received, StringResolver.LookupString(-2025523306));
                 })
             );
@@ -66,7 +66,7 @@ namespace AccountSelector
             this.Dispatcher.Invoke(
                 (Action)(() =>
                 {
-                    this.StatusLabel.Content = (object)received.km;
+                    this.StatusLabel.Content = received.DisplayName;
                     this.ChatView.AddPlainMessage(received, StringResolver.LookupString(-2025523313));
                 })
             );
@@ -78,7 +78,7 @@ namespace AccountSelector
             this.Dispatcher.Invoke(
                 (Action)(() =>
                 {
-                    this.StatusLabel.Content = (object)received.km;
+                    this.StatusLabel.Content = received.DisplayName;
                     this.ChatView.AddPlainMessage(received, StringResolver.LookupString(-2025523312));
                 })
             );
@@ -90,7 +90,7 @@ namespace AccountSelector
             this.Dispatcher.Invoke(
                 (Action)(() =>
                 {
-                    this.StatusLabel.Content = (object)received.km;
+                    this.StatusLabel.Content = received.DisplayName;
                     this.ChatView.AddPlainMessage(received, StringResolver.LookupString(-2025523315));
                 })
             );
@@ -98,7 +98,7 @@ namespace AccountSelector
         
         public void DisplayMessage(string text, ChatMessage message)
         {
-            this.StatusLabel.Content = (object)message.km;
+            this.StatusLabel.Content = message.DisplayName;
             ChatView.AddMentionMessage(text, message);
         }
 
@@ -117,9 +117,9 @@ namespace AccountSelector
             if (this.Sink != null)
             {
                 this.Sink(string.Format(StringResolver.LookupString(-2025523317), 
-                    (object) this.Session.om.Label,
-                    (object) this.Session.ol.kn, 
-                    (object) this.InputBox.Text));
+                    this.Session.ChannelSession.Label,
+                    this.Session.Member.Nick,
+                    this.InputBox.Text));
 
                 string text;
                 if (AppRuntime.GetMessageStyle().StyleSummary.Length > 0)
@@ -127,8 +127,8 @@ namespace AccountSelector
                 else
                     text = this.InputBox.Text;
 
-                this.ChatView.AddMessageWithSpan(this.Session.om.Account, text);
-                this.history.beg(this.InputBox.Text);
+                this.ChatView.AddMessageWithSpan(this.Session.ChannelSession.Account, text);
+                this.history.Add(this.InputBox.Text);
                 this.InputBox.Text = string.Empty;
                 if (!this.tabMarked)
                 {
@@ -168,16 +168,16 @@ namespace AccountSelector
         private void InputBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Up) {
-                if (this.history.wt()) {
-                    this.InputBox.Text = this.history.beh();
+                if (this.history.StepBack()) {
+                    this.InputBox.Text = this.history.Current();
                 }
-                else if (this.history.wr()) {
-                    this.InputBox.Text = this.history.wr(InputBox.Text);
+                else if (this.history.CanStartWalk()) {
+                    this.InputBox.Text = this.history.StartWalk(InputBox.Text);
                 }
             }
             else if (e.Key == Key.Down) {
-                if (this.history.ws()) {
-                    this.InputBox.Text = this.history.beh();
+                if (this.history.StepForward()) {
+                    this.InputBox.Text = this.history.Current();
                 }
             }
         }
@@ -197,12 +197,12 @@ namespace AccountSelector
         private void PostButton_Click(object sender, RoutedEventArgs e)
         {
             if (this.Sink != null) {
-                this.Sink(string.Format(StringResolver.LookupString(-2025523308), (object)this.Session.om.Label,
-                    (object)this.Session.ol.kn, 
-                    (object)this.InputBox.Text));
+                this.Sink(string.Format(StringResolver.LookupString(-2025523308), this.Session.ChannelSession.Label,
+                    this.Session.Member.Nick,
+                    this.InputBox.Text));
 
-                this.ChatView.ShowChatMessage(this.Session.om.Account, this.InputBox.Text);
-                this.history.beg(this.InputBox.Text);
+                this.ChatView.ShowChatMessage(this.Session.ChannelSession.Account, this.InputBox.Text);
+                this.history.Add(this.InputBox.Text);
                 this.InputBox.Text = string.Empty;
                 if (!this.tabMarked) {
                     if (Tag != null) {

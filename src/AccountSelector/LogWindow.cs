@@ -20,19 +20,19 @@ namespace AccountSelector
         }
 
         /// <summary>Marks the end of a mode change.</summary>
-        public void aur()
+        public void AddSeparator()
         {
             this.Dispatcher.BeginInvoke(new Action(() => this.lines.Items.Add(new Separator())));
         }
 
-        public void aur(string line)
+        public void AddLine(string line)
         {
             this.Dispatcher.BeginInvoke(new Action(() => this.lines.Items.Add(line)));
         }
 
-        public void auq(string source, string key, string value)
+        public void AddProperty(string source, string key, string value)
         {
-            this.aur(source + " PROP " + key + " " + value);
+            this.AddLine(source + " PROP " + key + " " + value);
         }
     }
 }

@@ -36,7 +36,7 @@ namespace AccountSelector
 
         private bool ValidateInput()
         {
-            if (!ConfigStorage.nz(this.LoginIdBox.Text)) {
+            if (!ConfigStorage.IsUsableLoginId(this.LoginIdBox.Text)) {
                 MessageBox.Show(
                     StringResolver.LookupString(-2025540345),
                     StringResolver.LookupString(-2025540127),

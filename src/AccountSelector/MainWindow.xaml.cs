@@ -77,8 +77,8 @@ namespace AccountSelector
 
             //
             this.appState.Account = new ChatMessage();
-            this.appState.Account.kn = StringResolver.LookupString(-2025542165);
-            this.appState.Account.kw = AppRuntime.DefaultAwayMessage;
+            this.appState.Account.Nick = StringResolver.LookupString(-2025542165);
+            this.appState.Account.AwayMessage = AppRuntime.DefaultAwayMessage;
             this.appState.Label = AppRuntime.CurrentChannelName;
 
             //
@@ -216,7 +216,7 @@ namespace AccountSelector
         private void RefreshRecentMenu()
         {
             //
-            if (AppRuntime.GetRecentChannels().bep() == 0)
+            if (AppRuntime.GetRecentChannels().Count() == 0)
             {
                 if (this.serverListMenuItem.Items.Count > 0)
                 {
@@ -258,7 +258,7 @@ namespace AccountSelector
         /// <param name="a">房间名</param>
         public void JoinChannel(string a)
         {
-            this.itemViewController.itemUpdater.go(a);
+            this.itemViewController.itemUpdater.JoinChannel(a);
         }
         /// <summary>
         /// 发送退出房间请求
@@ -266,7 +266,7 @@ namespace AccountSelector
         /// <param name="a">房间名</param>
         public void LeaveChannel(string a)
         {
-            this.itemViewController.itemUpdater.gp(a);
+            this.itemViewController.itemUpdater.LeaveChannel(a);
         }
         public void HandleIncoming(string a)
         {
@@ -284,7 +284,7 @@ namespace AccountSelector
         {
             if (this.logWindow != null)
             {
-                this.logWindow.aur();
+                this.logWindow.AddSeparator();
             }
         }
         public void ForwardNotice(int a, string b, string c)
@@ -295,14 +295,14 @@ namespace AccountSelector
             }
             if (this.logWindow != null)
             {
-                this.logWindow.aur(c);
+                this.logWindow.AddLine(c);
             }
         }
         public void ForwardStatusUpdate(string a, string b, string c)
         {
             if (this.logWindow != null)
             {
-                this.logWindow.auq(a, b, c);
+                this.logWindow.AddProperty(a, b, c);
             }
         }
         public void ShowTopicPanel(int a, string b)
@@ -316,7 +316,7 @@ namespace AccountSelector
         {
             if (this.listWindow != null)
             {
-                this.listWindow.yl(a);
+                this.listWindow.AddChannel(a);
             }
         }
         /// <summary>
@@ -378,8 +378,8 @@ namespace AccountSelector
             try
             {
                 var feed = new VersionFeed(StringResolver.LookupString(-2025541073));
-                this.latestVersion = new Version(feed.of(StringResolver.LookupString(-2025541097)).Value);
-                this.updateUrl = feed.of(StringResolver.LookupString(-2025540925)).Value;
+                this.latestVersion = new Version(feed.FindElement(StringResolver.LookupString(-2025541097)).Value);
+                this.updateUrl = feed.FindElement(StringResolver.LookupString(-2025540925)).Value;
                 isSucc = true;
             }
             catch
@@ -521,7 +521,7 @@ namespace AccountSelector
                             // This branch records and clears the input before the modal prompt
                             // opens and then returns early, so the common history step at the end
                             // is not run twice.
-                            this.inputHistory.beg(this.commandBox.Text);
+                            this.inputHistory.Add(this.commandBox.Text);
                             this.commandBox.Text = string.Empty;
                             var str = AppRuntime.GuestPass;
                             str = this.PromptText(StringResolver.LookupString(-2025541619), str);
@@ -542,7 +542,7 @@ namespace AccountSelector
                         {
                             // This command needs permission level 3 or higher on the account; the
                             // ones below need level 2.
-                            if (this.appState.Account.ks >= 3)
+                            if (this.appState.Account.Level >= 3)
                             {
                                 if (cs.Length > 1)
                                 {
@@ -565,7 +565,7 @@ namespace AccountSelector
                         }
                         else if (vs == StringResolver.LookupString(-2025543202))
                         {
-                            if (this.appState.Account.ks >= 2)
+                            if (this.appState.Account.Level >= 2)
                             {
                                 if (cs.Length > 1)
                                 {
@@ -586,7 +586,7 @@ namespace AccountSelector
                         }
                         else if (vs == StringResolver.LookupString(-2025545704))
                         {
-                            if (this.appState.Account.ks >= 2)
+                            if (this.appState.Account.Level >= 2)
                             {
                                 if (cs.Length > 1)
                                 {
@@ -607,7 +607,7 @@ namespace AccountSelector
                         }
                         else if (vs == StringResolver.LookupString(-2025540632))
                         {
-                            if (this.appState.Account.ks >= 2)
+                            if (this.appState.Account.Level >= 2)
                             {
                                 if (cs.Length > 1)
                                 {
@@ -628,7 +628,7 @@ namespace AccountSelector
                         }
                         else if (vs == StringResolver.LookupString(-2025540634))
                         {
-                            if (this.appState.Account.ks >= 2)
+                            if (this.appState.Account.Level >= 2)
                             {
                                 try
                                 {
@@ -646,7 +646,7 @@ namespace AccountSelector
                         }
                         else if (vs == StringResolver.LookupString(-2025540660))
                         {
-                            if (this.appState.Account.ks >= 2)
+                            if (this.appState.Account.Level >= 2)
                             {
                                 try
                                 {
@@ -670,7 +670,7 @@ namespace AccountSelector
                         {
                             // Like the guest pass branch, history is recorded and the box cleared
                             // before the prompt, then the method returns early.
-                            this.inputHistory.beg(this.commandBox.Text);
+                            this.inputHistory.Add(this.commandBox.Text);
                             this.commandBox.Text = string.Empty;
                             string p2 = string.Empty;
                             if (cs.Length > 1)
@@ -728,7 +728,7 @@ namespace AccountSelector
                         else if (vs == StringResolver.LookupString(-2025541534))
                         {
                             var sr = new System.Text.StringBuilder();
-                            sr.AppendFormat(StringResolver.LookupString(-2025539770), AppRuntime.ReconnectAttempts, AppRuntime.GetRateLimiter().py(), AppRuntime.GetConnectionState().oj(), AppRuntime.GetConnectionState().ok());
+                            sr.AppendFormat(StringResolver.LookupString(-2025539770), AppRuntime.ReconnectAttempts, AppRuntime.GetRateLimiter().Count(), AppRuntime.GetConnectionState().GetSent(), AppRuntime.GetConnectionState().GetReceived());
                             this.WriteLogMessage(sr.ToString());
                         }
                         else if (vs == StringResolver.LookupString(-2025541515))
@@ -745,7 +745,7 @@ namespace AccountSelector
                         }
                     }
                     //
-                    this.inputHistory.beg(this.commandBox.Text);
+                    this.inputHistory.Add(this.commandBox.Text);
                     this.commandBox.Text = string.Empty;
                 }
                 else
@@ -760,7 +760,7 @@ namespace AccountSelector
                         this.commandRouter.SendLine(string.Format(StringResolver.LookupString(-2025539619), this.appState.Label, eq));
                         this.chatLog.AddMessageWithSpan(this.appState.Account, eq);
                         // History keeps the text as typed, without the style prefix.
-                        this.inputHistory.beg(this.commandBox.Text);
+                        this.inputHistory.Add(this.commandBox.Text);
                         this.commandBox.Text = string.Empty;
                     }
                     else
@@ -898,7 +898,7 @@ namespace AccountSelector
 
         private void EditChannelPassword()
         {
-            string pw = this.appState.Account.kw;
+            string pw = this.appState.Account.AwayMessage;
             var port = new NamePromptWindow { ValidateInput = false };
             port.SetEnteredText(pw);
             port.Title = StringResolver.LookupString(-2025540518);
@@ -907,7 +907,7 @@ namespace AccountSelector
             pw = port.GetEnteredText();
             // Whatever the dialog returns is saved as both the account value and the stored
             // default, with no check that it changed.
-            AppRuntime.DefaultAwayMessage = this.appState.Account.kw = pw;
+            AppRuntime.DefaultAwayMessage = this.appState.Account.AwayMessage = pw;
             AppRuntime.SaveConfiguration();
         }
         /// <summary>
@@ -1100,23 +1100,23 @@ namespace AccountSelector
             {
                 // Up first steps back through history; if that is not possible, the current text
                 // is handed to the history and whatever it returns is shown.
-                if (this.inputHistory.wt())
+                if (this.inputHistory.StepBack())
                 {
-                    this.commandBox.Text = this.inputHistory.beh();
+                    this.commandBox.Text = this.inputHistory.Current();
                 }
                 else
                 {
-                    if (this.inputHistory.wr())
+                    if (this.inputHistory.CanStartWalk())
                     {
-                        this.commandBox.Text = this.inputHistory.wr(this.commandBox.Text);
+                        this.commandBox.Text = this.inputHistory.StartWalk(this.commandBox.Text);
                     }
                 }
             }
             else if(b.Key == Key.Down)
             {
-                if (this.inputHistory.ws())
+                if (this.inputHistory.StepForward())
                 {
-                    this.commandBox.Text = this.inputHistory.beh();
+                    this.commandBox.Text = this.inputHistory.Current();
                 }
             }
         }
@@ -1131,7 +1131,7 @@ namespace AccountSelector
         {
             this.appState.IsMuted = false;
             this.inputGrid.Background = Brushes.Transparent;
-            if (!this.appState.Account.kv)
+            if (!this.appState.Account.IsAway)
             {
                 this.inputBox.Foreground = Brushes.Black;
             }
@@ -1148,7 +1148,7 @@ namespace AccountSelector
             {
                 return;
             }
-            this.itemViewController.itemUpdater.gm(now, this.appState.Label, string.Empty);
+            this.itemViewController.itemUpdater.OpenTab(now, this.appState.Label, string.Empty);
         }
         private void OnOpenRequested(object a, EventArgs b)
         {
@@ -1223,7 +1223,7 @@ namespace AccountSelector
             if (this.commandRouter.IsConnected() && this.commandBox.Text.Length > 0)
             {
                 this.SendChannelMessage(this.commandBox.Text);
-                this.inputHistory.beg(this.commandBox.Text);
+                this.inputHistory.Add(this.commandBox.Text);
                 this.commandBox.Text = string.Empty;
             }
         }
@@ -1234,7 +1234,7 @@ namespace AccountSelector
         private void ClearChannelKey()
         {
             // Clearing is only sent when the account flag shows a key is currently set.
-            if (this.appState.Account.kv)
+            if (this.appState.Account.IsAway)
             {
                 this.ApplyChannelKey(null, true, 0);
             }
@@ -1258,9 +1258,9 @@ namespace AccountSelector
                 }
                 else
                 {
-                    if (!string.IsNullOrEmpty(this.appState.Account.kw))
+                    if (!string.IsNullOrEmpty(this.appState.Account.AwayMessage))
                     {
-                        d = this.appState.Account.kw;
+                        d = this.appState.Account.AwayMessage;
                     }
                 }
             }
@@ -1290,7 +1290,7 @@ namespace AccountSelector
         {
             // The Key button toggles: it sets a key without a value when none is set and removes
             // it otherwise.
-            if (!this.appState.Account.kv)
+            if (!this.appState.Account.IsAway)
             {
                 this.ApplyChannelKey(null, true, 1);
             }

@@ -4,7 +4,7 @@ namespace AccountSelector
     {
         private sealed partial class DispatchState
         {
-            public void art()
+            public void Apply()
             {
                 this.window.AddEntry(this.message, this.entry, this.content);
                 this.window.Show();

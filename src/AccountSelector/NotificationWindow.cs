@@ -80,7 +80,7 @@ namespace AccountSelector
             state.content = text;
             // Invoke blocks the caller until the entry is built on the window's thread, because
             // WPF elements may only be created and touched from the thread that owns them.
-            this.Dispatcher.Invoke(new Action(state.art));
+            this.Dispatcher.Invoke(new Action(state.Apply));
         }
 
         public void AddEntry(string tag, ChatMessage message, string text)
@@ -102,7 +102,7 @@ namespace AccountSelector
             border.Padding = new Thickness(1);
             header = new Span(new Run(string.Format(StringResolver.LookupString(-2025534518), new object[] { this.entryCount })));
             header.Foreground = (Brush)this.brushConverter.ConvertFromString(StringResolver.LookupString(-2025534503));
-            header.Inlines.Add(new Run(message.km)
+            header.Inlines.Add(new Run(message.DisplayName)
             {
                 Foreground = (Brush)this.brushConverter.ConvertFromString(StringResolver.LookupString(-2025526632))
             });
@@ -129,7 +129,7 @@ namespace AccountSelector
             Run prefix = new Run(StringResolver.LookupString(-2025535374));
             prefix.Foreground = (Brush)brushConverter.ConvertFromString(StringResolver.LookupString(-2025534503));
             body.Inlines.Add(prefix);
-            body.Inlines.Add(this.entryLog.chatLog.aha(text, this.renderOptions));
+            body.Inlines.Add(this.entryLog.chatLog.ToInline(text, this.renderOptions));
             textBlock.Inlines.Add(header);
             textBlock.Inlines.Add(new LineBreak());
             textBlock.Inlines.Add(body);

@@ -1,7 +1,7 @@
 namespace AccountSelector
 {
 /// <summary>
-/// What ChatView.aha leaves out when it turns a message's text into an Inline.
+/// What ChatView.ToInline leaves out when it turns a message's text into an Inline.
 /// </summary>
 public sealed class RenderOptions
 {

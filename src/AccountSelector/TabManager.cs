@@ -22,7 +22,7 @@ namespace AccountSelector
             this.Host.Dispatcher.Invoke(new Action(() =>
             {
                 ChatSettings settings = AppRuntime.GetMessageStyle();
-                if (settings.NewWhispsOff && !this.tabs.ContainsKey(entry.kn))
+                if (settings.NewWhispsOff && !this.tabs.ContainsKey(entry.Nick))
                 {
                     return;
                 }
@@ -41,7 +41,7 @@ namespace AccountSelector
             }));
         }
 
-        public void gm(ChatMessage entry, string channel, string text)
+        public void OpenTab(ChatMessage entry, string channel, string text)
         {
             TabItem tab = this.GetTab(entry);
             this.window.Tabs.SelectedItem = tab;
@@ -91,14 +91,14 @@ namespace AccountSelector
             this.Reach(name, panel => panel.ReceiveUpdate(entry));
         }
 
-        public void go(string channel)
+        public void JoinChannel(string channel)
         {
             this.Host.SendAction("PART " + this.Host.appState.Label);
             this.Host.SendAction("JOIN " + channel);
             this.Host.HandleIncoming(channel);
         }
 
-        public void gp(string channel)
+        public void LeaveChannel(string channel)
         {
             this.Host.SendAction("PART " + channel);
             this.Host.HandleIncoming(channel);
@@ -119,7 +119,7 @@ namespace AccountSelector
         private TabItem GetTab(ChatMessage entry)
         {
             TabItem tab;
-            if (this.tabs.TryGetValue(entry.kn, out tab))
+            if (this.tabs.TryGetValue(entry.Nick, out tab))
             {
                 return tab;
             }
@@ -130,16 +130,16 @@ namespace AccountSelector
             }
             ChatPanel panel = new ChatPanel();
             panel.Session = new Session();
-            panel.Session.om = this.Host.appState;
-            panel.Session.ol = entry;
+            panel.Session.ChannelSession = this.Host.appState;
+            panel.Session.Member = entry;
             panel.Sink = line => this.Host.SendAction(line);
-            panel.TitleNick = entry.km;
+            panel.TitleNick = entry.DisplayName;
             tab = new TabItem();
-            tab.Header = new TextBlock { Text = entry.km };
+            tab.Header = new TextBlock { Text = entry.DisplayName };
             tab.Content = panel;
             tab.AddHandler(Selector.SelectedEvent, new RoutedEventHandler(this.window.ResetTabStyle));
             panel.Tag = tab;
-            this.tabs[entry.kn] = tab;
+            this.tabs[entry.Nick] = tab;
             this.window.Tabs.Items.Add(tab);
             return tab;
         }
