@@ -13,119 +13,119 @@ using System.Threading.Tasks;
 /// </summary>
 public sealed class CommandRouter
 {
-    public delegate void BlockDataHandler(ChatMessage entry, string channel);
-    public delegate void EntryListHandler(ArrayList entries);
-    public delegate void RefreshHandler();
-    public delegate void ItemUpdateHandler(string source, string modes, string limit, string key);
-    public delegate void RemoveHandler(string name);
-    public delegate void SetValueHandler(string name, string channel);
-    public delegate void FullUpdateHandler(string kicker, string source, string target, string reason);
-    public delegate void ModeListHandler(string source, List<FlagChange> changes, string raw);
-    public delegate void CreateHandler(string source, string modes, string raw);
-    public delegate void ModeChangeRequestHandler(string source, List<FlagChange> changes, string raw);
-    public delegate void PlainNameHandler(string name, string text);
-    public delegate void TaggedTextHandler(string name, string target, string text);
-    public delegate void TargetHandler(string name, string target, string text);
-    public delegate void StateHandler(string name, string target, string text);
+    public delegate void JoinHandler(ChatMessage entry, string channel);
+    public delegate void NamesHandler(ArrayList entries);
+    public delegate void EndOfNamesHandler();
+    public delegate void ChannelModeReplyHandler(string source, string modes, string limit, string key);
+    public delegate void QuitHandler(string name);
+    public delegate void PartHandler(string name, string channel);
+    public delegate void KickHandler(string kicker, string source, string target, string reason);
+    public delegate void KeyAndLimitModesHandler(string source, List<FlagChange> changes, string raw);
+    public delegate void ChannelModesHandler(string source, string modes, string raw);
+    public delegate void MemberModesHandler(string source, List<FlagChange> changes, string raw);
+    public delegate void BackHandler(string name, string text);
+    public delegate void UnawayReplyHandler(string name, string target, string text);
+    public delegate void ActionHandler(string name, string target, string text);
+    public delegate void NowAwayReplyHandler(string name, string target, string text);
     public delegate void TopicHandler(string name, string target, string text);
-    public delegate void InfoHandler(string source, string target, string text);
-    public delegate void ExtendedHandler(string name, string source, string target, string kind, string value);
-    public delegate void AttributeHandler(string name, string newName);
-    public delegate void PayloadHandler(string name, string source, string target, string rawLine);
-    public delegate void SourceHandler(string name, string message);
-    public delegate void ReplaceHandler(string source, string target, string text);
-    public delegate void DeleteHandler(string name, string target, string text);
-    public delegate void RemoveItemHandler(string name, string message);
-    public delegate void GroupHandler(string name, string source, string target, string text);
-    public delegate void ResultHandler(string name, string target, string text);
-    public delegate void DetailHandler(string source, string target, string text);
-    public delegate void ExtraHandler(string name, string source, string target, string text);
-    public delegate void RowHandler(string line);
-    public delegate void LocationHandler(string name, string text);
-    public delegate void TagHandler(string source, string text);
-    public delegate void UserHandler(string source, string target, string text);
-    public delegate void PropertyHandler(string name, string source, string key, string value);
-    public delegate void StatusHandler(int code, string source, string argument, string target);
-    public delegate void NumberedTextHandler(int code, string text);
-    public delegate void NumberedHandler(int code, string source, string rawLine);
-    public delegate void PointHandler(string source, string target, string value);
-    public delegate void ScreenHandler(string text);
+    public delegate void BoardNoticeHandler(string source, string target, string text);
+    public delegate void DataHandler(string name, string source, string target, string kind, string value);
+    public delegate void NickHandler(string name, string newName);
+    public delegate void OtherCommandHandler(string name, string source, string target, string rawLine);
+    public delegate void AwayHandler(string name, string message);
+    public delegate void ServerNoticeHandler(string source, string target, string text);
+    public delegate void ChannelNoticeHandler(string name, string target, string text);
+    public delegate void AwayReplyHandler(string name, string message);
+    public delegate void CtcpRequestHandler(string name, string source, string target, string text);
+    public delegate void ChannelMessageHandler(string name, string target, string text);
+    public delegate void TopicReplyHandler(string source, string target, string text);
+    public delegate void WhisperHandler(string name, string source, string target, string text);
+    public delegate void ListReplyHandler(string line);
+    public delegate void PrivateNoticeHandler(string name, string text);
+    public delegate void NicknameReplyHandler(string source, string text);
+    public delegate void ServerInfoHandler(string source, string target, string text);
+    public delegate void PropHandler(string name, string source, string key, string value);
+    public delegate void ErrorHandler(int code, string source, string argument, string target);
+    public delegate void AccessReplyHandler(int code, string text);
+    public delegate void NumericHandler(int code, string source, string rawLine);
+    public delegate void CreationTimeHandler(string source, string target, string value);
+    public delegate void MotdHandler(string text);
     public delegate void InviteHandler(string channel, ChatMessage inviter, string text);
 
     /// <summary>JOIN: a member, or the own account when the nick is the own one.</summary>
-    public BlockDataHandler OnBlockData;
+    public JoinHandler OnJoin;
     /// <summary>353: a batch of members.</summary>
-    public EntryListHandler OnEntryList;
+    public NamesHandler OnNames;
     /// <summary>366: the end of the member names.</summary>
-    public RefreshHandler OnRefresh;
+    public EndOfNamesHandler OnEndOfNames;
     /// <summary>324: the channel modes with the l and k parameters.</summary>
-    public ItemUpdateHandler OnItemUpdate;
+    public ChannelModeReplyHandler OnChannelModeReply;
     /// <summary>QUIT.</summary>
-    public RemoveHandler OnRemove;
+    public QuitHandler OnQuit;
     /// <summary>PART.</summary>
-    public SetValueHandler OnSetValue;
+    public PartHandler OnPart;
     /// <summary>KICK.</summary>
-    public FullUpdateHandler OnFullUpdate;
+    public KickHandler OnKick;
     /// <summary>MODE: the k and l changes of a channel.</summary>
-    public ModeListHandler OnModeChange;
+    public KeyAndLimitModesHandler OnKeyAndLimitModes;
     /// <summary>MODE: the plain letters of a channel.</summary>
-    public CreateHandler OnSimpleMode;
+    public ChannelModesHandler OnChannelModes;
     /// <summary>MODE: the member letters with their nicks.</summary>
-    public ModeChangeRequestHandler OnModeChangeRequest;
+    public MemberModesHandler OnMemberModes;
     /// <summary>AWAY without a message (away-notify).</summary>
-    public PlainNameHandler OnName;
+    public BackHandler OnBack;
     /// <summary>305.</summary>
-    public TaggedTextHandler OnTaggedText;
+    public UnawayReplyHandler OnUnawayReply;
     /// <summary>CTCP ACTION.</summary>
-    public TargetHandler OnTarget;
+    public ActionHandler OnAction;
     /// <summary>306.</summary>
-    public StateHandler OnState;
+    public NowAwayReplyHandler OnNowAwayReply;
     /// <summary>TOPIC.</summary>
     public TopicHandler OnTopic;
     /// <summary>NOTICE from a member to a target that is neither the channel nor the own nick.</summary>
-    public InfoHandler OnInfo;
+    public BoardNoticeHandler OnBoardNotice;
     /// <summary>DATA, REQUEST and REPLY.</summary>
-    public ExtendedHandler OnExtended;
+    public DataHandler OnData;
     /// <summary>NICK.</summary>
-    public AttributeHandler OnAttribute;
+    public NickHandler OnNick;
     /// <summary>Any other command, with the raw line.</summary>
-    public PayloadHandler OnPayload;
+    public OtherCommandHandler OnOtherCommand;
     /// <summary>AWAY with a message (away-notify).</summary>
-    public SourceHandler OnSource;
+    public AwayHandler OnAway;
     /// <summary>NOTICE from the server.</summary>
-    public ReplaceHandler OnReplace;
+    public ServerNoticeHandler OnServerNotice;
     /// <summary>NOTICE from a member to the channel.</summary>
-    public DeleteHandler OnDelete;
+    public ChannelNoticeHandler OnChannelNotice;
     /// <summary>301.</summary>
-    public RemoveItemHandler OnRemoveItem;
+    public AwayReplyHandler OnAwayReply;
     /// <summary>WHISPER carrying a CTCP request, and a CTCP request by PRIVMSG to the own nick.</summary>
-    public GroupHandler OnGroup;
+    public CtcpRequestHandler OnCtcpRequest;
     /// <summary>PRIVMSG to the channel, CTCP included.</summary>
-    public ResultHandler OnResult;
+    public ChannelMessageHandler OnChannelMessage;
     /// <summary>332.</summary>
-    public DetailHandler OnDetail;
+    public TopicReplyHandler OnTopicReply;
     /// <summary>WHISPER, and PRIVMSG to the own nick without CTCP.</summary>
-    public ExtraHandler OnExtra;
+    public WhisperHandler OnWhisper;
     /// <summary>322.</summary>
-    public RowHandler OnRow;
+    public ListReplyHandler OnListReply;
     /// <summary>NOTICE from a member to the own nick.</summary>
-    public LocationHandler OnLocation;
+    public PrivateNoticeHandler OnPrivateNotice;
     /// <summary>818: the value of the property that the PROP handler stores as Nickname.</summary>
-    public TagHandler OnTag;
+    public NicknameReplyHandler OnNicknameReply;
     /// <summary>Welcome and info numerics (001-005, 251-266).</summary>
-    public UserHandler OnUser;
+    public ServerInfoHandler OnServerInfo;
     /// <summary>PROP.</summary>
-    public PropertyHandler OnProperty;
+    public PropHandler OnProp;
     /// <summary>Numeric errors (403 ... 999).</summary>
-    public StatusHandler OnStatus;
+    public ErrorHandler OnError;
     /// <summary>803-805: access list replies.</summary>
-    public NumberedTextHandler OnNumberedText;
+    public AccessReplyHandler OnAccessReply;
     /// <summary>Every numeric, with the raw line, after the delegate that handles it.</summary>
-    public NumberedHandler OnNumbered;
+    public NumericHandler OnNumeric;
     /// <summary>329.</summary>
-    public PointHandler OnPoint;
+    public CreationTimeHandler OnCreationTime;
     /// <summary>372.</summary>
-    public ScreenHandler OnScreen;
+    public MotdHandler OnMotd;
     /// <summary>INVITE.</summary>
     public InviteHandler OnInvite;
 
@@ -285,7 +285,7 @@ public sealed class CommandRouter
         if (this.Close(client))
         {
             this.Output?.Invoke("QUIT");
-            this.OnRemove?.Invoke(this.Connection.Account.Nick);
+            this.OnQuit?.Invoke(this.Connection.Account.Nick);
             this.Notifier?.Invoke(ChatEntry.IrcDisconnected);
         }
     }
@@ -421,7 +421,7 @@ public sealed class CommandRouter
         if (command.Length == 3 && int.TryParse(command, out code))
         {
             this.RouteNumeric(code, source, p, last, line);
-            this.OnNumbered?.Invoke(code, source, line);
+            this.OnNumeric?.Invoke(code, source, line);
             return;
         }
         switch (command)
@@ -430,7 +430,7 @@ public sealed class CommandRouter
                 this.SendLine("PONG :" + last);
                 return;
             case "JOIN":
-                this.OnBlockData?.Invoke(ToMember(nick), first);
+                this.OnJoin?.Invoke(ToMember(nick), first);
                 if (nick == own)
                 {
                     // Asks for the channel modes (324), which the mode handlers build on.
@@ -438,22 +438,22 @@ public sealed class CommandRouter
                 }
                 return;
             case "PART":
-                this.OnSetValue?.Invoke(nick, first);
+                this.OnPart?.Invoke(nick, first);
                 return;
             case "QUIT":
-                this.OnRemove?.Invoke(nick);
+                this.OnQuit?.Invoke(nick);
                 return;
             case "KICK":
-                this.OnFullUpdate?.Invoke(nick, first, Arg(p, 1), Arg(p, 2));
+                this.OnKick?.Invoke(nick, first, Arg(p, 1), Arg(p, 2));
                 return;
             case "NICK":
-                this.OnAttribute?.Invoke(nick, first);
+                this.OnNick?.Invoke(nick, first);
                 return;
             case "TOPIC":
                 this.OnTopic?.Invoke(nick, first, last);
                 return;
             case "PROP":
-                this.OnProperty?.Invoke(nick, first, Arg(p, 1), last);
+                this.OnProp?.Invoke(nick, first, Arg(p, 1), last);
                 return;
             case "INVITE":
                 this.OnInvite?.Invoke(Arg(p, 1), ToMember(nick), last);
@@ -461,62 +461,62 @@ public sealed class CommandRouter
             case "DATA":
             case "REQUEST":
             case "REPLY":
-                this.OnExtended?.Invoke(nick, first, p[p.Count - 3], p[p.Count - 2], last);
+                this.OnData?.Invoke(nick, first, p[p.Count - 3], p[p.Count - 2], last);
                 return;
             case "AWAY":
                 if (last.Length > 0)
                 {
-                    this.OnSource?.Invoke(nick, last);
+                    this.OnAway?.Invoke(nick, last);
                 }
                 else
                 {
-                    this.OnName?.Invoke(nick, string.Empty);
+                    this.OnBack?.Invoke(nick, string.Empty);
                 }
                 return;
             case "PRIVMSG":
                 if (first == own && last.StartsWith("\u0001", StringComparison.Ordinal))
                 {
-                    this.OnGroup?.Invoke(nick, this.Connection.Label, first, last);
+                    this.OnCtcpRequest?.Invoke(nick, this.Connection.Label, first, last);
                 }
                 else if (first == own)
                 {
-                    this.OnExtra?.Invoke(nick, source, first, last);
+                    this.OnWhisper?.Invoke(nick, source, first, last);
                 }
                 else if (last.StartsWith("\u0001ACTION ", StringComparison.Ordinal))
                 {
-                    this.OnTarget?.Invoke(nick, first, last.Substring(8).TrimEnd('\u0001'));
+                    this.OnAction?.Invoke(nick, first, last.Substring(8).TrimEnd('\u0001'));
                 }
                 else
                 {
-                    this.OnResult?.Invoke(nick, first, last);
+                    this.OnChannelMessage?.Invoke(nick, first, last);
                 }
                 return;
             case "WHISPER":
                 if (last.StartsWith("\u0001", StringComparison.Ordinal))
                 {
-                    this.OnGroup?.Invoke(nick, first, Arg(p, 1), last);
+                    this.OnCtcpRequest?.Invoke(nick, first, Arg(p, 1), last);
                 }
                 else
                 {
-                    this.OnExtra?.Invoke(nick, first, Arg(p, 1), last);
+                    this.OnWhisper?.Invoke(nick, first, Arg(p, 1), last);
                 }
                 return;
             case "NOTICE":
                 if (source.IndexOf('!') < 0)
                 {
-                    this.OnReplace?.Invoke(source, first, last);
+                    this.OnServerNotice?.Invoke(source, first, last);
                 }
                 else if (first == this.Connection.Label)
                 {
-                    this.OnDelete?.Invoke(nick, first, last);
+                    this.OnChannelNotice?.Invoke(nick, first, last);
                 }
                 else if (first == own)
                 {
-                    this.OnLocation?.Invoke(nick, last);
+                    this.OnPrivateNotice?.Invoke(nick, last);
                 }
                 else
                 {
-                    this.OnInfo?.Invoke(nick, first, last);
+                    this.OnBoardNotice?.Invoke(nick, first, last);
                 }
                 return;
             case "MODE":
@@ -527,21 +527,21 @@ public sealed class CommandRouter
                     string plain = SplitModes(p.GetRange(1, p.Count - 1), settings, members);
                     if (plain.Length > 0)
                     {
-                        this.OnSimpleMode?.Invoke(nick, plain, line);
+                        this.OnChannelModes?.Invoke(nick, plain, line);
                     }
                     if (settings.Count > 0)
                     {
-                        this.OnModeChange?.Invoke(nick, settings, line);
+                        this.OnKeyAndLimitModes?.Invoke(nick, settings, line);
                     }
                     if (members.Count > 0)
                     {
-                        this.OnModeChangeRequest?.Invoke(nick, members, line);
+                        this.OnMemberModes?.Invoke(nick, members, line);
                     }
                     return;
                 }
                 break;
         }
-        this.OnPayload?.Invoke(nick, source, first, line);
+        this.OnOtherCommand?.Invoke(nick, source, first, line);
     }
 
     private void RouteNumeric(int code, string source, List<string> p, string last, string line)
@@ -555,16 +555,16 @@ public sealed class CommandRouter
                 this.SendLine("JOIN " + this.Connection.Label);
                 break;
             case 301:
-                this.OnRemoveItem?.Invoke(Arg(p, 1), last);
+                this.OnAwayReply?.Invoke(Arg(p, 1), last);
                 return;
             case 305:
-                this.OnTaggedText?.Invoke(p[0], p[0], last);
+                this.OnUnawayReply?.Invoke(p[0], p[0], last);
                 return;
             case 306:
-                this.OnState?.Invoke(p[0], p[0], last);
+                this.OnNowAwayReply?.Invoke(p[0], p[0], last);
                 return;
             case 322:
-                this.OnRow?.Invoke(line);
+                this.OnListReply?.Invoke(line);
                 return;
             case 324:
                 string limit = string.Empty;
@@ -581,13 +581,13 @@ public sealed class CommandRouter
                         key = Arg(p, next++);
                     }
                 }
-                this.OnItemUpdate?.Invoke(source, p[2].TrimStart('+'), limit, key);
+                this.OnChannelModeReply?.Invoke(source, p[2].TrimStart('+'), limit, key);
                 return;
             case 329:
-                this.OnPoint?.Invoke(source, Arg(p, 1), Arg(p, 2));
+                this.OnCreationTime?.Invoke(source, Arg(p, 1), Arg(p, 2));
                 return;
             case 332:
-                this.OnDetail?.Invoke(source, Arg(p, 1), last);
+                this.OnTopicReply?.Invoke(source, Arg(p, 1), last);
                 return;
             case 353:
                 ArrayList members = new ArrayList();
@@ -595,34 +595,34 @@ public sealed class CommandRouter
                 {
                     members.Add(ToMember(name));
                 }
-                this.OnEntryList?.Invoke(members);
+                this.OnNames?.Invoke(members);
                 return;
             case 366:
-                this.OnRefresh?.Invoke();
+                this.OnEndOfNames?.Invoke();
                 return;
             case 372:
-                this.OnScreen?.Invoke(last);
+                this.OnMotd?.Invoke(last);
                 return;
             case 803:
             case 804:
             case 805:
-                this.OnNumberedText?.Invoke(code, rest);
+                this.OnAccessReply?.Invoke(code, rest);
                 return;
             case 818:
                 // Only the property that the PROP handler stores as Nickname.
                 if (Arg(p, 2).ToUpper() == StringResolver.LookupString(-2025545704))
                 {
-                    this.OnTag?.Invoke(source, last);
+                    this.OnNicknameReply?.Invoke(source, last);
                 }
                 return;
         }
         if (code <= 5 || (code >= 251 && code <= 266))
         {
-            this.OnUser?.Invoke(source, p[0], rest);
+            this.OnServerInfo?.Invoke(source, p[0], rest);
         }
         else if (code >= 400)
         {
-            this.OnStatus?.Invoke(code, source, Arg(p, 1), Arg(p, 2));
+            this.OnError?.Invoke(code, source, Arg(p, 1), Arg(p, 2));
         }
     }
 }

@@ -24,7 +24,7 @@ internal sealed partial class ItemViewController
     public TabManager itemUpdater;
     /// <summary>
     /// Starts true so the first entry list clears the member list before filling it;
-    /// HandleSessionEvent() sets it again for the next list.
+    /// HandleEndOfNames sets it again for the next list.
     /// </summary>
     private bool listResetPending;
     /// <summary>
@@ -242,16 +242,16 @@ internal sealed partial class ItemViewController
         }
         this.RequestCountUpdate();
     }
-    private void HandleEvent(string users)
+    private void HandleListReply(string users)
     {
         this.mainWindow.UpdateUserList(users);
     }
-    private void HandleEvent(string source, string nickname)
+    private void HandleNicknameReply(string source, string nickname)
     {
         this.appState.Nickname = nickname;
         this.serverConnection.PostDescriptionLine(null, nickname, false);
     }
-    private void HandleEvent(int code, string source, string text)
+    private void HandleNumeric(int code, string source, string text)
     {
         this.mainWindow.ForwardNotice(code, source, text);
     }
@@ -259,7 +259,7 @@ internal sealed partial class ItemViewController
     /// Applies a property change to the own account or to a listed member; keys are matched
     /// upper-case, and the status is forwarded for any known entry, even when no key matches.
     /// </summary>
-    private void HandleEvent(string name, string source, string key, string value)
+    private void HandleProp(string name, string source, string key, string value)
     {
         ChatMessage entry = null;
         // The own account is not kept in itemCache, so it is checked by name first.
@@ -307,11 +307,11 @@ internal sealed partial class ItemViewController
             this.mainWindow.ForwardStatusUpdate(source, key, value);
         }
     }
-    private void HandleChannelEvent(string name, string source, string target, string text)
+    private void HandleOtherCommand(string name, string source, string target, string text)
     {
         this.mainWindow.ForwardNotice(-1, source, text);
     }
-    private void HandleEvent(string source, string target, string text)
+    private void HandleServerInfo(string source, string target, string text)
     {
         this.serverConnection.PostInfoLine(source, text);
     }
@@ -339,7 +339,7 @@ internal sealed partial class ItemViewController
     /// While flooding, a single flood notice is posted, then further notices are dropped until a
     /// 60-second quiet gap.
     /// </summary>
-    private void HandleChannelEvent(string source, string target, string text)
+    private void HandleServerNotice(string source, string target, string text)
     {
         // ServerNoticesOff in the message style turns server notices off entirely.
         if (!AppRuntime.GetMessageStyle().ServerNoticesOff)
@@ -359,7 +359,7 @@ internal sealed partial class ItemViewController
     /// <summary>
     /// Turns numeric error replies into local lines; any code not listed is ignored.
     /// </summary>
-    private void HandleEvent(int code, string source, string argument, string target)
+    private void HandleError(int code, string source, string argument, string target)
     {
         switch (code)
         {
@@ -411,7 +411,7 @@ internal sealed partial class ItemViewController
     /// <summary>
     /// Members with IsIgnored set only open an entry when their level is at least 5.
     /// </summary>
-    private void HandleUserEvent(string name, string source, string target, string text)
+    private void HandleWhisper(string name, string source, string target, string text)
     {
         ChatMessage entry = this.itemCache.FindByName(name);
         if (entry != null)
@@ -422,11 +422,11 @@ internal sealed partial class ItemViewController
             }
         }
     }
-    private void HandleStatusEvent(string name, string source, string target, string text)
+    private void HandleCtcpRequest(string name, string source, string target, string text)
     {
-        this.HandleUserEvent(name, source, text);
+        this.HandleChannelMessage(name, source, text);
     }
-    private void HandleUserEvent(string name, string target, string text)
+    private void HandleChannelMessage(string name, string target, string text)
     {
         ChatMessage entry = this.itemCache.FindByName(name);
         if (entry != null)
@@ -469,23 +469,23 @@ internal sealed partial class ItemViewController
             }
         }
     }
-    private void HandleStatusEvent(string source, string target, string description)
+    private void HandleTopicReply(string source, string target, string description)
     {
         this.appState.Description = description;
         this.serverConnection.PostChannelLine(null, description, false);
     }
-    private void HandleInfoEvent(string name, string target, string modes)
+    private void HandleTopic(string name, string target, string topic)
     {
         ChatMessage entry = this.itemCache.FindByName(name);
         if (entry != null)
         {
             if (!entry.IsIgnored || entry.Level >= 4)
             {
-                this.serverConnection.PostModeLine(entry, modes);
+                this.serverConnection.PostModeLine(entry, topic);
             }
         }
     }
-    private void HandleListEvent(string name, string target, string text)
+    private void HandleChannelNotice(string name, string target, string text)
     {
         if (string.IsNullOrEmpty(text))
         {
@@ -507,12 +507,12 @@ internal sealed partial class ItemViewController
             }
         }
     }
-    private void HandleChannelEvent(string name, string text)
+    private void HandlePrivateNotice(string name, string text)
     {
         ChatMessage entry = this.itemCache.FindByName(name);
         this.serverConnection.PostActionLine(entry, text);
     }
-    private void HandleTextEvent(string name, string target, string text)
+    private void HandleAction(string name, string target, string text)
     {
         ChatMessage entry = this.itemCache.FindByName(name);
         if (entry != null)
@@ -520,7 +520,7 @@ internal sealed partial class ItemViewController
             this.serverConnection.PostEmoteLine(entry, text);
         }
     }
-    private void HandleChannelEvent(string text)
+    private void HandleMotd(string text)
     {
         this.serverConnection.PostTipLine(text);
     }
@@ -528,7 +528,7 @@ internal sealed partial class ItemViewController
     /// A rename of another member updates its listed name; a rename of the own account updates the
     /// account display instead.
     /// </summary>
-    private void HandleUserEvent(string name, string newName)
+    private void HandleNick(string name, string newName)
     {
         if (name != this.appState.Account.Nick)
         {
@@ -591,7 +591,7 @@ internal sealed partial class ItemViewController
         }
         this.itemUpdater.CompleteEntry(name, entry);
     }
-    private void HandleEvent(string name, string source, string target, string kind, string value)
+    private void HandleData(string name, string source, string target, string kind, string value)
     {
         if (kind == StringResolver.LookupString(-2025544241))
         {
@@ -602,7 +602,7 @@ internal sealed partial class ItemViewController
     /// Opens a board page built from the network base address and the second word of the notice
     /// text.
     /// </summary>
-    private void HandleSessionEvent(string source, string target, string text)
+    private void HandleBoardNotice(string source, string target, string text)
     {
         if (target == StringResolver.LookupString(-2025544227))
         {
@@ -626,7 +626,7 @@ internal sealed partial class ItemViewController
             AppRuntime.OpenUrl(text2 + StringResolver.LookupString(-2025543046) + array[1]);
         }
     }
-    private void HandleInfoEvent(string name, string message)
+    private void HandleAwayReply(string name, string message)
     {
         if (name != this.appState.Account.Nick)
         {
@@ -654,7 +654,7 @@ internal sealed partial class ItemViewController
     /// A member coming back: clears the away flag if it is set and, when ShowAwayAndUserStatusChanges is on, posts a line
     /// about it.
     /// </summary>
-    private void HandleListEvent(string name, string text)
+    private void HandleBack(string name, string text)
     {
         if (name != this.appState.Account.Nick)
         {
@@ -682,7 +682,7 @@ internal sealed partial class ItemViewController
             this.serverConnection.PostJoinNotice(this.appState.Account, text);
         }
     }
-    private void HandleBackEvent(string name, string target, string text)
+    private void HandleUnawayReply(string name, string target, string text)
     {
         if (name != this.appState.Account.Nick)
         {
@@ -714,7 +714,7 @@ internal sealed partial class ItemViewController
     /// A member going away: stores the message on the entry itself, sets the away flag and redraws
     /// the list.
     /// </summary>
-    private void HandleTextEvent(string name, string message)
+    private void HandleAway(string name, string message)
     {
         if (name != this.appState.Account.Nick)
         {
@@ -752,7 +752,7 @@ internal sealed partial class ItemViewController
             this.serverConnection.PostPartLine(this.appState.Account, message, true);
         }
     }
-    private void HandleAwayEvent(string name, string target, string message)
+    private void HandleNowAwayReply(string name, string target, string message)
     {
         if (name != this.appState.Account.Nick)
         {
@@ -792,7 +792,7 @@ internal sealed partial class ItemViewController
     /// Applies user mode changes. Other members are updated in the list; own changes are collected
     /// into one summary line and then refresh the account and the menu.
     /// </summary>
-    private void HandleEvent(string source, List<FlagChange> changes, string raw)
+    private void HandleMemberModes(string source, List<FlagChange> changes, string raw)
     {
         int num = 0;
         bool flag = false;
@@ -1000,7 +1000,7 @@ internal sealed partial class ItemViewController
     /// Handles the k and l channel modes: Tags[1]/[3] hold the l state and its parameter,
     /// Tags[2]/[4] the k state and its parameter; other letters are ignored.
     /// </summary>
-    private void HandleChannelEvent(string source, List<FlagChange> changes, string raw)
+    private void HandleKeyAndLimitModes(string source, List<FlagChange> changes, string raw)
     {
         bool flag = false;
         string text = string.Empty;
@@ -1056,7 +1056,7 @@ internal sealed partial class ItemViewController
             this.mainWindow.ClearPendingState(raw);
         }
     }
-    private void HandleInfoEvent(string kicker, string source, string target, string reason)
+    private void HandleKick(string kicker, string source, string target, string reason)
     {
         if (target != this.appState.Account.Nick)
         {
@@ -1065,7 +1065,7 @@ internal sealed partial class ItemViewController
         }
         this.ClearMembers(kicker, reason, ItemActionKind.Kick);
     }
-    private void HandleSessionEvent(string name, string target)
+    private void HandlePart(string name, string target)
     {
         if (name != this.appState.Account.Nick)
         {
@@ -1074,7 +1074,7 @@ internal sealed partial class ItemViewController
         }
         this.ClearMembers(null, null, ItemActionKind.Leave);
     }
-    private void HandleUserEvent(string name)
+    private void HandleQuit(string name)
     {
         if (name != this.appState.Account.Nick)
         {
@@ -1087,7 +1087,7 @@ internal sealed partial class ItemViewController
     /// A full channel mode report replaces Tags[0]; the k and l tags are only set when a parameter
     /// is present and are never cleared here.
     /// </summary>
-    private void HandleListEvent(string source, string modes, string lineLevel, string publicLevel)
+    private void HandleChannelModeReply(string source, string modes, string lineLevel, string publicLevel)
     {
         this.appState.Tags[0] = modes;
         if (!string.IsNullOrEmpty(lineLevel))
@@ -1135,7 +1135,7 @@ internal sealed partial class ItemViewController
     /// <summary>
     /// Marks the next entry list as a fresh one, so it replaces the current members.
     /// </summary>
-    private void HandleSessionEvent()
+    private void HandleEndOfNames()
     {
         this.listResetPending = true;
         this.itemCache.ForceRefresh = false;
@@ -1144,7 +1144,7 @@ internal sealed partial class ItemViewController
     /// Adds a batch of members. The own account is taken out of the batch and becomes
     /// appState.Account rather than a list row.
     /// </summary>
-    private void HandleEvent(ArrayList entries)
+    private void HandleNames(ArrayList entries)
     {
         ChatMessage entry = null;
         if (this.listResetPending)
@@ -1185,7 +1185,7 @@ internal sealed partial class ItemViewController
         this.mainWindow.QueueStateUpdate(ConnectionState2.Connected);
         this.SendStatus(StringResolver.LookupString(-2025542973) + this.appState.Label);
     }
-    private void HandleUserEvent(ChatMessage entry, string label)
+    private void HandleJoin(ChatMessage entry, string label)
     {
         if (entry.Nick.CompareTo(this.appState.Account.Nick) != 0)
         {
@@ -1199,7 +1199,7 @@ internal sealed partial class ItemViewController
         }
         this.RequestCountUpdate();
     }
-    private void HandleEvent(int code, string text)
+    private void HandleAccessReply(int code, string text)
     {
         this.mainWindow.ShowTopicPanel(code, text);
     }
@@ -1231,44 +1231,44 @@ internal sealed partial class ItemViewController
     public void BindViewEvents(CommandRouter router)
     {
         this.itemUpdater.Host = this.mainWindow;
-        router.OnBlockData = new CommandRouter.BlockDataHandler(this.HandleUserEvent);
-        router.OnEntryList = new CommandRouter.EntryListHandler(this.HandleEvent);
-        router.OnRefresh = new CommandRouter.RefreshHandler(this.HandleSessionEvent);
-        router.OnItemUpdate = new CommandRouter.ItemUpdateHandler(this.HandleListEvent);
-        router.OnRemove = new CommandRouter.RemoveHandler(this.HandleUserEvent);
-        router.OnSetValue = new CommandRouter.SetValueHandler(this.HandleSessionEvent);
-        router.OnFullUpdate = new CommandRouter.FullUpdateHandler(this.HandleInfoEvent);
-        router.OnModeChange = new CommandRouter.ModeListHandler(this.HandleChannelEvent);
-        router.OnSimpleMode = new CommandRouter.CreateHandler(this.HandleChannelModes);
-        router.OnModeChangeRequest = new CommandRouter.ModeChangeRequestHandler(this.HandleEvent);
-        router.OnName = new CommandRouter.PlainNameHandler(this.HandleListEvent);
-        router.OnTaggedText = new CommandRouter.TaggedTextHandler(this.HandleBackEvent);
-        router.OnTarget = new CommandRouter.TargetHandler(this.HandleTextEvent);
-        router.OnState = new CommandRouter.StateHandler(this.HandleAwayEvent);
-        router.OnTopic = new CommandRouter.TopicHandler(this.HandleInfoEvent);
-        router.OnInfo = new CommandRouter.InfoHandler(this.HandleSessionEvent);
-        router.OnExtended = new CommandRouter.ExtendedHandler(this.HandleEvent);
-        router.OnAttribute = new CommandRouter.AttributeHandler(this.HandleUserEvent);
-        router.OnPayload = new CommandRouter.PayloadHandler(this.HandleChannelEvent);
-        router.OnSource = new CommandRouter.SourceHandler(this.HandleTextEvent);
-        router.OnReplace = new CommandRouter.ReplaceHandler(this.HandleChannelEvent);
-        router.OnDelete = new CommandRouter.DeleteHandler(this.HandleListEvent);
-        router.OnRemoveItem = new CommandRouter.RemoveItemHandler(this.HandleInfoEvent);
-        router.OnGroup = new CommandRouter.GroupHandler(this.HandleStatusEvent);
-        router.OnResult = new CommandRouter.ResultHandler(this.HandleUserEvent);
-        router.OnDetail = new CommandRouter.DetailHandler(this.HandleStatusEvent);
-        router.OnExtra = new CommandRouter.ExtraHandler(this.HandleUserEvent);
-        router.OnRow = new CommandRouter.RowHandler(this.HandleEvent);
-        router.OnLocation = new CommandRouter.LocationHandler(this.HandleChannelEvent);
-        router.OnTag = new CommandRouter.TagHandler(this.HandleEvent);
-        router.OnUser = new CommandRouter.UserHandler(this.HandleEvent);
-        router.OnProperty = new CommandRouter.PropertyHandler(this.HandleEvent);
-        router.OnStatus = new CommandRouter.StatusHandler(this.HandleEvent);
-        router.OnNumberedText = new CommandRouter.NumberedTextHandler(this.HandleEvent);
-        router.OnNumbered = new CommandRouter.NumberedHandler(this.HandleEvent);
-        router.OnPoint = new CommandRouter.PointHandler(this.HandleTimestamp);
-        router.OnScreen = new CommandRouter.ScreenHandler(this.HandleChannelEvent);
-        router.OnInvite = new CommandRouter.InviteHandler(this.HandleInviteEvent);
+        router.OnJoin = this.HandleJoin;
+        router.OnNames = this.HandleNames;
+        router.OnEndOfNames = this.HandleEndOfNames;
+        router.OnChannelModeReply = this.HandleChannelModeReply;
+        router.OnQuit = this.HandleQuit;
+        router.OnPart = this.HandlePart;
+        router.OnKick = this.HandleKick;
+        router.OnKeyAndLimitModes = this.HandleKeyAndLimitModes;
+        router.OnChannelModes = this.HandleChannelModes;
+        router.OnMemberModes = this.HandleMemberModes;
+        router.OnBack = this.HandleBack;
+        router.OnUnawayReply = this.HandleUnawayReply;
+        router.OnAction = this.HandleAction;
+        router.OnNowAwayReply = this.HandleNowAwayReply;
+        router.OnTopic = this.HandleTopic;
+        router.OnBoardNotice = this.HandleBoardNotice;
+        router.OnData = this.HandleData;
+        router.OnNick = this.HandleNick;
+        router.OnOtherCommand = this.HandleOtherCommand;
+        router.OnAway = this.HandleAway;
+        router.OnServerNotice = this.HandleServerNotice;
+        router.OnChannelNotice = this.HandleChannelNotice;
+        router.OnAwayReply = this.HandleAwayReply;
+        router.OnCtcpRequest = this.HandleCtcpRequest;
+        router.OnChannelMessage = this.HandleChannelMessage;
+        router.OnTopicReply = this.HandleTopicReply;
+        router.OnWhisper = this.HandleWhisper;
+        router.OnListReply = this.HandleListReply;
+        router.OnPrivateNotice = this.HandlePrivateNotice;
+        router.OnNicknameReply = this.HandleNicknameReply;
+        router.OnServerInfo = this.HandleServerInfo;
+        router.OnProp = this.HandleProp;
+        router.OnError = this.HandleError;
+        router.OnAccessReply = this.HandleAccessReply;
+        router.OnNumeric = this.HandleNumeric;
+        router.OnCreationTime = this.HandleTimestamp;
+        router.OnMotd = this.HandleMotd;
+        router.OnInvite = this.HandleInviteEvent;
         this.statusHandler = new ItemViewController.StatusHandler(router.SendLine);
         this.messageHandler = new ItemViewController.MessageHandler(router.QueueLine);
     }

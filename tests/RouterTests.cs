@@ -24,43 +24,43 @@ public class RouterTests : IClassFixture<IrcServer>
         CommandRouter r = this.router;
         r.Notifier = e => this.Add("Notify", e);
         r.Output = m => this.Add("Output", m);
-        r.OnBlockData = (e, c) => this.Add("Join", e.Nick, c, e.Nick == r.Connection.Account.Nick);
-        r.OnEntryList = l => this.Add("Names", string.Join(",", l.Cast<ChatMessage>().Select(m => m.Nick + " " + m.Flags + " " + m.HasVoice)));
-        r.OnRefresh = () => this.Add("Refresh");
-        r.OnItemUpdate = (s, m, l, k) => this.Add("Modes", s, m, l, k);
-        r.OnRemove = n => this.Add("Quit", n);
-        r.OnSetValue = (n, c) => this.Add("Part", n, c);
-        r.OnFullUpdate = (k, s, t, why) => this.Add("Kick", k, s, t, why);
-        r.OnModeChange = (s, l, raw) => this.Add("Settings", s, Changes(l));
-        r.OnSimpleMode = (s, m, raw) => this.Add("Plain", s, m);
-        r.OnModeChangeRequest = (s, l, raw) => this.Add("Members", s, Changes(l));
-        r.OnName = (n, x) => this.Add("Back", n, x);
-        r.OnTaggedText = (n, t, x) => this.Add("305", n, t, x);
-        r.OnTarget = (n, t, x) => this.Add("Action", n, t, x);
-        r.OnState = (n, t, x) => this.Add("306", n, t, x);
+        r.OnJoin = (e, c) => this.Add("Join", e.Nick, c, e.Nick == r.Connection.Account.Nick);
+        r.OnNames = l => this.Add("Names", string.Join(",", l.Cast<ChatMessage>().Select(m => m.Nick + " " + m.Flags + " " + m.HasVoice)));
+        r.OnEndOfNames = () => this.Add("EndOfNames");
+        r.OnChannelModeReply = (s, m, l, k) => this.Add("ChannelModeReply", s, m, l, k);
+        r.OnQuit = n => this.Add("Quit", n);
+        r.OnPart = (n, c) => this.Add("Part", n, c);
+        r.OnKick = (k, s, t, why) => this.Add("Kick", k, s, t, why);
+        r.OnKeyAndLimitModes = (s, l, raw) => this.Add("KeyAndLimitModes", s, Changes(l));
+        r.OnChannelModes = (s, m, raw) => this.Add("ChannelModes", s, m);
+        r.OnMemberModes = (s, l, raw) => this.Add("MemberModes", s, Changes(l));
+        r.OnBack = (n, x) => this.Add("Back", n, x);
+        r.OnUnawayReply = (n, t, x) => this.Add("305", n, t, x);
+        r.OnAction = (n, t, x) => this.Add("Action", n, t, x);
+        r.OnNowAwayReply = (n, t, x) => this.Add("306", n, t, x);
         r.OnTopic = (n, t, x) => this.Add("Topic", n, t, x);
-        r.OnInfo = (s, t, x) => this.Add("Info", s, t, x);
-        r.OnExtended = (n, s, t, k, v) => this.Add("Data", n, s, t, k, v);
-        r.OnAttribute = (n, x) => this.Add("Nick", n, x);
-        r.OnPayload = (n, s, t, raw) => this.Add("Payload", n, s, t, raw);
-        r.OnSource = (n, x) => this.Add("Away", n, x);
-        r.OnReplace = (s, t, x) => this.Add("ServerNotice", s, t, x);
-        r.OnDelete = (n, t, x) => this.Add("Notice", n, t, x);
-        r.OnRemoveItem = (n, x) => this.Add("301", n, x);
-        r.OnGroup = (n, s, t, x) => this.Add("Group", n, s, t, x);
-        r.OnResult = (n, t, x) => this.Add("Result", n, t, x);
-        r.OnDetail = (s, t, x) => this.Add("332", s, t, x);
-        r.OnExtra = (n, s, t, x) => this.Add("Extra", n, s, t, x);
-        r.OnRow = raw => this.Add("322", raw);
-        r.OnLocation = (n, x) => this.Add("Location", n, x);
-        r.OnTag = (s, x) => this.Add("818", s, x);
-        r.OnUser = (s, t, x) => this.Add("User", s, t, x);
-        r.OnProperty = (n, s, k, v) => this.Add("Prop", n, s, k, v);
-        r.OnStatus = (c, s, a, t) => this.Add("Status", c, s, a, t);
-        r.OnNumberedText = (c, x) => this.Add("Access", c, x);
-        r.OnNumbered = (c, s, raw) => this.Add("Numbered", c, s, raw);
-        r.OnPoint = (s, t, v) => this.Add("329", s, t, v);
-        r.OnScreen = x => this.Add("372", x);
+        r.OnBoardNotice = (s, t, x) => this.Add("BoardNotice", s, t, x);
+        r.OnData = (n, s, t, k, v) => this.Add("Data", n, s, t, k, v);
+        r.OnNick = (n, x) => this.Add("Nick", n, x);
+        r.OnOtherCommand = (n, s, t, raw) => this.Add("OtherCommand", n, s, t, raw);
+        r.OnAway = (n, x) => this.Add("Away", n, x);
+        r.OnServerNotice = (s, t, x) => this.Add("ServerNotice", s, t, x);
+        r.OnChannelNotice = (n, t, x) => this.Add("Notice", n, t, x);
+        r.OnAwayReply = (n, x) => this.Add("301", n, x);
+        r.OnCtcpRequest = (n, s, t, x) => this.Add("CtcpRequest", n, s, t, x);
+        r.OnChannelMessage = (n, t, x) => this.Add("ChannelMessage", n, t, x);
+        r.OnTopicReply = (s, t, x) => this.Add("332", s, t, x);
+        r.OnWhisper = (n, s, t, x) => this.Add("Whisper", n, s, t, x);
+        r.OnListReply = raw => this.Add("322", raw);
+        r.OnPrivateNotice = (n, x) => this.Add("PrivateNotice", n, x);
+        r.OnNicknameReply = (s, x) => this.Add("818", s, x);
+        r.OnServerInfo = (s, t, x) => this.Add("ServerInfo", s, t, x);
+        r.OnProp = (n, s, k, v) => this.Add("Prop", n, s, k, v);
+        r.OnError = (c, s, a, t) => this.Add("Error", c, s, a, t);
+        r.OnAccessReply = (c, x) => this.Add("Access", c, x);
+        r.OnNumeric = (c, s, raw) => this.Add("Numeric", c, s, raw);
+        r.OnCreationTime = (s, t, v) => this.Add("329", s, t, v);
+        r.OnMotd = x => this.Add("372", x);
         r.OnInvite = (c, m, x) => this.Add("Invite", c, m.Nick, m.DisplayName, x);
     }
 
@@ -115,16 +115,16 @@ public class RouterTests : IClassFixture<IrcServer>
         this.Expect("Notify|ClientIpOnOffline");
         this.Expect("Join|me|#t|True");
         this.Expect("Names|me 0 False,peer 16 False");
-        this.Expect("Refresh");
-        this.Expect("Modes|irc.test|||");
+        this.Expect("EndOfNames");
+        this.Expect("ChannelModeReply|irc.test|||");
         peer.Write("PRIVMSG #t :hello\r\nPRIVMSG #t :\u0001ACTION waves\u0001\r\nNOTICE #t :note\r\nTOPIC #t :new topic\r\n"
             + "NICK peer2\r\nMODE #t +v me\r\nKICK #t me :bye\r\n");
-        this.Expect("Result|peer|#t|hello");
+        this.Expect("ChannelMessage|peer|#t|hello");
         this.Expect("Action|peer|#t|waves");
         this.Expect("Notice|peer|#t|note");
         this.Expect("Topic|peer|#t|new topic");
         this.Expect("Nick|peer|peer2");
-        this.Expect("Members|peer2|+v me");
+        this.Expect("MemberModes|peer2|+v me");
         this.Expect("Kick|peer2|#t|me|bye");
         this.router.SendLine("JOIN #t");
         this.Expect("Join|me|#t|True");
@@ -149,7 +149,7 @@ public class RouterTests : IClassFixture<IrcServer>
             this.router.QueueLine("PING " + i);
         }
         Assert.True(queue.Count() >= 9);
-        this.Expect("Payload|irc.test|irc.test|irc.test|:irc.test PONG irc.test :9");
+        this.Expect("OtherCommand|irc.test|irc.test|irc.test|:irc.test PONG irc.test :9");
         Assert.True(watch.ElapsedMilliseconds >= 800, watch.ElapsedMilliseconds + " ms");
         this.router.Disconnect();
     }
@@ -175,10 +175,10 @@ public class RouterTests : IClassFixture<IrcServer>
         this.router.Open("127.0.0.1", this.server.Port, "new", "pw", new BufferPool(16, 2048), new ConnectionState(), 0);
         this.Expect("Join|new|#t|True");
         this.router.QueueLine("PING zero");
-        this.Expect("Payload|irc.test|irc.test|irc.test|:irc.test PONG irc.test :zero");
+        this.Expect("OtherCommand|irc.test|irc.test|irc.test|:irc.test PONG irc.test :zero");
         this.router.Route(":p!u@h MODE #t");
         this.router.Route(":p!u@h PRIVMSG #t :next");
-        this.Expect("Result|p|#t|next");
+        this.Expect("ChannelMessage|p|#t|next");
         Assert.Contains(this.all, e => e.StartsWith("Output|Index was out of range"));
         Assert.True(this.router.IsConnected());
         Assert.DoesNotContain("Notify|IrcDisconnected", this.all);
@@ -234,40 +234,40 @@ public class RouterTests : IClassFixture<IrcServer>
     }
 
     [Theory]
-    [InlineData(":p!u@h PRIVMSG me :hi", "Extra|p|p!u@h|me|hi")]
-    [InlineData(":p!u@h PRIVMSG me :\u0001VERSION\u0001", "Group|p|#t|me|\u0001VERSION\u0001")]
-    [InlineData(":p!u@h WHISPER #t me :\u0001TIME\u0001", "Group|p|#t|me|\u0001TIME\u0001")]
-    [InlineData(":p!u@h WHISPER #t me :psst", "Extra|p|#t|me|psst")]
+    [InlineData(":p!u@h PRIVMSG me :hi", "Whisper|p|p!u@h|me|hi")]
+    [InlineData(":p!u@h PRIVMSG me :\u0001VERSION\u0001", "CtcpRequest|p|#t|me|\u0001VERSION\u0001")]
+    [InlineData(":p!u@h WHISPER #t me :\u0001TIME\u0001", "CtcpRequest|p|#t|me|\u0001TIME\u0001")]
+    [InlineData(":p!u@h WHISPER #t me :psst", "Whisper|p|#t|me|psst")]
     [InlineData(":irc.test NOTICE me :mind", "ServerNotice|irc.test|me|mind")]
-    [InlineData(":p!u@h NOTICE me :to me", "Location|p|to me")]
-    [InlineData(":p!u@h NOTICE board :open 7", "Info|p|board|open 7")]
+    [InlineData(":p!u@h NOTICE me :to me", "PrivateNotice|p|to me")]
+    [InlineData(":p!u@h NOTICE board :open 7", "BoardNotice|p|board|open 7")]
     [InlineData(":p!u@h AWAY :gone", "Away|p|gone")]
     [InlineData(":p!u@h AWAY", "Back|p|")]
     [InlineData(":p!u@h QUIT :bye", "Quit|p")]
-    [InlineData(":me!u@h MODE me :+i", "Payload|me|me!u@h|me|:me!u@h MODE me :+i")]
+    [InlineData(":me!u@h MODE me :+i", "OtherCommand|me|me!u@h|me|:me!u@h MODE me :+i")]
     [InlineData(":p!u@h PROP #t TOPIC :new", "Prop|p|#t|TOPIC|new")]
     [InlineData(":p!u@h DATA #t me KIND :value", "Data|p|#t|me|KIND|value")]
     [InlineData(":p!u@h INVITE me :#x", "Invite|#x|p|p|#x")]
-    [InlineData(":irc.test 002 me :Your host", "User|irc.test|me|Your host")]
+    [InlineData(":irc.test 002 me :Your host", "ServerInfo|irc.test|me|Your host")]
     [InlineData(":irc.test 301 me p :out", "301|p|out")]
     [InlineData(":irc.test 305 me :back", "305|me|me|back")]
     [InlineData(":irc.test 306 me :away", "306|me|me|away")]
     [InlineData(":irc.test 322 me #t 3 :talk", "322|:irc.test 322 me #t 3 :talk")]
-    [InlineData(":irc.test 324 me #t +ntlk 10 key", "Modes|irc.test|ntlk|10|key")]
+    [InlineData(":irc.test 324 me #t +ntlk 10 key", "ChannelModeReply|irc.test|ntlk|10|key")]
     [InlineData(":irc.test 329 me #t 86400", "329|irc.test|#t|86400")]
     [InlineData(":irc.test 332 me #t :topic", "332|irc.test|#t|topic")]
     [InlineData(":irc.test 372 me :- motd", "372|- motd")]
-    [InlineData(":irc.test 441 me p #t :not there", "Status|441|irc.test|p|#t")]
+    [InlineData(":irc.test 441 me p #t :not there", "Error|441|irc.test|p|#t")]
     [InlineData(":irc.test 804 me #t p :added", "Access|804|#t p added")]
     public void EachLineReachesItsHandler(string line, string expected)
     {
-        this.router.OnNumbered = null;
+        this.router.OnNumeric = null;
         this.router.Route(line);
         Assert.Equal(new[] { expected }, this.events.ToArray());
     }
 
     [Fact]
-    public void EveryNumericAlsoReachesOnNumberedAnd818OnlyForTheNicknameKey()
+    public void EveryNumericAlsoReachesOnNumericAnd818OnlyForTheNicknameKey()
     {
         string key = StringResolver.LookupString(-2025545704);
         this.router.Route(":irc.test 322 me #t 3 :talk");
@@ -276,10 +276,10 @@ public class RouterTests : IClassFixture<IrcServer>
         Assert.Equal(new[]
         {
             "322|:irc.test 322 me #t 3 :talk",
-            "Numbered|322|irc.test|:irc.test 322 me #t 3 :talk",
-            "Numbered|818|irc.test|:irc.test 818 me #t OWNERKEY :value",
+            "Numeric|322|irc.test|:irc.test 322 me #t 3 :talk",
+            "Numeric|818|irc.test|:irc.test 818 me #t OWNERKEY :value",
             "818|irc.test|nick",
-            "Numbered|818|irc.test|:irc.test 818 me #t " + key + " :nick"
+            "Numeric|818|irc.test|:irc.test 818 me #t " + key + " :nick"
         }, this.events.ToArray());
     }
 }
