@@ -16,12 +16,12 @@ internal sealed partial class ItemViewController
     private ItemViewController.StatusHandler statusHandler;
     private ItemViewController.MessageHandler messageHandler;
     public AccountSelector.MainWindow2 mainWindow;
-    public AccountSelector.ItemListView itemCache;
-    public AccountSelector.ChatView serverConnection;
+    public AccountSelector.ItemListView memberList;
+    public AccountSelector.ChatView chatLog;
     public System.Windows.Controls.Image imagePreview;
     public System.Windows.Controls.TextBox statusText;
     public ChatSession appState;
-    public TabManager itemUpdater;
+    public TabManager tabManager;
     /// <summary>
     /// Starts true so the first entry list clears the member list before filling it;
     /// HandleEndOfNames sets it again for the next list.
@@ -38,7 +38,7 @@ internal sealed partial class ItemViewController
     public delegate void MessageHandler(string p0);
     public ItemViewController()
     {
-        this.itemUpdater = new TabManager();
+        this.tabManager = new TabManager();
         this.listResetPending = true;
         this.separators = new char[]
         {
@@ -63,21 +63,21 @@ internal sealed partial class ItemViewController
     }
     private void CloseEntry(ChatMessage entry, ItemActionKind kind)
     {
-        this.itemUpdater.RemoveEntry(entry.Nick, entry);
+        this.tabManager.RemoveEntry(entry.Nick, entry);
     }
     private void ShowPlainMessage(ChatMessage entry, string text)
     {
-        this.serverConnection.PostPlainMessage(entry, text);
+        this.chatLog.PostPlainMessage(entry, text);
     }
     private void RequestListRefresh()
     {
         // Invoke blocks until the list view's dispatcher has run the refresh, so the caller waits
         // on the UI thread.
-        this.itemCache.Dispatcher.Invoke(new Action(this.RefreshList));
+        this.memberList.Dispatcher.Invoke(new Action(this.RefreshList));
     }
     private void RequestListSort()
     {
-        this.itemCache.Dispatcher.Invoke(new Action(this.SortAndRefreshList));
+        this.memberList.Dispatcher.Invoke(new Action(this.SortAndRefreshList));
     }
     private void RequestNoteUpdate()
     {
@@ -154,18 +154,18 @@ internal sealed partial class ItemViewController
         // map to 0.
         int flag = FlagHelper.FlagFromLetter(change.FlagBit);
         int index;
-        if ((index = this.itemCache.IndexOfName(change.ItemName)) != -1)
+        if ((index = this.memberList.IndexOfName(change.ItemName)) != -1)
         {
             // A fresh entry carries only the changed field; ApplyChange is told which field
             // through the EntryChange kind.
             ChatMessage update = new ChatMessage();
-            ChatMessage current = this.itemCache.GetEntryAt(index);
+            ChatMessage current = this.memberList.GetEntryAt(index);
             if (change.Operation == '+')
             {
                 if (flag == -1 && !current.HasVoice)
                 {
                     update.HasVoice = true;
-                    this.itemCache.ApplyChange(index, update, FlagHelper.EntryChange.Voice);
+                    this.memberList.ApplyChange(index, update, FlagHelper.EntryChange.Voice);
                     return index;
                 }
                 // A flag of 0 from an unknown letter passes the first test, since 0 & Flags equals 0,
@@ -175,7 +175,7 @@ internal sealed partial class ItemViewController
                 {
                     update.Flags = current.Flags;
                     update.Flags |= flag;
-                    this.itemCache.ApplyChange(index, update, FlagHelper.EntryChange.Flags);
+                    this.memberList.ApplyChange(index, update, FlagHelper.EntryChange.Flags);
                     return index;
                 }
             }
@@ -184,7 +184,7 @@ internal sealed partial class ItemViewController
                 if (flag == -1 && current.HasVoice)
                 {
                     update.HasVoice = false;
-                    this.itemCache.ApplyChange(index, update, FlagHelper.EntryChange.Voice);
+                    this.memberList.ApplyChange(index, update, FlagHelper.EntryChange.Voice);
                     return index;
                 }
                 // Removal only runs when every bit of the flag is set, so the XOR clears those
@@ -194,7 +194,7 @@ internal sealed partial class ItemViewController
                     update.Flags = current.Flags;
                     // Example: Flags 24 with o (16) removed gives 24 ^ 16 = 8.
                     update.Flags ^= flag;
-                    this.itemCache.ApplyChange(index, update, FlagHelper.EntryChange.Flags);
+                    this.memberList.ApplyChange(index, update, FlagHelper.EntryChange.Flags);
                     return index;
                 }
             }
@@ -210,7 +210,7 @@ internal sealed partial class ItemViewController
         ChatMessage entry;
         // TakeEntry removes the entry from the cache; the entry is then closed and a leave, quit
         // or kick line is posted.
-        if ((entry = this.itemCache.TakeEntry(name)) != null)
+        if ((entry = this.memberList.TakeEntry(name)) != null)
         {
             this.CloseEntry(entry, kind);
             this.RequestListRefresh();
@@ -218,11 +218,11 @@ internal sealed partial class ItemViewController
             // Only a kick line names who did it; leave and quit lines pass a null actor.
             if (kind != ItemActionKind.Kick)
             {
-                this.serverConnection.PostParticipantTypedLine(entry, null, reason, kind);
+                this.chatLog.PostDeparture(entry, null, reason, kind);
             }
             else
             {
-                this.serverConnection.PostParticipantTypedLine(entry, FlagHelper.ToDisplayName(kicker), reason, kind);
+                this.chatLog.PostDeparture(entry, FlagHelper.ToDisplayName(kicker), reason, kind);
             }
             return true;
         }
@@ -234,11 +234,11 @@ internal sealed partial class ItemViewController
     /// </summary>
     private void ClearMembers(string kicker, string reason, ItemActionKind kind)
     {
-        this.itemCache.ClearEntries();
+        this.memberList.ClearEntries();
         this.RequestListRefresh();
         if (kind == ItemActionKind.Kick)
         {
-            this.serverConnection.PostTypedNotice(FlagHelper.ToDisplayName(kicker), reason, kind);
+            this.chatLog.PostOwnKick(FlagHelper.ToDisplayName(kicker), reason, kind);
         }
         this.RequestCountUpdate();
     }
@@ -249,7 +249,7 @@ internal sealed partial class ItemViewController
     private void HandleNicknameReply(string source, string nickname)
     {
         this.appState.Nickname = nickname;
-        this.serverConnection.PostDescriptionLine(null, nickname, false);
+        this.chatLog.PostNicknameLine(null, nickname, false);
     }
     private void HandleNumeric(int code, string source, string text)
     {
@@ -262,14 +262,14 @@ internal sealed partial class ItemViewController
     private void HandleProp(string name, string source, string key, string value)
     {
         ChatMessage entry = null;
-        // The own account is not kept in itemCache, so it is checked by name first.
+        // The own account is not kept in memberList, so it is checked by name first.
         if (name == this.appState.Account.Nick)
         {
             entry = this.appState.Account;
         }
         else
         {
-            entry = this.itemCache.FindByName(name);
+            entry = this.memberList.FindByName(name);
         }
         if (entry != null)
         {
@@ -277,12 +277,12 @@ internal sealed partial class ItemViewController
             if (text == StringResolver.LookupString(-2025545704))
             {
                 this.appState.Nickname = value;
-                this.serverConnection.PostDescriptionLine(entry, value, true);
+                this.chatLog.PostNicknameLine(entry, value, true);
             }
             else if (text == StringResolver.LookupString(-2025545708))
             {
                 this.appState.Description = value;
-                this.serverConnection.PostChannelLine(entry, value, true);
+                this.chatLog.PostChannelLine(entry, value, true);
             }
             else if (text == StringResolver.LookupString(-2025545501))
             {
@@ -302,7 +302,7 @@ internal sealed partial class ItemViewController
             }
             else if (text == StringResolver.LookupString(-2025545556))
             {
-                this.serverConnection.PostAwayLine(entry, value);
+                this.chatLog.PostAwayLine(entry, value);
             }
             this.mainWindow.ForwardStatusUpdate(source, key, value);
         }
@@ -313,7 +313,7 @@ internal sealed partial class ItemViewController
     }
     private void HandleServerInfo(string source, string target, string text)
     {
-        this.serverConnection.PostInfoLine(source, text);
+        this.chatLog.PostInfoLine(source, text);
     }
     /// <summary>
     /// Counts notices that arrive within 60 seconds of the previous one; the gap is measured from
@@ -348,12 +348,12 @@ internal sealed partial class ItemViewController
             {
                 if (!this.floodNoticeShown)
                 {
-                    this.serverConnection.PostServerNotice(source, text, true);
+                    this.chatLog.PostServerNotice(source, text, true);
                     this.floodNoticeShown = true;
                 }
                 return;
             }
-            this.serverConnection.PostServerNotice(source, text, false);
+            this.chatLog.PostServerNotice(source, text, false);
         }
     }
     /// <summary>
@@ -364,47 +364,47 @@ internal sealed partial class ItemViewController
         switch (code)
         {
             case 403:
-                this.serverConnection.PostCommand(string.Format(StringResolver.LookupString(-2025545540), AppRuntime.SanitizeText(argument)));
+                this.chatLog.PostCommand(string.Format(StringResolver.LookupString(-2025545540), AppRuntime.SanitizeText(argument)));
                 return;
             case 404:
-                this.serverConnection.PostCommand(string.Format(StringResolver.LookupString(-2025545365), target));
+                this.chatLog.PostCommand(string.Format(StringResolver.LookupString(-2025545365), target));
                 return;
             case 431:
-                this.serverConnection.PostCommand(string.Format(StringResolver.LookupString(-2025545359), new object[0]));
+                this.chatLog.PostCommand(string.Format(StringResolver.LookupString(-2025545359), new object[0]));
                 return;
             case 432:
-                this.serverConnection.PostCommand(string.Format(StringResolver.LookupString(-2025545457), new object[0]));
+                this.chatLog.PostCommand(string.Format(StringResolver.LookupString(-2025545457), new object[0]));
                 return;
             // A nickname-in-use reply only shows when the argument does not contain the looked-up
             // text.
             case 433:
                 if (argument.IndexOf(StringResolver.LookupString(-2025545301)) < 0)
                 {
-                    this.serverConnection.PostCommand(string.Format(StringResolver.LookupString(-2025545306), FlagHelper.ToDisplayName(argument)));
+                    this.chatLog.PostCommand(string.Format(StringResolver.LookupString(-2025545306), FlagHelper.ToDisplayName(argument)));
                 }
                 return;
             case 441:
             case 442:
             case 927:
-                this.serverConnection.PostCommand(string.Format(StringResolver.LookupString(-2025543966), code.ToString(), AppRuntime.SanitizeText(argument), target));
+                this.chatLog.PostCommand(string.Format(StringResolver.LookupString(-2025543966), code.ToString(), AppRuntime.SanitizeText(argument), target));
                 return;
             case 461:
-                this.serverConnection.PostCommand(string.Format(StringResolver.LookupString(-2025543976), argument, target));
+                this.chatLog.PostCommand(string.Format(StringResolver.LookupString(-2025543976), argument, target));
                 return;
             case 471:
-                this.serverConnection.PostCommand(string.Format(StringResolver.LookupString(-2025544007), AppRuntime.SanitizeText(argument)));
+                this.chatLog.PostCommand(string.Format(StringResolver.LookupString(-2025544007), AppRuntime.SanitizeText(argument)));
                 return;
             case 473:
-                this.serverConnection.PostCommand(string.Format(StringResolver.LookupString(-2025543833), AppRuntime.SanitizeText(argument)));
+                this.chatLog.PostCommand(string.Format(StringResolver.LookupString(-2025543833), AppRuntime.SanitizeText(argument)));
                 return;
             case 474:
-                this.serverConnection.PostCommand(string.Format(StringResolver.LookupString(-2025543908), AppRuntime.SanitizeText(argument)));
+                this.chatLog.PostCommand(string.Format(StringResolver.LookupString(-2025543908), AppRuntime.SanitizeText(argument)));
                 return;
             case 475:
-                this.serverConnection.PostCommand(string.Format(StringResolver.LookupString(-2025544655), AppRuntime.SanitizeText(argument)));
+                this.chatLog.PostCommand(string.Format(StringResolver.LookupString(-2025544655), AppRuntime.SanitizeText(argument)));
                 return;
             case 999:
-                this.serverConnection.PostCommand(string.Format(StringResolver.LookupString(-2025544490), target));
+                this.chatLog.PostCommand(string.Format(StringResolver.LookupString(-2025544490), target));
                 return;
         }
     }
@@ -413,12 +413,12 @@ internal sealed partial class ItemViewController
     /// </summary>
     private void HandleWhisper(string name, string source, string target, string text)
     {
-        ChatMessage entry = this.itemCache.FindByName(name);
+        ChatMessage entry = this.memberList.FindByName(name);
         if (entry != null)
         {
             if (!entry.IsIgnored || entry.Level >= 5)
             {
-                this.itemUpdater.OpenEntry(entry, source, target, text);
+                this.tabManager.OpenEntry(entry, source, target, text);
             }
         }
     }
@@ -428,7 +428,7 @@ internal sealed partial class ItemViewController
     }
     private void HandleChannelMessage(string name, string target, string text)
     {
-        ChatMessage entry = this.itemCache.FindByName(name);
+        ChatMessage entry = this.memberList.FindByName(name);
         if (entry != null)
         {
             // Members with IsIgnored set are ignored below level 4.
@@ -442,7 +442,7 @@ internal sealed partial class ItemViewController
                         string command = text.Substring(1, num - 1).ToUpper();
                         if (command == StringResolver.LookupString(-2025544528))
                         {
-                            this.serverConnection.PostChatMessage(entry, text.Substring(num, text.Length - (num + 1)));
+                            this.chatLog.PostCtcpLine(entry, text.Substring(num, text.Length - (num + 1)));
                             return;
                         }
                         if (command == StringResolver.LookupString(-2025544561))
@@ -472,16 +472,16 @@ internal sealed partial class ItemViewController
     private void HandleTopicReply(string source, string target, string description)
     {
         this.appState.Description = description;
-        this.serverConnection.PostChannelLine(null, description, false);
+        this.chatLog.PostChannelLine(null, description, false);
     }
     private void HandleTopic(string name, string target, string topic)
     {
-        ChatMessage entry = this.itemCache.FindByName(name);
+        ChatMessage entry = this.memberList.FindByName(name);
         if (entry != null)
         {
             if (!entry.IsIgnored || entry.Level >= 4)
             {
-                this.serverConnection.PostModeLine(entry, topic);
+                this.chatLog.PostTopicChange(entry, topic);
             }
         }
     }
@@ -491,38 +491,38 @@ internal sealed partial class ItemViewController
         {
             return;
         }
-        ChatMessage entry = this.itemCache.FindByName(name);
+        ChatMessage entry = this.memberList.FindByName(name);
         if (entry != null && (!entry.IsIgnored || entry.Level >= 4))
         {
             if (text[0] != '\u0002')
             {
-                this.serverConnection.PostNickChangeLine(entry, text);
+                this.chatLog.PostChannelNotice(entry, text);
                 return;
             }
             int num;
             if ((num = (text.IndexOf('\u0002', 1) + 1)) > 1)
             {
-                this.serverConnection.PostBanLine(entry, text.Substring(num));
+                this.chatLog.PostChannelNotice(entry, text.Substring(num));
                 return;
             }
         }
     }
     private void HandlePrivateNotice(string name, string text)
     {
-        ChatMessage entry = this.itemCache.FindByName(name);
-        this.serverConnection.PostActionLine(entry, text);
+        ChatMessage entry = this.memberList.FindByName(name);
+        this.chatLog.PostPrivateNotice(entry, text);
     }
     private void HandleAction(string name, string target, string text)
     {
-        ChatMessage entry = this.itemCache.FindByName(name);
+        ChatMessage entry = this.memberList.FindByName(name);
         if (entry != null)
         {
-            this.serverConnection.PostEmoteLine(entry, text);
+            this.chatLog.PostEmoteLine(entry, text);
         }
     }
     private void HandleMotd(string text)
     {
-        this.serverConnection.PostTipLine(text);
+        this.chatLog.PostMotdLine(text);
     }
     /// <summary>
     /// A rename of another member updates its listed name; a rename of the own account updates the
@@ -532,25 +532,25 @@ internal sealed partial class ItemViewController
     {
         if (name != this.appState.Account.Nick)
         {
-            int num = this.itemCache.IndexOfName(name);
+            int num = this.memberList.IndexOfName(name);
             if (num > -1)
             {
-                // The old entry is read before ApplyChange so the tabs and the mention message
+                // The old entry is read before ApplyChange so the tabs and the nick change line
                 // receive the previous state.
-                ChatMessage previous = this.itemCache.GetEntryAt(num);
+                ChatMessage previous = this.memberList.GetEntryAt(num);
                 ChatMessage update = new ChatMessage();
                 update.Nick = newName;
-                this.itemCache.ApplyChange(num, update, FlagHelper.EntryChange.Name);
+                this.memberList.ApplyChange(num, update, FlagHelper.EntryChange.Name);
                 this.RequestListRefresh();
-                this.itemUpdater.RefreshEntry(name, newName, previous);
-                this.serverConnection.PostMentionMessage(name, previous);
+                this.tabManager.RefreshEntry(name, newName, previous);
+                this.chatLog.PostNickChange(name, previous);
             }
         }
         else
         {
             this.appState.Account.Nick = newName;
             this.RefreshAccount();
-            this.serverConnection.PostParticipantMessage(name, this.appState.Account);
+            this.chatLog.PostNickChange(name, this.appState.Account);
         }
     }
     /// <summary>
@@ -560,7 +560,7 @@ internal sealed partial class ItemViewController
     private void HandleStatusEvent(string name, string status)
     {
         // entry may be null for names not in the list; it is passed on as-is.
-        ChatMessage entry = this.itemCache.FindByName(name);
+        ChatMessage entry = this.memberList.FindByName(name);
         string text = status.ToUpper();
         if (!(text == StringResolver.LookupString(-2025544405)))
         {
@@ -568,28 +568,28 @@ internal sealed partial class ItemViewController
             {
                 if (text == StringResolver.LookupString(-2025544441))
                 {
-                    this.itemUpdater.PauseEntry(name, entry);
+                    this.tabManager.PauseEntry(name, entry);
                     return;
                 }
                 if (text == StringResolver.LookupString(-2025544213))
                 {
-                    this.itemUpdater.StopEntry(name, entry);
+                    this.tabManager.StopEntry(name, entry);
                     return;
                 }
                 if (!(text == StringResolver.LookupString(-2025544194)))
                 {
                     return;
                 }
-                this.itemUpdater.ResumeEntry(name, entry);
+                this.tabManager.ResumeEntry(name, entry);
                 return;
             }
         }
         else
         {
-            this.itemUpdater.MarkEntryPending(name, entry);
+            this.tabManager.MarkEntryPending(name, entry);
             return;
         }
-        this.itemUpdater.CompleteEntry(name, entry);
+        this.tabManager.CompleteEntry(name, entry);
     }
     private void HandleData(string name, string source, string target, string kind, string value)
     {
@@ -630,24 +630,24 @@ internal sealed partial class ItemViewController
     {
         if (name != this.appState.Account.Nick)
         {
-            ChatMessage entry = this.itemCache.FindByName(name);
+            ChatMessage entry = this.memberList.FindByName(name);
             if (entry != null)
             {
                 entry.AwayMessage = message;
                 // The away message is blanked for members with IsIgnored set and level at most 4.
                 if (!entry.IsIgnored || entry.Level > 4)
                 {
-                    this.serverConnection.PostKickLine(entry, message, false);
+                    this.chatLog.PostAwayMessage(entry, message, false);
                     return;
                 }
-                this.serverConnection.PostKickLine(entry, string.Empty, false);
+                this.chatLog.PostAwayMessage(entry, string.Empty, false);
                 return;
             }
         }
         else
         {
             this.appState.Account.AwayMessage = message;
-            this.serverConnection.PostPartLine(this.appState.Account, message, false);
+            this.chatLog.PostAwayMessage(this.appState.Account, message, false);
         }
     }
     /// <summary>
@@ -658,20 +658,20 @@ internal sealed partial class ItemViewController
     {
         if (name != this.appState.Account.Nick)
         {
-            int num = this.itemCache.IndexOfName(name);
+            int num = this.memberList.IndexOfName(name);
             if (num > -1)
             {
-                ChatMessage current = this.itemCache.GetEntryAt(num);
+                ChatMessage current = this.memberList.GetEntryAt(num);
                 ChatMessage update = new ChatMessage();
                 if (current.IsAway)
                 {
                     update.IsAway = false;
-                    this.itemCache.ApplyChange(num, update, FlagHelper.EntryChange.Away);
+                    this.memberList.ApplyChange(num, update, FlagHelper.EntryChange.Away);
                     this.RequestListRefresh();
                 }
                 if (AppRuntime.GetMessageStyle().ShowAwayAndUserStatusChanges)
                 {
-                    this.serverConnection.PostQuitNotice(current, text);
+                    this.chatLog.PostBack(current, text);
                 }
             }
         }
@@ -679,27 +679,27 @@ internal sealed partial class ItemViewController
         {
             this.appState.Account.IsAway = false;
             this.RefreshAccount();
-            this.serverConnection.PostJoinNotice(this.appState.Account, text);
+            this.chatLog.PostBack(this.appState.Account, text);
         }
     }
     private void HandleUnawayReply(string name, string target, string text)
     {
         if (name != this.appState.Account.Nick)
         {
-            int num = this.itemCache.IndexOfName(name);
+            int num = this.memberList.IndexOfName(name);
             if (num > -1)
             {
-                ChatMessage current = this.itemCache.GetEntryAt(num);
+                ChatMessage current = this.memberList.GetEntryAt(num);
                 ChatMessage update = new ChatMessage();
                 if (current.IsAway)
                 {
                     update.IsAway = false;
-                    this.itemCache.ApplyChange(num, update, FlagHelper.EntryChange.Away);
+                    this.memberList.ApplyChange(num, update, FlagHelper.EntryChange.Away);
                     this.RequestListRefresh();
                 }
                 if (AppRuntime.GetMessageStyle().ShowAwayAndUserStatusChanges)
                 {
-                    this.serverConnection.PostQuitNotice(current, text);
+                    this.chatLog.PostBack(current, text);
                 }
             }
         }
@@ -707,7 +707,7 @@ internal sealed partial class ItemViewController
         {
             this.appState.Account.IsAway = false;
             this.RefreshAccount();
-            this.serverConnection.PostJoinNotice(this.appState.Account, text);
+            this.chatLog.PostBack(this.appState.Account, text);
         }
     }
     /// <summary>
@@ -718,10 +718,10 @@ internal sealed partial class ItemViewController
     {
         if (name != this.appState.Account.Nick)
         {
-            int num = this.itemCache.IndexOfName(name);
+            int num = this.memberList.IndexOfName(name);
             if (num > -1)
             {
-                ChatMessage current = this.itemCache.GetEntryAt(num);
+                ChatMessage current = this.memberList.GetEntryAt(num);
                 ChatMessage update = new ChatMessage();
                 // AwayMessage is written straight onto the cached entry; only the away flag goes through
                 // ApplyChange.
@@ -729,17 +729,17 @@ internal sealed partial class ItemViewController
                 if (!current.IsAway)
                 {
                     update.IsAway = true;
-                    this.itemCache.ApplyChange(num, update, FlagHelper.EntryChange.Away);
+                    this.memberList.ApplyChange(num, update, FlagHelper.EntryChange.Away);
                     this.RequestListRefresh();
                 }
                 if (AppRuntime.GetMessageStyle().ShowAwayAndUserStatusChanges)
                 {
                     if (!current.IsIgnored || current.Level > 4)
                     {
-                        this.serverConnection.PostKickLine(current, message, true);
+                        this.chatLog.PostAwayMessage(current, message, true);
                         return;
                     }
-                    this.serverConnection.PostKickLine(current, string.Empty, true);
+                    this.chatLog.PostAwayMessage(current, string.Empty, true);
                     return;
                 }
             }
@@ -749,33 +749,33 @@ internal sealed partial class ItemViewController
             this.appState.Account.IsAway = true;
             this.appState.Account.AwayMessage = message;
             this.RefreshAccount();
-            this.serverConnection.PostPartLine(this.appState.Account, message, true);
+            this.chatLog.PostAwayMessage(this.appState.Account, message, true);
         }
     }
     private void HandleNowAwayReply(string name, string target, string message)
     {
         if (name != this.appState.Account.Nick)
         {
-            int num = this.itemCache.IndexOfName(name);
+            int num = this.memberList.IndexOfName(name);
             if (num > -1)
             {
-                ChatMessage current = this.itemCache.GetEntryAt(num);
+                ChatMessage current = this.memberList.GetEntryAt(num);
                 ChatMessage update = new ChatMessage();
                 current.AwayMessage = message;
                 if (!current.IsAway)
                 {
                     update.IsAway = true;
-                    this.itemCache.ApplyChange(num, update, FlagHelper.EntryChange.Away);
+                    this.memberList.ApplyChange(num, update, FlagHelper.EntryChange.Away);
                     this.RequestListRefresh();
                 }
                 if (AppRuntime.GetMessageStyle().ShowAwayAndUserStatusChanges)
                 {
                     if (!current.IsIgnored || current.Level > 4)
                     {
-                        this.serverConnection.PostKickLine(current, message, true);
+                        this.chatLog.PostAwayMessage(current, message, true);
                         return;
                     }
-                    this.serverConnection.PostKickLine(current, string.Empty, true);
+                    this.chatLog.PostAwayMessage(current, string.Empty, true);
                     return;
                 }
             }
@@ -785,7 +785,7 @@ internal sealed partial class ItemViewController
             this.appState.Account.IsAway = true;
             this.appState.Account.AwayMessage = message;
             this.RefreshAccount();
-            this.serverConnection.PostPartLine(this.appState.Account, message, true);
+            this.chatLog.PostAwayMessage(this.appState.Account, message, true);
         }
     }
     /// <summary>
@@ -805,7 +805,7 @@ internal sealed partial class ItemViewController
                 if (this.ApplyMemberFlag(changes[num2]) >= 0)
                 {
                     flag2 = true;
-                    this.serverConnection.PostStatusLine(source, string.Format(StringResolver.LookupString(-2025543102), changes[num2].Operation, changes[num2].FlagBit, FlagHelper.ToDisplayName(changes[num2].ItemName)), false);
+                    this.chatLog.PostMemberModes(source, string.Format(StringResolver.LookupString(-2025543102), changes[num2].Operation, changes[num2].FlagBit, FlagHelper.ToDisplayName(changes[num2].ItemName)), false);
                 }
             }
             else
@@ -852,7 +852,7 @@ internal sealed partial class ItemViewController
         {
             this.RefreshAccount();
             this.RequestMenuUpdate();
-            this.serverConnection.PostStatusLine(source, StringResolver.LookupString(-2025543083) + stringBuilder.ToString(), true);
+            this.chatLog.PostMemberModes(source, StringResolver.LookupString(-2025543083) + stringBuilder.ToString(), true);
         }
         // The list is sorted only once, after the whole batch, when any member's flags changed.
         if (flag2)
@@ -985,14 +985,14 @@ internal sealed partial class ItemViewController
         if (list.Count > 0 || text.Length > 0)
         {
             this.RequestTagsUpdate();
-            this.serverConnection.PostNoticeLine(source, modes);
+            this.chatLog.PostChannelModes(source, modes);
             this.mainWindow.ClearPendingState(raw);
         }
         // A change to m or x alters the state text of every member, so all entries are refreshed.
         if (flag2)
         {
             this.RefreshAccount();
-            this.itemCache.RefreshAll();
+            this.memberList.RefreshAll();
             this.RequestListRefresh();
         }
     }
@@ -1051,7 +1051,7 @@ internal sealed partial class ItemViewController
         }
         if (flag)
         {
-            this.serverConnection.PostNoticeLine(source, text + text2);
+            this.chatLog.PostChannelModes(source, text + text2);
             this.RequestTagsUpdate();
             this.mainWindow.ClearPendingState(raw);
         }
@@ -1138,7 +1138,7 @@ internal sealed partial class ItemViewController
     private void HandleEndOfNames()
     {
         this.listResetPending = true;
-        this.itemCache.ForceRefresh = false;
+        this.memberList.ForceRefresh = false;
     }
     /// <summary>
     /// Adds a batch of members. The own account is taken out of the batch and becomes
@@ -1150,8 +1150,8 @@ internal sealed partial class ItemViewController
         if (this.listResetPending)
         {
             this.listResetPending = false;
-            this.itemCache.ForceRefresh = true;
-            this.itemCache.ClearEntries();
+            this.memberList.ForceRefresh = true;
+            this.memberList.ClearEntries();
             this.RequestListRefresh();
         }
         for (int i = 0; i < entries.Count; i++)
@@ -1163,7 +1163,7 @@ internal sealed partial class ItemViewController
             }
             else
             {
-                this.itemCache.AddEntry(entry);
+                this.memberList.AddEntry(entry);
             }
         }
         this.RequestListRefresh();
@@ -1181,7 +1181,7 @@ internal sealed partial class ItemViewController
         this.appState.SetNote(AppRuntime.SanitizeText(label));
         this.RefreshAccount();
         this.RequestNoteUpdate();
-        this.serverConnection.PostWelcomeBanner();
+        this.chatLog.PostOwnJoin();
         this.mainWindow.QueueStateUpdate(ConnectionState2.Connected);
         this.SendStatus(StringResolver.LookupString(-2025542973) + this.appState.Label);
     }
@@ -1189,9 +1189,9 @@ internal sealed partial class ItemViewController
     {
         if (entry.Nick.CompareTo(this.appState.Account.Nick) != 0)
         {
-            this.itemCache.AddEntry(entry);
+            this.memberList.AddEntry(entry);
             this.RequestListRefresh();
-            this.serverConnection.PostPingLine(entry);
+            this.chatLog.PostJoin(entry);
         }
         else
         {
@@ -1230,7 +1230,7 @@ internal sealed partial class ItemViewController
     }
     public void BindViewEvents(CommandRouter router)
     {
-        this.itemUpdater.Host = this.mainWindow;
+        this.tabManager.Host = this.mainWindow;
         router.OnJoin = this.HandleJoin;
         router.OnNames = this.HandleNames;
         router.OnEndOfNames = this.HandleEndOfNames;
@@ -1285,12 +1285,12 @@ internal sealed partial class ItemViewController
     }
     private void RefreshList()
     {
-        this.itemCache.RequestRefresh();
+        this.memberList.RequestRefresh();
     }
     private void SortAndRefreshList()
     {
-        this.itemCache.SortEntries();
-        this.itemCache.RequestRefresh();
+        this.memberList.SortEntries();
+        this.memberList.RequestRefresh();
     }
     private void ShowNote()
     {
@@ -1298,8 +1298,8 @@ internal sealed partial class ItemViewController
     }
     private void ShowCount()
     {
-        // The +1 counts the own account, which is not kept in itemCache.
-        this.mainWindow.channelLabel.Content = (this.itemCache.GetCount() + 1) + StringResolver.LookupString(-2025542945);
+        // The +1 counts the own account, which is not kept in memberList.
+        this.mainWindow.channelLabel.Content = (this.memberList.GetCount() + 1) + StringResolver.LookupString(-2025542945);
     }
     private void ShowHalfOperatorMenu()
     {

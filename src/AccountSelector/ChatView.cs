@@ -148,7 +148,7 @@ namespace AccountSelector
             this.Add(entry.DisplayName, text, Brushes.Black);
             this.Alert(text);
         }
-        public void PostParticipantTypedLine(ChatMessage entry, string actor, string reason, ItemActionKind kind)
+        public void PostDeparture(ChatMessage entry, string actor, string reason, ItemActionKind kind)
         {
             if (kind == ItemActionKind.Kick)
             {
@@ -160,11 +160,11 @@ namespace AccountSelector
             }
         }
         /// <summary>The own account kicked, the only kind posted here.</summary>
-        public void PostTypedNotice(string actor, string reason, ItemActionKind kind)
+        public void PostOwnKick(string actor, string reason, ItemActionKind kind)
         {
             this.Kick(actor, this.session.Account.DisplayName, reason);
         }
-        public void PostDescriptionLine(ChatMessage entry, string value, bool changed)
+        public void PostNicknameLine(ChatMessage entry, string value, bool changed)
         {
             this.Add(changed ? entry.DisplayName : null, "PROP " + value, Brushes.Green);
         }
@@ -186,28 +186,24 @@ namespace AccountSelector
             this.Add(source, "NOTICE " + text + (flooding ? " ..." : string.Empty), Brushes.Gray);
         }
         /// <summary>A CTCP in a channel message; the text keeps the space after the CTCP word.</summary>
-        public void PostChatMessage(ChatMessage entry, string text)
+        public void PostCtcpLine(ChatMessage entry, string text)
         {
             this.Add("* " + entry.DisplayName, text.TrimStart(), Brushes.Purple);
             this.Alert(text);
         }
         /// <summary>A member's TOPIC.</summary>
-        public void PostModeLine(ChatMessage entry, string text)
+        public void PostTopicChange(ChatMessage entry, string text)
         {
             this.Add(entry.DisplayName, "TOPIC " + text, Brushes.Green);
         }
-        /// <summary>A member's notice to the channel; PostBanLine gets the text after a bold tag.</summary>
-        public void PostNickChangeLine(ChatMessage entry, string text)
+        /// <summary>A member's notice to the channel; a text after a bold tag comes without the tag.</summary>
+        public void PostChannelNotice(ChatMessage entry, string text)
         {
             this.Add(entry.DisplayName, "NOTICE " + text, Brushes.Maroon);
             this.Alert(text);
         }
-        public void PostBanLine(ChatMessage entry, string text)
-        {
-            this.PostNickChangeLine(entry, text);
-        }
         /// <summary>A notice to the own nick; entry is null when the sender is not a listed member.</summary>
-        public void PostActionLine(ChatMessage entry, string text)
+        public void PostPrivateNotice(ChatMessage entry, string text)
         {
             this.Add(entry == null ? null : entry.DisplayName, "NOTICE " + text, Brushes.Maroon);
             this.Alert(text);
@@ -217,53 +213,40 @@ namespace AccountSelector
             this.Add("* " + entry.DisplayName, text, Brushes.Purple);
             this.Alert(text);
         }
-        public void PostTipLine(string text)
+        public void PostMotdLine(string text)
         {
             this.Add(null, text, Brushes.Gray);
         }
         /// <summary>name is the old nick; the entry already carries the new one.</summary>
-        public void PostMentionMessage(string name, ChatMessage entry)
+        public void PostNickChange(string name, ChatMessage entry)
         {
             this.Add(FlagHelper.ToDisplayName(name), "NICK " + entry.DisplayName, Brushes.Green);
         }
-        public void PostParticipantMessage(string name, ChatMessage entry)
-        {
-            this.PostMentionMessage(name, entry);
-        }
         /// <summary>A member's away message, when going away (away) or in the away reply.</summary>
-        public void PostKickLine(ChatMessage entry, string message, bool away)
+        public void PostAwayMessage(ChatMessage entry, string message, bool away)
         {
             this.Add(entry.DisplayName, "AWAY :" + message, Brushes.Gray);
         }
-        public void PostPartLine(ChatMessage entry, string message, bool away)
-        {
-            this.PostKickLine(entry, message, away);
-        }
         /// <summary>A member back: the server's text, or a bare AWAY when there is none.</summary>
-        public void PostQuitNotice(ChatMessage entry, string text)
+        public void PostBack(ChatMessage entry, string text)
         {
             this.Add(entry.DisplayName, string.IsNullOrEmpty(text) ? "AWAY" : text, Brushes.Gray);
         }
-        public void PostJoinNotice(ChatMessage entry, string text)
-        {
-            this.PostQuitNotice(entry, text);
-        }
-        /// <summary>Member modes; PostNoticeLine shows channel modes.</summary>
-        public void PostStatusLine(string source, string text, bool own)
+        public void PostMemberModes(string source, string text, bool own)
         {
             this.Add(source, "MODE " + text, Brushes.Green);
         }
-        public void PostNoticeLine(string source, string text)
+        public void PostChannelModes(string source, string text)
         {
             this.Add(source, "MODE " + text, Brushes.Green);
         }
         /// <summary>The own join, which completes the login.</summary>
-        public void PostWelcomeBanner()
+        public void PostOwnJoin()
         {
             this.Add(this.session.Account.DisplayName, "JOIN " + this.session.Label, Brushes.Green);
         }
         /// <summary>Another member's join.</summary>
-        public void PostPingLine(ChatMessage entry)
+        public void PostJoin(ChatMessage entry)
         {
             if (AppRuntime.GetMessageStyle().ShowJoins)
             {

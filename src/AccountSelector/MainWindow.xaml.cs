@@ -85,8 +85,8 @@ namespace AccountSelector
             this.itemViewController = new ItemViewController();
             this.itemViewController.mainWindow = this;
             this.itemViewController.appState = this.appState;
-            this.itemViewController.itemCache = this.chatView;
-            this.itemViewController.serverConnection = this.chatLog;
+            this.itemViewController.memberList = this.chatView;
+            this.itemViewController.chatLog = this.chatLog;
             this.itemViewController.imagePreview = this.inputIcon;
             this.itemViewController.statusText = this.inputBox;
             this.itemViewController.BindViewEvents(this.commandRouter);
@@ -258,7 +258,7 @@ namespace AccountSelector
         /// <param name="a">房间名</param>
         public void JoinChannel(string a)
         {
-            this.itemViewController.itemUpdater.JoinChannel(a);
+            this.itemViewController.tabManager.JoinChannel(a);
         }
         /// <summary>
         /// 发送退出房间请求
@@ -266,7 +266,7 @@ namespace AccountSelector
         /// <param name="a">房间名</param>
         public void LeaveChannel(string a)
         {
-            this.itemViewController.itemUpdater.LeaveChannel(a);
+            this.itemViewController.tabManager.LeaveChannel(a);
         }
         public void HandleIncoming(string a)
         {
@@ -1148,7 +1148,7 @@ namespace AccountSelector
             {
                 return;
             }
-            this.itemViewController.itemUpdater.OpenTab(now, this.appState.Label, string.Empty);
+            this.itemViewController.tabManager.OpenTab(now, this.appState.Label, string.Empty);
         }
         private void OnOpenRequested(object a, EventArgs b)
         {
