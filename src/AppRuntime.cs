@@ -269,7 +269,7 @@ bool bInvert);
         if (System.IO.File.Exists((string)ConfigFile))
         {
             ConfigModel config = ConfigStorage.Load<ConfigModel>((string)ConfigFile, true);
-            // Credentials and the network must be loaded before NetworkId and the account are
+            // Credentials and the network must be loaded before AccountId and the account are
             // looked up.
             LoadCredentials();
             ApplyCurrentNetwork();
@@ -277,12 +277,12 @@ bool bInvert);
             {
                 NetworkEntry network = GetCredentials().FindNetwork(config.CurrentNetwork);
                 if (network != null)
-                    networkState.NetworkId = network.GetId();
+                    networkState.AccountId = network.GetSelectedAccountId();
             }
-            // NetworkId stays 0 when no network matched, and then login details are left unset.
-            if (networkState.NetworkId != 0)
+            // AccountId stays 0 when no network matched, and then login details are left unset.
+            if (networkState.AccountId != 0)
             {
-                AccountRecord account = credentials.FindAccount(networkState.NetworkName, networkState.NetworkId);
+                AccountRecord account = credentials.FindAccount(networkState.NetworkName, networkState.AccountId);
                 if (account != null)
                 {
                     networkState.LoginId = account.Lid;

@@ -244,7 +244,7 @@ internal sealed partial class ItemViewController
     }
     private void HandleListReply(string users)
     {
-        this.mainWindow.UpdateUserList(users);
+        this.mainWindow.ForwardListReply(users);
     }
     private void HandleNicknameReply(string source, string nickname)
     {
@@ -986,7 +986,7 @@ internal sealed partial class ItemViewController
         {
             this.RequestTagsUpdate();
             this.chatLog.PostChannelModes(source, modes);
-            this.mainWindow.ClearPendingState(raw);
+            this.mainWindow.MarkModeChangeInLog(raw);
         }
         // A change to m or x alters the state text of every member, so all entries are refreshed.
         if (flag2)
@@ -1053,7 +1053,7 @@ internal sealed partial class ItemViewController
         {
             this.chatLog.PostChannelModes(source, text + text2);
             this.RequestTagsUpdate();
-            this.mainWindow.ClearPendingState(raw);
+            this.mainWindow.MarkModeChangeInLog(raw);
         }
     }
     private void HandleKick(string kicker, string source, string target, string reason)
@@ -1201,7 +1201,7 @@ internal sealed partial class ItemViewController
     }
     private void HandleAccessReply(int code, string text)
     {
-        this.mainWindow.ShowTopicPanel(code, text);
+        this.mainWindow.ForwardAccessLine(code, text);
     }
     private void HandleInviteEvent(string channel, ChatMessage inviter, string text)
     {

@@ -16,7 +16,7 @@ public sealed class NetworkEntry
 
     public SortedDictionary<int, AccountRecord> Accounts { get; set; } = new SortedDictionary<int, AccountRecord>();
 
-    public int GetId()
+    public int GetSelectedAccountId()
     {
         return this.SelectedAccountId;
     }

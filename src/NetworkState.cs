@@ -9,7 +9,7 @@ public sealed class NetworkState
     public string SelectedHost = String.Empty;
     public int SelectedPort;
     public String ProfileBaseUrl = string.Empty;
-    public int NetworkId;
+    public int AccountId;
     public string LoginId;
     public string Password;
     public string Mnemonic;

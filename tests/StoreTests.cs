@@ -94,7 +94,7 @@ public class StoreTests : IDisposable
         Assert.Equal("m", reloaded.FindAccount("net", 2).Mnemonic);
         Assert.Null(reloaded.FindAccount("net", 2).Pwd);
         Assert.Equal("kept", reloaded.FindAccount("net", 3).Pwd);
-        Assert.Equal(3, reloaded.FindNetwork("net").GetId());
+        Assert.Equal(3, reloaded.FindNetwork("net").GetSelectedAccountId());
     }
 
     [Fact]

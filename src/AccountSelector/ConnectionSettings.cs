@@ -7,12 +7,11 @@ namespace AccountSelector
     /// </summary>
     public sealed class ConnectionSettings
     {
-        private string label;
+        private string profileUrl;
 
         public string NetworkName;
 
-        /// <summary>Messages per second.</summary>
-        public int maxServers;
+        public int MessagesPerSecond;
 
         public bool IsOper;
 
@@ -21,15 +20,14 @@ namespace AccountSelector
 
         public List<ServerEntry> servers = new List<ServerEntry>();
 
-        /// <summary>The profile address.</summary>
-        public string GetLabel()
+        public string GetProfileUrl()
         {
-            return this.label;
+            return this.profileUrl;
         }
 
-        public void SetLabel(string value)
+        public void SetProfileUrl(string value)
         {
-            this.label = value;
+            this.profileUrl = value;
         }
     }
 }

@@ -123,7 +123,7 @@ namespace AccountSelector
         {
             if (!string.IsNullOrEmpty(AppRuntime.GetNetworkState().LoginId))
             {
-                this.channelBox.Text = string.Format(StringResolver.LookupString(-2025542547), AppRuntime.GetNetworkState().NetworkId, !string.IsNullOrWhiteSpace(AppRuntime.GetNetworkState().Mnemonic) ? StringResolver.LookupString(-2025542529) + AppRuntime.GetNetworkState().Mnemonic + StringResolver.LookupString(-2025542538) : string.Empty, AppRuntime.GetNetworkState().LoginId);
+                this.channelBox.Text = string.Format(StringResolver.LookupString(-2025542547), AppRuntime.GetNetworkState().AccountId, !string.IsNullOrWhiteSpace(AppRuntime.GetNetworkState().Mnemonic) ? StringResolver.LookupString(-2025542529) + AppRuntime.GetNetworkState().Mnemonic + StringResolver.LookupString(-2025542538) : string.Empty, AppRuntime.GetNetworkState().LoginId);
             }
             else
             {
@@ -268,7 +268,7 @@ namespace AccountSelector
         {
             this.itemViewController.tabManager.LeaveChannel(a);
         }
-        public void HandleIncoming(string a)
+        public void RemoveInvitations(string a)
         {
             this.notificationWindow.RemoveEntriesByTag(a);
         }
@@ -280,7 +280,7 @@ namespace AccountSelector
         {
             this.Dispatcher.Invoke(new System.Action(() => this.notificationWindow.AddEntryOnUiThread(a, b, c)));
         }
-        public void ClearPendingState(string a)
+        public void MarkModeChangeInLog(string a)
         {
             if (this.logWindow != null)
             {
@@ -305,14 +305,14 @@ namespace AccountSelector
                 this.logWindow.AddProperty(a, b, c);
             }
         }
-        public void ShowTopicPanel(int a, string b)
+        public void ForwardAccessLine(int a, string b)
         {
             if (this.ruleEditorWindow != null)
             {
                 this.ruleEditorWindow.EnqueueLine(b);
             }
         }
-        public void UpdateUserList(string a)
+        public void ForwardListReply(string a)
         {
             if (this.listWindow != null)
             {
@@ -789,7 +789,7 @@ namespace AccountSelector
             {
                 if (this.ruleEditorWindow != null)
                 {
-                    this.ruleEditorWindow.ShowControllerName();
+                    this.ruleEditorWindow.ShowChannelName();
                 }
                 if (this.userListWindow != null)
                 {
@@ -866,7 +866,7 @@ namespace AccountSelector
             if (this.IsServerMissing())
             {
                 System.Windows.MessageBox.Show(StringResolver.LookupString(-2025539678), StringResolver.LookupString(-2025540494), MessageBoxButton.OK, MessageBoxImage.Hand);
-                this.ShowAliasWindow();
+                this.ShowServerListWindow();
 
                 return;
             }
@@ -961,7 +961,7 @@ namespace AccountSelector
             this.ruleEditorWindow.Owner = this;
             this.ruleEditorWindow.Show();
         }
-        public void OnChannelWindowClosed()
+        public void OnRuleEditorWindowClosed()
         {
             this.ruleEditorWindow = null;
         }
@@ -988,10 +988,9 @@ namespace AccountSelector
             this.diagnosticsWindow.Show();
         }
         /// <summary>
-        /// Despite its name, this clears the diagnostics window reference so the next open creates
-        /// a new one.
+        /// Clears the diagnostics window reference so the next open creates a new one.
         /// </summary>
-        public void OnSettingsWindowClosed()
+        public void OnDiagnosticsWindowClosed()
         {
             this.diagnosticsWindow = null;
         }
@@ -999,7 +998,7 @@ namespace AccountSelector
         {
             this.ShowDiagnosticsWindow();
         }
-        public void ShowAliasWindow()
+        public void ShowServerListWindow()
         {
             if (this.serverListWindow == null)
             {
@@ -1008,7 +1007,7 @@ namespace AccountSelector
             this.serverListWindow.Owner = this;
             this.serverListWindow.Show();
         }
-        public void OnAliasWindowClosed()
+        public void OnServerListWindowClosed()
         {
             this.serverListWindow = null;
         }
@@ -1024,7 +1023,7 @@ namespace AccountSelector
         /// <summary>
         /// Clears the settings window reference so the next open creates a new window.
         /// </summary>
-        public void OnAboutWindowClosed()
+        public void OnSettingsWindowClosed()
         {
             this.settingsWindow = null;
         }
@@ -1354,7 +1353,7 @@ namespace AccountSelector
         }
         private void OnNetworkMenuClick(object a, RoutedEventArgs b)
         {
-            this.ShowAliasWindow();
+            this.ShowServerListWindow();
         }
         private void OnUpdateMenuClick(object a, RoutedEventArgs b)
         {

@@ -304,7 +304,7 @@ namespace AccountSelector {
         }
         
         private void Window_Closed(object sender, System.EventArgs e) {
-            ownerWindow.OnAboutWindowClosed();
+            ownerWindow.OnSettingsWindowClosed();
             ownerWindow = null;
         }
         

@@ -29,10 +29,10 @@ namespace AccountSelector
             this.flushTimer.Tick += (sender, e) => this.FlushPending();
             this.Loaded += (sender, e) =>
             {
-                this.ShowControllerName();
+                this.ShowChannelName();
                 this.mainWindow.SendRawCommand("ACCESS " + this.mainWindow.appState.Label + " LIST");
             };
-            this.Closed += (sender, e) => this.mainWindow.OnChannelWindowClosed();
+            this.Closed += (sender, e) => this.mainWindow.OnRuleEditorWindowClosed();
         }
 
         private void FlushPending()
@@ -54,7 +54,7 @@ namespace AccountSelector
             }));
         }
 
-        public void ShowControllerName()
+        public void ShowChannelName()
         {
             this.channelLabel.Content = this.mainWindow.appState.Label;
         }

@@ -25,7 +25,7 @@ namespace AccountSelector {
         /// <summary>
         /// Builds the account entries for one network from the credential store. Returns null only
         /// when the store is null, and then currentItem stays null. currentItem becomes the first
-        /// record whose ID equals the NetworkId of the network state, so it is found only when that
+        /// record whose ID equals the AccountId of the network state, so it is found only when that
         /// value names an account on this network.
         /// </summary>
         public static System.Collections.Generic.List<CredentialItem> BuildAccountList(string networkName, AccountStore store, out CredentialItem currentItem) {
@@ -40,7 +40,7 @@ namespace AccountSelector {
 
             System.Collections.Generic.SortedDictionary<int, AccountRecord>.ValueCollection records = store[networkName];
 
-            currentId = AppRuntime.GetNetworkState().NetworkId;
+            currentId = AppRuntime.GetNetworkState().AccountId;
 
             System.Collections.Generic.List<CredentialItem> items = new System.Collections.Generic.List<CredentialItem>();
             // Records come from a SortedDictionary keyed by int, so items are in ascending ID
@@ -389,12 +389,12 @@ namespace AccountSelector {
         }
 
         /// <summary>
-        /// Looks for an account matching both the NetworkId and the LoginId held in the network
+        /// Looks for an account matching both the AccountId and the LoginId held in the network
         /// state. A zero ID or an empty login means no active account.
         /// </summary>
         private CredentialItem FindActiveAccount() {
-            if (AppRuntime.GetNetworkState().NetworkId != 0 && !string.IsNullOrEmpty(AppRuntime.GetNetworkState().LoginId)) {
-                int accountId = AppRuntime.GetNetworkState().NetworkId;
+            if (AppRuntime.GetNetworkState().AccountId != 0 && !string.IsNullOrEmpty(AppRuntime.GetNetworkState().LoginId)) {
+                int accountId = AppRuntime.GetNetworkState().AccountId;
                 string loginId = AppRuntime.GetNetworkState().LoginId;
                 foreach (CredentialItem item in this.accountItems) {
                     if (item.ID == accountId && item.LoginID == loginId) {
@@ -412,12 +412,12 @@ namespace AccountSelector {
         /// </summary>
         private void SetActiveAccount(CredentialItem account) {
             if (account != null) {
-                AppRuntime.GetNetworkState().NetworkId = account.ID;
+                AppRuntime.GetNetworkState().AccountId = account.ID;
                 AppRuntime.GetNetworkState().LoginId = account.LoginID;
                 AppRuntime.GetNetworkState().Password = account.Pwd;
                 AppRuntime.GetNetworkState().Mnemonic = account.Mnemonic;
             } else {
-                AppRuntime.GetNetworkState().NetworkId = 0;
+                AppRuntime.GetNetworkState().AccountId = 0;
                 AppRuntime.GetNetworkState().LoginId = string.Empty;
                 AppRuntime.GetNetworkState().Password = string.Empty;
                 AppRuntime.GetNetworkState().Mnemonic = string.Empty;
@@ -573,8 +573,8 @@ namespace AccountSelector {
             }
             sabertooth.Models.IRCmServerInfo server = new sabertooth.Models.IRCmServerInfo();
             server.NetworkServerName = settings.NetworkName;
-            server.IRCMessagesPerSec = settings.maxServers;
-            server.ProfileBaseURL = settings.GetLabel();
+            server.IRCMessagesPerSec = settings.MessagesPerSecond;
+            server.ProfileBaseURL = settings.GetProfileUrl();
             for (int index = 0; index < settings.servers.Count; index++) {
                 sabertooth.Models.SocketAddrInfo address = new sabertooth.Models.SocketAddrInfo {
                     DomainOrIP = settings.servers[index].Host, Port = settings.servers[index].Port
@@ -597,9 +597,9 @@ namespace AccountSelector {
             // both lists must be in the same order.
             sabertooth.Models.IRCmServerInfo server = servers[this.serverComboBox.SelectedIndex];
             ConnectionSettings initialSettings = new ConnectionSettings {
-                NetworkName = server.NetworkServerName, maxServers = server.IRCMessagesPerSec, IsOper = server.IsOper
+                NetworkName = server.NetworkServerName, MessagesPerSecond = server.IRCMessagesPerSec, IsOper = server.IsOper
             };
-            initialSettings.SetLabel(server.ProfileBaseURL);
+            initialSettings.SetProfileUrl(server.ProfileBaseURL);
             ConnectionSettings settings = initialSettings;
             try {
                 foreach (sabertooth.Models.SocketAddrInfo address in server.SocketAddr) {
@@ -621,8 +621,8 @@ namespace AccountSelector {
             }
             settings = dialog.Settings;
             storedServer.NetworkServerName = settings.NetworkName;
-            storedServer.IRCMessagesPerSec = settings.maxServers;
-            storedServer.ProfileBaseURL = settings.GetLabel();
+            storedServer.IRCMessagesPerSec = settings.MessagesPerSecond;
+            storedServer.ProfileBaseURL = settings.GetProfileUrl();
             storedServer.SocketAddr.Clear();
             for (int index = 0; index < settings.servers.Count; index++) {
                 sabertooth.Models.SocketAddrInfo address = new sabertooth.Models.SocketAddrInfo {DomainOrIP = settings.servers[index].Host, Port = settings.servers[index].Port};
@@ -636,7 +636,7 @@ namespace AccountSelector {
                 NetworkState state = AppRuntime.GetNetworkState();
                 state.NetworkName = settings.NetworkName;
                 state.Sockets = settings.servers;
-                state.IrcMessagesPerSec = settings.maxServers;
+                state.IrcMessagesPerSec = settings.MessagesPerSecond;
                 state.IsOper = settings.IsOper;
             }
         }

@@ -62,9 +62,9 @@ namespace AccountSelector
             }
             this.nameBox.Text = this.Settings.NetworkName;
             this.nameBox.IsEnabled = this.Settings.IsEnabled;
-            this.rateBox.Text = this.Settings.maxServers.ToString();
+            this.rateBox.Text = this.Settings.MessagesPerSecond.ToString();
             this.operBox.IsChecked = this.Settings.IsOper;
-            this.profileBox.Text = this.Settings.GetLabel();
+            this.profileBox.Text = this.Settings.GetProfileUrl();
             foreach (ServerEntry server in this.Settings.servers)
             {
                 this.serverList.Items.Add(server.Host + ":" + server.Port);
@@ -105,9 +105,9 @@ namespace AccountSelector
                 this.Settings = new ConnectionSettings();
             }
             this.Settings.NetworkName = this.nameBox.Text;
-            this.Settings.maxServers = rate;
+            this.Settings.MessagesPerSecond = rate;
             this.Settings.IsOper = this.operBox.IsChecked == true;
-            this.Settings.SetLabel(this.profileBox.Text);
+            this.Settings.SetProfileUrl(this.profileBox.Text);
             this.Settings.servers = servers;
             this.Result = ServerDialogResult.OK;
             this.Close();

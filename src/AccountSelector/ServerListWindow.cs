@@ -26,7 +26,7 @@ namespace AccountSelector
                 tree.Items.Add(item);
             }
             this.Content = tree;
-            this.Closed += (sender, e) => owner.OnAliasWindowClosed();
+            this.Closed += (sender, e) => owner.OnServerListWindowClosed();
         }
     }
 }

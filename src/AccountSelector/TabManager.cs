@@ -95,13 +95,13 @@ namespace AccountSelector
         {
             this.Host.SendAction("PART " + this.Host.appState.Label);
             this.Host.SendAction("JOIN " + channel);
-            this.Host.HandleIncoming(channel);
+            this.Host.RemoveInvitations(channel);
         }
 
         public void LeaveChannel(string channel)
         {
             this.Host.SendAction("PART " + channel);
-            this.Host.HandleIncoming(channel);
+            this.Host.RemoveInvitations(channel);
         }
 
         private void Reach(string name, Action<ChatPanel> receive)

@@ -54,7 +54,7 @@ namespace AccountSelector
         private void Window_Closed(object sender, EventArgs e)
         {
             if(Owner != null)
-                (Owner as MainWindow2).OnSettingsWindowClosed();
+                (Owner as MainWindow2).OnDiagnosticsWindowClosed();
         }
     }
 }
