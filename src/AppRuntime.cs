@@ -170,8 +170,7 @@ bool bInvert);
         using (var rng = System.Security.Cryptography.RandomNumberGenerator.Create())
         {
             byte[] buffer = new byte[4];
-            // Always 16 characters; PasswordLength is not read here.
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < PasswordLength; i++)
             {
                 rng.GetBytes(buffer);
                 // Maps each random 32-bit value into 33..125, printable ASCII without space; the

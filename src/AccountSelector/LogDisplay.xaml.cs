@@ -123,7 +123,7 @@ namespace AccountSelector
 
                 string text;
                 if (AppRuntime.GetMessageStyle().StyleSummary.Length > 0)
-                    text = string.Format(StringResolver.LookupString(-2025539594), AppRuntime.GetMessageStyle().StyleSummary, (object)this.InputBox.Text);
+                    text = string.Format(StringResolver.LookupString(-2025539594), AppRuntime.GetMessageStyle().StyleSummary, this.InputBox.Text);
                 else
                     text = this.InputBox.Text;
 
@@ -133,7 +133,7 @@ namespace AccountSelector
                 if (!this.tabMarked)
                 {
                     if (Tag != null)
-                        (Tag as TabItem).Tag = (object)true;
+                        (Tag as TabItem).Tag = true;
                     this.tabMarked = true;
                 }
             }
@@ -141,7 +141,7 @@ namespace AccountSelector
 
         private static void OnTitleNickChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ((ChatPanel)d).StatusLabel.Content = (object)(e.NewValue as string);
+            ((ChatPanel)d).StatusLabel.Content = e.NewValue as string;
         }
 
         public string TitleNick
@@ -206,7 +206,7 @@ namespace AccountSelector
                 this.InputBox.Text = string.Empty;
                 if (!this.tabMarked) {
                     if (Tag != null) {
-                        (Tag as TabItem).Tag = (object)true;
+                        (Tag as TabItem).Tag = true;
                     }
                     this.tabMarked = true;
                 }

@@ -110,14 +110,14 @@ namespace AccountSelector
         private void OnCreated()
         {
         }
-        public void PostStatusMessage(string a)
+        public void PostStatusMessage(string text)
         {
             // Invoke blocks the calling thread until the message box is closed.
-            this.Dispatcher.Invoke(new Action(() => MessageBox.Show(a)));
+            this.Dispatcher.Invoke(new Action(() => MessageBox.Show(text)));
         }
-        public void WriteLogMessage(string a)
+        public void WriteLogMessage(string text)
         {
-            this.chatLog.AddRawText(a);
+            this.chatLog.AddRawText(text);
         }
         public void UpdateChannelLabel()
         {
@@ -158,13 +158,13 @@ namespace AccountSelector
         /// <summary>
         /// 处理后台事件
         /// </summary>
-        /// <param name="a">发送者</param>
-        /// <param name="b">数据</param>
-        private void OnWorkerDoWork(object a, System.ComponentModel.DoWorkEventArgs b)
+        /// <param name="sender">发送者</param>
+        /// <param name="e">数据</param>
+        private void OnWorkerDoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
             // Runs on a pool thread; any work here that touches controls has to go through the
             // Dispatcher, as CheckForUpdate does for ShowUpdateNotice.
-            switch ((ChatAction)b.Argument)
+            switch ((ChatAction)e.Argument)
             {
                 case ChatAction.IRCwxConnect:
                     {
@@ -183,7 +183,7 @@ namespace AccountSelector
                     }
             }
         }
-        private void OnWorkerCompleted(object a, System.ComponentModel.RunWorkerCompletedEventArgs b)
+        private void OnWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             // A disconnect reported while the worker was busy left the pending switch to here.
             if (this.reconnectPending && !this.commandRouter.IsConnected())
@@ -191,10 +191,9 @@ namespace AccountSelector
                 this.ApplyEntryState(ChatEntry.IrcDisconnected);
             }
         }
-        private void OnRecentChannelClick(object a, RoutedEventArgs b)
+        private void OnRecentChannelClick(object sender, RoutedEventArgs e)
         {
-            string header;
-            header = header = ((MenuItem)a).Header.ToString();
+            string header = ((MenuItem)sender).Header.ToString();
             if (this.commandRouter.IsConnected())
             {
                 // Switching channel while connected needs confirmation; it then disconnects and
@@ -255,78 +254,78 @@ namespace AccountSelector
         /// <summary>
         /// 发送加入房间请求
         /// </summary>
-        /// <param name="a">房间名</param>
-        public void JoinChannel(string a)
+        /// <param name="channel">房间名</param>
+        public void JoinChannel(string channel)
         {
-            this.itemViewController.tabManager.JoinChannel(a);
+            this.itemViewController.tabManager.JoinChannel(channel);
         }
         /// <summary>
         /// 发送退出房间请求
         /// </summary>
-        /// <param name="a">房间名</param>
-        public void LeaveChannel(string a)
+        /// <param name="channel">房间名</param>
+        public void LeaveChannel(string channel)
         {
-            this.itemViewController.tabManager.LeaveChannel(a);
+            this.itemViewController.tabManager.LeaveChannel(channel);
         }
-        public void RemoveInvitations(string a)
+        public void RemoveInvitations(string channel)
         {
-            this.notificationWindow.RemoveEntriesByTag(a);
+            this.notificationWindow.RemoveEntriesByTag(channel);
         }
-        public void AppendChatLine(string a)
+        public void AppendChatLine(string text)
         {
-            this.Dispatcher.Invoke(new System.Action(() => this.WriteLogMessage(a)));
+            this.Dispatcher.Invoke(new System.Action(() => this.WriteLogMessage(text)));
         }
-        public void AppendMessageFrom(string a, ChatMessage b, string c)
+        public void AppendMessageFrom(string channel, ChatMessage inviter, string text)
         {
-            this.Dispatcher.Invoke(new System.Action(() => this.notificationWindow.AddEntryOnUiThread(a, b, c)));
+            this.Dispatcher.Invoke(new System.Action(() => this.notificationWindow.AddEntryOnUiThread(channel, inviter, text)));
         }
-        public void MarkModeChangeInLog(string a)
+        public void MarkModeChangeInLog(string raw)
         {
             if (this.logWindow != null)
             {
                 this.logWindow.AddSeparator();
             }
         }
-        public void ForwardNotice(int a, string b, string c)
+        public void ForwardNotice(int code, string source, string text)
         {
             if (this.userListWindow != null)
             {
-                this.userListWindow.EnqueueLine(c);
+                this.userListWindow.EnqueueLine(text);
             }
             if (this.logWindow != null)
             {
-                this.logWindow.AddLine(c);
+                this.logWindow.AddLine(text);
             }
         }
-        public void ForwardStatusUpdate(string a, string b, string c)
+        public void ForwardStatusUpdate(string source, string key, string value)
         {
             if (this.logWindow != null)
             {
-                this.logWindow.AddProperty(a, b, c);
+                this.logWindow.AddProperty(source, key, value);
             }
         }
-        public void ForwardAccessLine(int a, string b)
+        public void ForwardAccessLine(int code, string line)
         {
             if (this.ruleEditorWindow != null)
             {
-                this.ruleEditorWindow.EnqueueLine(b);
+                this.ruleEditorWindow.EnqueueLine(line);
             }
         }
-        public void ForwardListReply(string a)
+        public void ForwardListReply(string line)
         {
             if (this.listWindow != null)
             {
-                this.listWindow.AddChannel(a);
+                this.listWindow.AddChannel(line);
             }
         }
         /// <summary>
         /// Always returns 0; the line is dropped silently when the router is not connected.
         /// </summary>
-        public int SendRawCommand(string a)
+        public int SendRawCommand(string line)
         {
             if (this.commandRouter.IsConnected())
             {
-                this.commandRouter.SendLine(a);
+                this.commandRouter.SendLine(line);
             }
             return 0;
         }
@@ -334,17 +333,17 @@ namespace AccountSelector
         /// Like SendRawCommand, but goes through the router's queue rather than sending straight
         /// away.
         /// </summary>
-        public int SendAction(string a)
+        public int SendAction(string line)
         {
             if (this.commandRouter.IsConnected())
             {
-                this.commandRouter.QueueLine(a);
+                this.commandRouter.QueueLine(line);
             }
             return 0;
         }
-        public void ApplyContextMenu(ItemListView.MenuLevel a)
+        public void ApplyContextMenu(ItemListView.MenuLevel level)
         {
-            ContextMenu menu = this.chatView.ShowContextMenu(a);
+            ContextMenu menu = this.chatView.ShowContextMenu(level);
             this.inputBox.ContextMenu = menu;
         }
         /// <summary>
@@ -419,19 +418,19 @@ namespace AccountSelector
         /// <summary>
         /// 从命令行解析命令与参数
         /// </summary>
-        /// <param name="a">整行文字</param>
+        /// <param name="text">整行文字</param>
         /// <returns>null或只含有两个元素的数组（第一个元素是命令，第二个元素是参数）</returns>
-        private string[] ParseCommand(string a)
+        private string[] ParseCommand(string text)
         {
             // A lone "/" or empty text yields null, which SubmitInput treats as nothing to run but
             // still records and clears the input.
-            if (a.Length < 2)
+            if (text.Length < 2)
             {
                 return null;
             }
             // Drops the leading slash and splits once on the first space run, so "/key  abc def"
             // gives ["key", "abc def"]; the argument keeps its inner spaces.
-            var parts = a.Substring(1).Split(new char[]
+            var parts = text.Substring(1).Split(new char[]
             {
                 ' '
             }, 2, StringSplitOptions.RemoveEmptyEntries);
@@ -779,13 +778,13 @@ namespace AccountSelector
         {
             this.SubmitInput();
         }
-        public void QueueStateUpdate(ConnectionState2 a)
+        public void QueueStateUpdate(ConnectionState2 state)
         {
-            this.Dispatcher.Invoke(new System.Action(() => this.UpdateStateControls(a)));
+            this.Dispatcher.Invoke(new System.Action(() => this.UpdateStateControls(state)));
         }
-        public void UpdateStateControls(ConnectionState2 a)
+        public void UpdateStateControls(ConnectionState2 state)
         {
-            if (a == ConnectionState2.IrcDisconnected)
+            if (state == ConnectionState2.IrcDisconnected)
             {
                 if (this.ruleEditorWindow != null)
                 {
@@ -797,18 +796,18 @@ namespace AccountSelector
                 }
             }
         }
-        private void QueueEntryUpdate(ChatEntry a)
+        private void QueueEntryUpdate(ChatEntry entry)
         {
-            this.Dispatcher.Invoke(new Action(() => this.ApplyEntryState(a)));
+            this.Dispatcher.Invoke(new Action(() => this.ApplyEntryState(entry)));
         }
 
         /// <summary>
         /// 状态的改变要更新菜单
         /// </summary>
-        /// <param name="a"></param>
-        private void ApplyEntryState(ChatEntry a)
+        /// <param name="entry"></param>
+        private void ApplyEntryState(ChatEntry entry)
         {
-            switch (a)
+            switch (entry)
             {
                 case ChatEntry.ClientIpOnOffline:
                     {
@@ -837,13 +836,13 @@ namespace AccountSelector
                     }
             }
         }
-        private void SwitchChannel(string a)
+        private void SwitchChannel(string channel)
         {
-            if (!string.IsNullOrEmpty(a))
+            if (!string.IsNullOrEmpty(channel))
             {
                 // Updates the session label and the stored current channel together so both point
                 // at the same channel before connecting.
-                this.appState.Label = AppRuntime.CurrentChannelName = a;
+                this.appState.Label = AppRuntime.CurrentChannelName = channel;
                 this.Connect();
             }
         }
@@ -1041,7 +1040,7 @@ namespace AccountSelector
         {
             this.ShowSettingsWindow();
         }
-        public void OnDialogClosed(bool a)
+        public void OnDialogClosed(bool accepted)
         {
             this.UpdateChannelLabel();
 
@@ -1050,7 +1049,7 @@ namespace AccountSelector
             this.serverAccountWindow = null;
 
             //
-            if (a)
+            if (accepted)
             {
                 this.Connect();
             }
@@ -1093,9 +1092,9 @@ namespace AccountSelector
             this.serverAccountWindow.Owner = this;
             this.serverAccountWindow.ShowDialog();
         }
-        private void OnCommandPreviewKeyDown(object a, KeyEventArgs b)
+        private void OnCommandPreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (b.Key == Key.Up)
+            if (e.Key == Key.Up)
             {
                 // Up first steps back through history; if that is not possible, the current text
                 // is handed to the history and whatever it returns is shown.
@@ -1111,7 +1110,7 @@ namespace AccountSelector
                     }
                 }
             }
-            else if(b.Key == Key.Down)
+            else if(e.Key == Key.Down)
             {
                 if (this.inputHistory.StepForward())
                 {
@@ -1119,9 +1118,9 @@ namespace AccountSelector
                 }
             }
         }
-        private void OnCommandKeyDown(object a, KeyEventArgs b)
+        private void OnCommandKeyDown(object sender, KeyEventArgs e)
         {
-            if (b.Key == Key.Return)
+            if (e.Key == Key.Return)
             {
                 this.SubmitInput();
             }
@@ -1174,11 +1173,11 @@ namespace AccountSelector
             this.inputGrid.Background = Brushes.LightGray;
             this.inputBox.Foreground = Brushes.Black;
         }
-        private void OnInputContextMenuOpening(object a, ContextMenuEventArgs b)
+        private void OnInputContextMenuOpening(object sender, ContextMenuEventArgs e)
         {
             // The menu name picks which status level the menu items are built for; an unknown name
             // leaves the menu as it is.
-            var el = ((FrameworkElement)b.Source).ContextMenu;
+            var el = ((FrameworkElement)e.Source).ContextMenu;
             var name = el.Name;
             if (name == StringResolver.LookupString(-2025540554))
             {
@@ -1210,12 +1209,12 @@ namespace AccountSelector
         {
             this.chatView.ToggleFavorite();
         }
-        private void SendChannelMessage(string a)
+        private void SendChannelMessage(string text)
         {
             // Sends without checking the connection here; SendRawCommand drops the line when not
             // connected, but the message is still echoed locally.
-            this.SendRawCommand(string.Format(StringResolver.LookupString(-2025540436), this.appState.Label, a));
-            this.chatLog.ShowChatMessage(this.appState.Account, a);
+            this.SendRawCommand(string.Format(StringResolver.LookupString(-2025540436), this.appState.Label, text));
+            this.chatLog.ShowChatMessage(this.appState.Account, text);
         }
         private void OnReplyClick(object a, RoutedEventArgs b)
         {
@@ -1226,9 +1225,9 @@ namespace AccountSelector
                 this.commandBox.Text = string.Empty;
             }
         }
-        private void SetChannelKey(string a, bool b)
+        private void SetChannelKey(string key, bool undo)
         {
-            this.ApplyChannelKey(a, b, 1);
+            this.ApplyChannelKey(key, undo, 1);
         }
         private void ClearChannelKey()
         {
@@ -1241,44 +1240,44 @@ namespace AccountSelector
         /// <summary>
         /// 发送房间操作
         /// </summary>
-        /// <param name="a">房间名</param>
-        /// <param name="b">undo</param>
-        /// <param name="c">cmd</param>
-        private void ApplyChannelKey(string a, bool b, int c)
+        /// <param name="key">key</param>
+        /// <param name="undo">undo</param>
+        /// <param name="command">cmd</param>
+        private void ApplyChannelKey(string key, bool undo, int command)
         {
             // The key used is the argument if given, else the stored account value; with undo set
             // no key is used at all.
-            string d = null;
-            if (!b)
+            string value = null;
+            if (!undo)
             {
-                if (!string.IsNullOrEmpty(a))
+                if (!string.IsNullOrEmpty(key))
                 {
-                    d = a;
+                    value = key;
                 }
                 else
                 {
                     if (!string.IsNullOrEmpty(this.appState.Account.AwayMessage))
                     {
-                        d = this.appState.Account.AwayMessage;
+                        value = this.appState.Account.AwayMessage;
                     }
                 }
             }
-            // Nothing is sent when not connected; c is 1 to set the key and 0 to remove it, and
-            // other values send nothing.
+            // Nothing is sent when not connected; command is 1 to set the key and 0 to remove it,
+            // and other values send nothing.
             if (this.commandRouter.IsConnected())
             {
-                if (c == 1)
+                if (command == 1)
                 {
-                    if (!string.IsNullOrEmpty(d))
+                    if (!string.IsNullOrEmpty(value))
                     {
-                        this.SendRawCommand(string.Format(StringResolver.LookupString(-2025540468), this.appState.Label, d));
+                        this.SendRawCommand(string.Format(StringResolver.LookupString(-2025540468), this.appState.Label, value));
                     }
                     else
                     {
                         this.SendRawCommand(string.Format(StringResolver.LookupString(-2025540463), this.appState.Label));
                     }
                 }
-                else if (c == 0)
+                else if (command == 0)
                 {
                     this.SendRawCommand(string.Format(StringResolver.LookupString(-2025540255), this.appState.Label));
                 }

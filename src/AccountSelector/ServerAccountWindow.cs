@@ -297,7 +297,7 @@ namespace AccountSelector {
                 this.accountItems.RemoveAt(selectedIndex);
                 // Reference comparison: the network state is cleared only when the deleted
                 // selection is the account currently held there.
-                if ((object)this.selectedAccount == (object)this.activeAccount) {
+                if (this.selectedAccount == this.activeAccount) {
                     this.SetActiveAccount(null);
                 }
                 this.selectedAccount = null;

@@ -53,14 +53,14 @@ namespace AccountSelector
 
         private void Window_Loaded(object render, RoutedEventArgs e)
         {
-            windowHandle = AppRuntime.GetWindowHandle((Window) this);
+            windowHandle = AppRuntime.GetWindowHandle(this);
         }
 
         public void SetTabUnread(TabItem item, bool eventActive)
         {
             if (!IsActive) {
                 TextBlock tempBlock = item.Header as TextBlock;
-                tempBlock.Foreground = (System.Windows.Media.Brush) System.Windows.Media.Brushes.Green;
+                tempBlock.Foreground = System.Windows.Media.Brushes.Green;
                 tempBlock.FontWeight = System.Windows.FontWeights.Bold;
                 AppRuntime.FlashHandle(windowHandle);
                 if (eventActive) {
@@ -107,7 +107,7 @@ namespace AccountSelector
         public void ResetTabStyle(object sender, RoutedEventArgs e)
         {
             TextBlock activeBlock = ((sender as TabItem).Header as TextBlock);
-                activeBlock.Foreground = (System.Windows.Media.Brush) System.Windows.Media.Brushes.Black;
+                activeBlock.Foreground = System.Windows.Media.Brushes.Black;
             activeBlock.FontWeight = System.Windows.FontWeights.Normal;
         }
     }

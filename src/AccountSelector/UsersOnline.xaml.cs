@@ -84,7 +84,7 @@ namespace AccountSelector
             this.CountLabel.Content = StringResolver.LookupString(-2025522711);
             this.users.Clear();
             
-            this.mainWindow.SendRawCommand(string.Format(StringResolver.LookupString(-2025537536), (object) this.mainWindow.appState.Label));
+            this.mainWindow.SendRawCommand(string.Format(StringResolver.LookupString(-2025537536), this.mainWindow.appState.Label));
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
