@@ -794,68 +794,68 @@ internal sealed partial class ItemViewController
     /// </summary>
     private void HandleMemberModes(string source, List<FlagChange> changes, string raw)
     {
-        int num = 0;
-        bool flag = false;
-        bool flag2 = false;
-        StringBuilder stringBuilder = new StringBuilder(16);
-        for (int num2 = 0; num2 < changes.Count; num2++)
+        int bit = 0;
+        bool ownChanged = false;
+        bool membersChanged = false;
+        StringBuilder ownModes = new StringBuilder(16);
+        for (int i = 0; i < changes.Count; i++)
         {
-            if (changes[num2].ItemName != this.appState.Account.Nick)
+            if (changes[i].ItemName != this.appState.Account.Nick)
             {
-                if (this.ApplyMemberFlag(changes[num2]) >= 0)
+                if (this.ApplyMemberFlag(changes[i]) >= 0)
                 {
-                    flag2 = true;
-                    this.chatLog.PostMemberModes(source, string.Format(StringResolver.LookupString(-2025543102), changes[num2].Operation, changes[num2].FlagBit, FlagHelper.ToDisplayName(changes[num2].ItemName)), false);
+                    membersChanged = true;
+                    this.chatLog.PostMemberModes(source, string.Format(StringResolver.LookupString(-2025543102), changes[i].Operation, changes[i].FlagBit, FlagHelper.ToDisplayName(changes[i].ItemName)), false);
                 }
             }
             else
             {
-                num = FlagHelper.FlagFromLetter(changes[num2].FlagBit);
-                if (changes[num2].Operation == '+')
+                bit = FlagHelper.FlagFromLetter(changes[i].FlagBit);
+                if (changes[i].Operation == '+')
                 {
-                    if (num == -1 && !this.appState.Account.HasVoice)
+                    if (bit == -1 && !this.appState.Account.HasVoice)
                     {
                         this.appState.Account.HasVoice = true;
-                        flag = true;
-                        stringBuilder.Append(changes[num2].Operation);
-                        stringBuilder.Append(changes[num2].FlagBit);
+                        ownChanged = true;
+                        ownModes.Append(changes[i].Operation);
+                        ownModes.Append(changes[i].FlagBit);
                     }
-                    else if ((num & this.appState.Account.Flags) != num && num != -1)
+                    else if ((bit & this.appState.Account.Flags) != bit && bit != -1)
                     {
-                        this.appState.Account.Flags |= num;
+                        this.appState.Account.Flags |= bit;
                         // The level is recomputed at once so later changes in the same batch see
                         // it.
                         this.appState.Account.Level = FlagHelper.GetItemFlagLevel(this.appState.Account);
-                        flag = true;
-                        stringBuilder.Append(changes[num2].Operation);
-                        stringBuilder.Append(changes[num2].FlagBit);
+                        ownChanged = true;
+                        ownModes.Append(changes[i].Operation);
+                        ownModes.Append(changes[i].FlagBit);
                     }
                 }
-                else if (num == -1 && this.appState.Account.HasVoice)
+                else if (bit == -1 && this.appState.Account.HasVoice)
                 {
                     this.appState.Account.HasVoice = false;
-                    flag = true;
-                    stringBuilder.Append(changes[num2].Operation);
-                    stringBuilder.Append(changes[num2].FlagBit);
+                    ownChanged = true;
+                    ownModes.Append(changes[i].Operation);
+                    ownModes.Append(changes[i].FlagBit);
                 }
-                else if ((num & this.appState.Account.Flags) == num && num != -1)
+                else if ((bit & this.appState.Account.Flags) == bit && bit != -1)
                 {
-                    this.appState.Account.Flags ^= num;
+                    this.appState.Account.Flags ^= bit;
                     this.appState.Account.Level = FlagHelper.GetItemFlagLevel(this.appState.Account);
-                    flag = true;
-                    stringBuilder.Append(changes[num2].Operation);
-                    stringBuilder.Append(changes[num2].FlagBit);
+                    ownChanged = true;
+                    ownModes.Append(changes[i].Operation);
+                    ownModes.Append(changes[i].FlagBit);
                 }
             }
         }
-        if (flag)
+        if (ownChanged)
         {
             this.RefreshAccount();
             this.RequestMenuUpdate();
-            this.chatLog.PostMemberModes(source, StringResolver.LookupString(-2025543083) + stringBuilder.ToString(), true);
+            this.chatLog.PostMemberModes(source, StringResolver.LookupString(-2025543083) + ownModes.ToString(), true);
         }
         // The list is sorted only once, after the whole batch, when any member's flags changed.
-        if (flag2)
+        if (membersChanged)
         {
             this.RequestListSort();
         }
@@ -1002,9 +1002,9 @@ internal sealed partial class ItemViewController
     /// </summary>
     private void HandleKeyAndLimitModes(string source, List<FlagChange> changes, string raw)
     {
-        bool flag = false;
-        string text = string.Empty;
-        string text2 = string.Empty;
+        bool changed = false;
+        string letters = string.Empty;
+        string parameters = string.Empty;
         for (int i = 0; i < changes.Count; i++)
         {
             char flagBit = changes[i].FlagBit;
@@ -1016,18 +1016,18 @@ internal sealed partial class ItemViewController
                     {
                         this.appState.Tags[1] = StringResolver.LookupString(-2025543113);
                         this.appState.Tags[3] = StringResolver.LookupString(-2025543153) + changes[i].ItemName;
-                        text += StringResolver.LookupString(-2025543161);
-                        text2 += this.appState.Tags[3];
+                        letters += StringResolver.LookupString(-2025543161);
+                        parameters += this.appState.Tags[3];
                     }
                     else
                     {
                         this.appState.Tags[1] = string.Empty;
                         this.appState.Tags[3] = string.Empty;
-                        text += StringResolver.LookupString(-2025543138);
+                        letters += StringResolver.LookupString(-2025543138);
                         // Tags[3] was just cleared, so this appends an empty string.
-                        text2 += this.appState.Tags[3];
+                        parameters += this.appState.Tags[3];
                     }
-                    flag = true;
+                    changed = true;
                 }
             }
             else
@@ -1036,22 +1036,22 @@ internal sealed partial class ItemViewController
                 {
                     this.appState.Tags[2] = StringResolver.LookupString(-2025542935);
                     this.appState.Tags[4] = StringResolver.LookupString(-2025543153) + changes[i].ItemName;
-                    text += StringResolver.LookupString(-2025542943);
-                    text2 += this.appState.Tags[4];
+                    letters += StringResolver.LookupString(-2025542943);
+                    parameters += this.appState.Tags[4];
                 }
                 else
                 {
                     this.appState.Tags[2] = string.Empty;
                     this.appState.Tags[4] = string.Empty;
-                    text += StringResolver.LookupString(-2025542920);
-                    text2 += this.appState.Tags[4];
+                    letters += StringResolver.LookupString(-2025542920);
+                    parameters += this.appState.Tags[4];
                 }
-                flag = true;
+                changed = true;
             }
         }
-        if (flag)
+        if (changed)
         {
-            this.chatLog.PostChannelModes(source, text + text2);
+            this.chatLog.PostChannelModes(source, letters + parameters);
             this.RequestTagsUpdate();
             this.mainWindow.MarkModeChangeInLog(raw);
         }
