@@ -499,10 +499,10 @@ internal sealed partial class ItemViewController
                 this.chatLog.PostChannelNotice(entry, text);
                 return;
             }
-            int num;
-            if ((num = (text.IndexOf('\u0002', 1) + 1)) > 1)
+            int start;
+            if ((start = (text.IndexOf('\u0002', 1) + 1)) > 1)
             {
-                this.chatLog.PostChannelNotice(entry, text.Substring(num));
+                this.chatLog.PostChannelNotice(entry, text.Substring(start));
                 return;
             }
         }
@@ -606,24 +606,24 @@ internal sealed partial class ItemViewController
     {
         if (target == StringResolver.LookupString(-2025544227))
         {
-            string[] array = text.Split(this.separators, StringSplitOptions.RemoveEmptyEntries);
-            string text2 = AppRuntime.GetNetworkState().ProfileBaseUrl;
-            if (string.IsNullOrWhiteSpace(text2))
+            string[] words = text.Split(this.separators, StringSplitOptions.RemoveEmptyEntries);
+            string baseUrl = AppRuntime.GetNetworkState().ProfileBaseUrl;
+            if (string.IsNullOrWhiteSpace(baseUrl))
             {
                 this.mainWindow.PostStatusMessage(StringResolver.LookupString(-2025544233));
                 return;
             }
             // Adds a trailing slash when the base lacks one, so the path joins correctly.
-            if (text2[text2.Length - 1] != '/')
+            if (baseUrl[baseUrl.Length - 1] != '/')
             {
-                text2 += StringResolver.LookupString(-2025543070);
+                baseUrl += StringResolver.LookupString(-2025543070);
             }
             // A text of fewer than two words names no page.
-            if (array.Length < 2)
+            if (words.Length < 2)
             {
                 return;
             }
-            AppRuntime.OpenUrl(text2 + StringResolver.LookupString(-2025543046) + array[1]);
+            AppRuntime.OpenUrl(baseUrl + StringResolver.LookupString(-2025543046) + words[1]);
         }
     }
     private void HandleAwayReply(string name, string message)
