@@ -208,7 +208,7 @@ internal sealed partial class ItemViewController
     private bool RemoveMember(string name, string kicker, string reason, ItemActionKind kind)
     {
         ChatMessage entry;
-        // TakeEntry removes the entry from the cache; the entry is then closed and a leave, quit
+        // TakeEntry removes the entry from the list; the entry is then closed and a leave, quit
         // or kick line is posted.
         if ((entry = this.memberList.TakeEntry(name)) != null)
         {
@@ -723,7 +723,7 @@ internal sealed partial class ItemViewController
             {
                 ChatMessage current = this.memberList.GetEntryAt(num);
                 ChatMessage update = new ChatMessage();
-                // AwayMessage is written straight onto the cached entry; only the away flag goes through
+                // AwayMessage is written straight onto the listed entry; only the away flag goes through
                 // ApplyChange.
                 current.AwayMessage = message;
                 if (!current.IsAway)
